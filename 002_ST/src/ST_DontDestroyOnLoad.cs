@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class ST_DontDestroyOnLoad : MonoBehaviour {
+	// ====================================
+
+	void	Awake()
+	{
+		DontDestroyOnLoad( gameObject );
+	}
+}

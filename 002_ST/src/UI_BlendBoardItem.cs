@@ -1,0 +1,9 @@
+using ST;
+using UnityEngine;
+
+/// <summary>
+/// Empty component; it carries no fields or behaviour of its own.
+/// </summary>
+public class UI_BlendBoardItem : MonoBehaviour
+{
+}
