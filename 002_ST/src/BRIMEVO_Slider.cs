@@ -123,7 +123,7 @@ public class BRIMEVO_Slider : MonoBehaviour {
 		
 		Vector3 slider = this.Slider.localPosition;
 		// The knob follows the gauge end on X for horizontal gauges and on Y otherwise.
-		if ( ( this.Gauge.Direction == BRIMEVO_Gauge.GaugeDirection.NONE ) || ( this.Gauge.Direction == BRIMEVO_Gauge.GaugeDirection.RIGHT ) ) {
+		if ( ( this.Gauge.Direction == BRIMEVO_Gauge.GaugeDirection.LEFT ) || ( this.Gauge.Direction == BRIMEVO_Gauge.GaugeDirection.RIGHT ) ) {
 			slider.x = this.Gauge.GetEnd().x;
 		} else {
 			slider.y = this.Gauge.GetEnd().y;

@@ -99,7 +99,7 @@ public class DailyBonuses : ST_Singleton< DailyBonuses >, ISaveLoad
     }
 
 
-    public bool BootDailyBonusMenu( GameObject iCaller )
+    public bool BootDailyBonusMenu( GameObject iCaller = null )
     {
         if( !this.IsBonus() )
         {

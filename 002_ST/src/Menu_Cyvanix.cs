@@ -1,6 +1,5 @@
 using UnityEngine;
 using ST;
-using ServerTypes = ST.STV;
 
 /// <summary>
 /// Menu_Cyvanix

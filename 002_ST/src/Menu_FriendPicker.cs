@@ -1,7 +1,5 @@
 using UnityEngine;
 using ST;
-using Platform = ST.Social.Dashboard_Prism.Social.Platform;
-using ServerTypes = ST.STV;
 
 /// <summary>
 /// Menu_FriendPicker

@@ -1,5 +1,4 @@
 using ServerTypes;
-using ServerTypes.Parameters;
 
 /// <summary>
 /// Invite menu: shows friend-invite progress, starts invites through a game service or Facebook,

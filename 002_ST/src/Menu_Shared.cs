@@ -24,7 +24,7 @@ public class Menu_Shared : Menu_Base
 
     public Menu_Shared GetParent()                                                                  { return mParent; }
 
-	public bool BootSubMenu( string iName, bool iIsTerminate )
+	public bool BootSubMenu( string iName, bool iIsTerminate = true )
 	{
         // Only one boot can be in flight at a time; other requests are refused while
         // BootSubMenuProcess runs.

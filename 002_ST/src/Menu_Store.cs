@@ -112,7 +112,7 @@ public class Menu_Store : Menu_Shared {
 						lUIManager.BootCommonDialogOK( gameObject, lGameStrings.GetString( "Store_PurchaseProcess" ) );
 					}
 					// 既に課金しているか	※サーバーから返却された値を使用したいので、上のProducts.IsPurchaseProcess()チェックも含む
-					else if( lProduct.Type == ProductType.CONSUME && ST_Singleton<Game>.GetInstance().IsDisableAds() ) {
+					else if( lProduct.Type == ProductType.DISABLE_ADS && ST_Singleton<Game>.GetInstance().IsDisableAds() ) {
 						// This check comes after the purchase process check so it reads the value
 						// the server returned.
 						lUIManager.BootCommonDialogOK( gameObject, lGameStrings.GetString( "Store_AlreadyPurchased" ) );

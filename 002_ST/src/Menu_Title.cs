@@ -475,7 +475,7 @@ public class Menu_Title : Menu_Base
             Menu_Cyvanix aMenu = iMenu as Menu_Cyvanix;
             if (aMenu != null && aMenu.IsSucceeded())
             {
-                Cyvanix.AppSteroid.FASGui.ShowGUI(Cyvanix.AppSteroid.FASGui.Mode.Ranking, "Main");
+                Cyvanix.AppSteroid.FASGui.ShowGUI(Cyvanix.AppSteroid.FASGui.Mode.Leaderboards, "Main");
                 mIsOpenCyvanix = true;
                 Game aGame = ST_Singleton<Game>.GetInstance();
                 aGame.SetHideAds(true);
@@ -519,7 +519,7 @@ public class Menu_Title : Menu_Base
     {
         if(iError == null)
         {
-            Cyvanix.AppSteroid.FASGui.ShowGUI(Cyvanix.AppSteroid.FASGui.Mode.Ranking, "Main");
+            Cyvanix.AppSteroid.FASGui.ShowGUI(Cyvanix.AppSteroid.FASGui.Mode.Leaderboards, "Main");
             mIsOpenCyvanix = true;
             Game aGame = ST_Singleton<Game>.GetInstance();
             aGame.SetHideAds(true);

@@ -1033,11 +1033,11 @@ public class PlayerController : MonoBehaviour
 
         switch( SurfingManager.GetSplashType() )
         {
-            case Stage.SplashType.WATER: return aIsHight ? SE.JUMP_WATER_HIGHT : SE.JUMP_WATER_LOW;
-            case Stage.SplashType.SAND: return aIsHight ? SE.JUMP_SAND : SE.JUMP_SAND;
-            case Stage.SplashType.MAGMA: return aIsHight ? SE.JUMP_MAGMA : SE.JUMP_MAGMA;
-            case Stage.SplashType.SNOW: return aIsHight ? SE.JUMP_SAND : SE.JUMP_SAND;
-            case Stage.SplashType.SPACE: return aIsHight ? SE.JUMP_SPACE : SE.JUMP_SPACE;
+            case Stage.SplashType.WATER: return aIsHight ? SE.JUMP_BIG : SE.JUMP_SMALL;
+            case Stage.SplashType.SAND: return aIsHight ? SE.JUMP_BIG_SAND : SE.JUMP_BIG_SAND;
+            case Stage.SplashType.MAGMA: return aIsHight ? SE.JUMP_BIG_MAGMA : SE.JUMP_BIG_MAGMA;
+            case Stage.SplashType.SNOW: return aIsHight ? SE.JUMP_BIG_SAND : SE.JUMP_BIG_SAND;
+            case Stage.SplashType.SPACE: return aIsHight ? SE.JUMP_BIG_SPACE : SE.JUMP_BIG_SPACE;
         }
 
         return SE.NONE;

@@ -266,7 +266,7 @@ public class Products : ST_Singleton<Products>, ST.ISaveLoad
 				this.PurchaseComplete(aPurchase.ProductID);
 			}else if(aPurchase.State == PURCHASE_STATE_REFUNDED){
 				switch( aProduct.Type ){
-					case ProductType.ADS:
+					case ProductType.DISABLE_ADS:
 						ST_Singleton<Game>.GetInstance().SetDisableAds(false);
 						break;
 					case ProductType.COIN:
@@ -299,7 +299,7 @@ public class Products : ST_Singleton<Products>, ST.ISaveLoad
 		if(aProduct == null) return;
 		
 		switch( aProduct.Type ){
-			case ProductType.ADS:
+			case ProductType.DISABLE_ADS:
 				ST_Singleton<Game>.GetInstance().SetDisableAds(true);
 				break;
 			case ProductType.COIN:

@@ -213,7 +213,7 @@ public class ST_GameData : ST_Singleton<ST_GameData> {
 		return iDefault;
 	}
 
-	public	int		GetInt(    string iKey, int    iDefault )		{ return Convert.ToInt32(  Get( Combine( mCurrentPrefix, iKey ), iDefault ) ); }
+	public	int		GetInt(    string iKey, int    iDefault = 0 )		{ return Convert.ToInt32(  Get( Combine( mCurrentPrefix, iKey ), iDefault ) ); }
 	public	float	GetFloat(  string iKey, float  iDefault )		{ return Convert.ToSingle( Get( Combine( mCurrentPrefix, iKey ), iDefault ) ); }
 	public	string	GetString( string iKey, string iDefault )		{ return Convert.ToString( Get( Combine( mCurrentPrefix, iKey ), iDefault ) ); }
 

@@ -57,9 +57,9 @@ public class ST_Purchase_Android : MonoBehaviour, ST.IPurchase, ST.ISaveLoad
 		{
 			string tKey = string.Format(KEY_INFORMATION_FORMAT, i);
 
-			mInformations[i].DeveloperPayload = iGameData.GetString(tKey, KEY_DEVELOPER_PAYLOAD);
-			mInformations[i].ProductID = iGameData.GetString(tKey, KEY_PRODUCT_ID);
-			mInformations[i].PurchaseState = iGameData.GetString(tKey, KEY_PURCHASE_STATE);
+			mInformations[i].DeveloperPayload = iGameData.GetString(tKey, KEY_DEVELOPER_PAYLOAD, null);
+			mInformations[i].ProductID = iGameData.GetString(tKey, KEY_PRODUCT_ID, null);
+			mInformations[i].PurchaseState = iGameData.GetString(tKey, KEY_PURCHASE_STATE, null);
 		}
 	}
 

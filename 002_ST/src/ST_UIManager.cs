@@ -239,7 +239,7 @@ public class ST_UIManager : ST_Singleton<ST_UIManager>
 	 * @param	iIsCreate	取得に失敗した場合には、生成する場合はtrue.
 	 * @return	メニュー.
 	 */
-	public T_MENU GetMenu<T_MENU>(string iName, bool iIsCreate) where T_MENU : BRIMEVO_Menu
+	public T_MENU GetMenu<T_MENU>(string iName, bool iIsCreate = true) where T_MENU : BRIMEVO_Menu
 	{
 		if (!mMenuMap.ContainsKey(iName))
 		{

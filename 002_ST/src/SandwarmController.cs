@@ -74,7 +74,7 @@ public class SandwarmController : EnemyBase
 	
 	private bool IsSwimming()
 	{
-		return mCurrentState != SandwarmState.NONE &&
+		return mCurrentState != SandwarmState.WAITING &&
 			mCurrentState != SandwarmState.JUMP_UP &&
 			mCurrentState != SandwarmState.JUMP_DOWN;
 	}
@@ -110,7 +110,7 @@ public class SandwarmController : EnemyBase
 		
 		Vector3 aDirection = aPlayerPos - aPosision;
 		
-		if(mCurrentState == SandwarmState.NONE){
+		if(mCurrentState == SandwarmState.WAITING){
 			if(IsEnabled()){
 				mSeconds += aDeltaTime;
 				if(mSeconds >= mAttackInterval){
@@ -235,7 +235,7 @@ public class SandwarmController : EnemyBase
 			
 			Menu_Main aMenu = SurfingManager.GetMainMenu();
 			
-			if(mRequestState == SandwarmState.NONE){
+			if(mRequestState == SandwarmState.WAITING){
 				ST.Unity.DestroyGameObject(ref mSwimEffect);
 				ST.Unity.DestroyGameObject(ref mSwimSE);
 				if(aMenu != null){
@@ -261,7 +261,7 @@ public class SandwarmController : EnemyBase
 					mSwimSE = ST_Singleton<ST_SoundManager>.GetInstance().PlayGetSound<SE>(SE.WORM_SWIM);
 				}
 				
-				if(mCurrentState == SandwarmState.NONE){
+				if(mCurrentState == SandwarmState.WAITING){
 					if(aMenu != null){
 						aMenu.SetSharkAlertLevel(1);
 					}

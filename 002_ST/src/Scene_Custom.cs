@@ -53,7 +53,7 @@ public class Scene_Custom : SceneBase
 		
 		// The track is picked once per scene entry and kept in mBGM so that coming back to the
 		// scene replays the same track.
-		mBGM = (Random.Range(0, 2) == 0 ? BGM.CUSTOM : BGM.MOVIE);
+		mBGM = (Random.Range(0, 2) == 0 ? BGM.CUSTOM_001 : BGM.CUSTOM_004);
 		ST_SoundManager aSoundManager = ST_Singleton<ST_SoundManager>.GetInstance();
 		// The track is only primed here and stopped right away. Audible playback starts from
 		// Interrupt case 5.

@@ -59,7 +59,7 @@ public abstract class SocialAPI : AsyncAPI<SocialManager> {
 			Error();
 			yield break;
 		}
-		GetManager().SetVersion( aGetLatestVersion.Get().GetValue() );
+		GetManager<SocialManager>().SetVersion( aGetLatestVersion.Get().GetValue() );
 	}
 
 	protected IEnumerator ConnectToServer() {
@@ -73,7 +73,7 @@ public abstract class SocialAPI : AsyncAPI<SocialManager> {
 			Error();
 			yield break;
 		}
-		SocialManager aSocial = GetManager();
+		SocialManager aSocial = GetManager<SocialManager>();
 		if ( !aSocial.IsConnected() ) {
 			// Creates an anonymous user only while not yet connected.
 			yield return SubProcess( ConnectToServer( ServerAPIs.CreateUser.Create( null, null ) ) );
@@ -102,7 +102,7 @@ public abstract class SocialAPI : AsyncAPI<SocialManager> {
 		if ( IsError() ) {
 			yield break;
 		}
-		SocialManager aSocial = GetManager();
+		SocialManager aSocial = GetManager<SocialManager>();
 		if ( !aSocial.IsVersion() ) {
 			Error();
 			yield break;

@@ -46,7 +46,7 @@ public class UI_Ranking : BRIMEVO_ButtonGroup
 		// stored in the ranking, preferring facebook when linked.
 		if( isSelf == true )
 		{
-			ServerTypes.Platform myselfPlatform = self.GetPlatform( self.IsPlatform( Platform.facebook ) == true ? Platform.facebook : Platform.bradalia );
+			ServerTypes.Platform myselfPlatform = self.GetPlatform( self.IsPlatform( Platform.facebook ) == true ? Platform.facebook : Platform.google );
 			if( myselfPlatform != null )
 			{
 				platform = myselfPlatform.GetPlatform();

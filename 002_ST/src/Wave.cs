@@ -257,7 +257,7 @@ public class Wave : MonoBehaviour
         // The wave sound plays once per wave, 8 seconds after the wave starts.
         if ( !mIsPlaySE && start >= PLAY_SE_SECONDS )
         {
-            if ( SurfingManager.GetSplashType() == SplashType.SPLASH_TYPE_WATER )
+            if ( SurfingManager.GetSplashType() == Stage.SplashType.WATER )
             {
                 ST_Singleton <ST_SoundManager>.GetInstance().PlaySE <SE>( SE.BIGWAVE_WATER );
             }

@@ -71,7 +71,7 @@ public class FSM<T_ID,T_TYPE> {
 
 	// ----------------------------------------------------------------
 
-	public	bool	ChangeState( T_ID iStateID, bool iIsForce )
+	public	bool	ChangeState( T_ID iStateID, bool iIsForce = false )
 	{
 		if( mCurrentState != null && iIsForce == false && IsEqualID( iStateID, mCurrentState.GetID() ) ) {
 			// 通常遷移では同じステート（自分）に遷移できない

@@ -15,7 +15,7 @@ namespace ST
 	{
 		private readonly T_ID	mInvalidID;
 
-		public IdentifiableMap(T_VALUE[]	iArray, T_ID	iInvalidID)
+		public IdentifiableMap(T_VALUE[]	iArray, T_ID	iInvalidID = default(T_ID))
 		{
 			mInvalidID	= iInvalidID;
 

@@ -19,7 +19,7 @@ public class Ranking {
 	private string mCreatedAt;
 	private string mUpdatedAt;
 
-	private Platform   mPlatform;
+	private global::Platform   mPlatform;
 	private string mPlatformID;
 
 	public Ranking() {
@@ -43,7 +43,7 @@ public class Ranking {
 		mCreatedAt = null;
 		mUpdatedAt = null;
 		// A cleared or unparsed entry reports the google platform, not an unknown one.
-		mPlatform = Platform.google;
+		mPlatform = global::Platform.google;
 		mPlatformID = null;
 	}
 
@@ -58,7 +58,7 @@ public class Ranking {
 		mCreatedAt = iJSON.GetString( "created_at", null );
 		mUpdatedAt = iJSON.GetString( "updated_at", null );
 		// A missing key yields google, the same default Clear sets.
-		mPlatform = iJSON.GetEnum<Platform>( "platform", Platform.google );
+		mPlatform = iJSON.GetEnum<global::Platform>( "platform", global::Platform.google );
 		mPlatformID = iJSON.GetString( "platform_user_id", null );
 	}
 
@@ -126,11 +126,11 @@ public class Ranking {
 		return mUpdatedAt;
 	}
 
-	public void SetPlatform( Platform iPlatform ) {
+	public void SetPlatform( global::Platform iPlatform ) {
 		mPlatform = iPlatform;
 	}
 
-	public Platform GetPlatform() {
+	public global::Platform GetPlatform() {
 		return mPlatform;
 	}
 
