@@ -22,7 +22,7 @@ public abstract class FacebookAPI : AsyncAPI<FacebookManager>
 	/// </summary>
 	/// <param name="iName">名前.</param>
 	/// <param name="iMethod">メソッド.</param>
-	public	FacebookAPI(string iName,HttpMethod iMethod=null) : base(iName)
+	public	FacebookAPI(string iName,HttpMethod iMethod=0) : base(iName)
 	{
 		mMethod=iMethod;
 		mIsResult=false;

@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using Cyvanix.AppSteroid.Util;
+using MiniJSON;
 
 namespace Cyvanix.AppSteroid.Models
 {

@@ -1,4 +1,5 @@
 using Cyvanix.AppSteroid.Util;
+using MiniJSON;
 using System;
 using System.Collections.Generic;
 using System.Collections;

@@ -1,5 +1,6 @@
 using System;
 using Cyvanix.AppSteroid.Util;
+using MiniJSON;
 using System.Collections;
 using System.Collections.Generic;
 

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using Cyvanix.AppSteroid.Util;
+using MiniJSON;
 using System.Collections.Generic;
 using UnityEngine;
 

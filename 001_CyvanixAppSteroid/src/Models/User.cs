@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections;
 using Cyvanix.AppSteroid.Util;
+using MiniJSON;
 using UnityEngine;
 
 namespace Cyvanix.AppSteroid.Models

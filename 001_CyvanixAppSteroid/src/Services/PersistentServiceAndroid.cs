@@ -4,6 +4,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using Cyvanix.AppSteroid.Util;
+using MiniJSON;
 
 namespace Cyvanix.AppSteroid.Services
 {
