@@ -1,0 +1,9 @@
+// Stands in for Unity's engine type UnityEngine.KeyCode: the keys the code asks for.
+namespace UnityEngine
+{
+	public enum KeyCode
+	{
+		Escape = 27,
+		F5 = 286,
+	}
+}
