@@ -31,7 +31,7 @@ public class BRIMEVO_Tween : MonoBehaviour
             }
         }
 
-        Debug.LogWarning(name + " Action: Controller is Missing");
+        ST.Debug.LogWarning(name + " Action: Controller is Missing");
     }
 
     public bool IsInAction(string iActionID)

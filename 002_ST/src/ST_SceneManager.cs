@@ -155,7 +155,7 @@ public class ST_SceneManager : ST_Singleton<ST_SceneManager>
 		                                 "OnSceneFadeOut");
 		// The fade-out callback OnSceneFadeOut is found by name through SendMessage, so the string
 		// must match the method name.
-		this.mFSM.Interrupt(Scene.INTERRUPT_FADE_OUT_START);
+		this.mFSM.Interrupt(ST.Scene.INTERRUPT_FADE_OUT_START);
 		
 		return true;
 	}
@@ -268,7 +268,7 @@ public class ST_SceneManager : ST_Singleton<ST_SceneManager>
 
 	private void OnSceneFadeOut()
 	{
-		mFSM.Interrupt(Scene.INTERRUPT_FADE_OUT_FINISH);
+		mFSM.Interrupt(ST.Scene.INTERRUPT_FADE_OUT_FINISH);
 		StartLoading();
 	}
 	/// <summary>
@@ -278,7 +278,7 @@ public class ST_SceneManager : ST_Singleton<ST_SceneManager>
 	private void OnSceneFadeIn()
 	{
 		mIsChangeScene = false;
-		mFSM.Interrupt(Scene.INTERRUPT_FADE_IN_FINISH);
+		mFSM.Interrupt(ST.Scene.INTERRUPT_FADE_IN_FINISH);
 	}
 
 	//! @brief シーンを遷移させる準備が整った場合、シーンの読み込みを開始する
@@ -311,7 +311,7 @@ public class ST_SceneManager : ST_Singleton<ST_SceneManager>
 		while(aScreenFade.IsFading()) yield return null;
 
 		// シーンにロードを開始させる
-		if(mFSM.Interrupt(Scene.INTERRUPT_LOADING_START) == 0)
+		if(mFSM.Interrupt(ST.Scene.INTERRUPT_LOADING_START) == 0)
 		{
 			// Reached when no scene exit process will call SceneFinish, so the requested scene is
 			// entered directly.
@@ -323,7 +323,7 @@ public class ST_SceneManager : ST_Singleton<ST_SceneManager>
 	private void FinishLoading()
 	{
 		// 中断シーンに通知
-		mFSM.Interrupt(Scene.INTERRUPT_LOADING_FINISH);
+		mFSM.Interrupt(ST.Scene.INTERRUPT_LOADING_FINISH);
 		
 		StartCoroutine(FinishLoadingProcess());
 	}
@@ -351,7 +351,7 @@ public class ST_SceneManager : ST_Singleton<ST_SceneManager>
 		                 "OnSceneFadeIn");
 
 		// 中断シーンに通知
-		mFSM.Interrupt(Scene.INTERRUPT_FADE_IN_START);
+		mFSM.Interrupt(ST.Scene.INTERRUPT_FADE_IN_START);
 	}
 
 	protected override void Initialize()

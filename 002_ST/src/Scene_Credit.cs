@@ -69,7 +69,7 @@ public class Scene_Credit : SceneBase
 		yield return null;
 		
 		yield return new WaitForSeconds(0.1f);
-		yield return Resources.UnloadUnusedAssets();
+		yield return UnityEngine.Resources.UnloadUnusedAssets();
 		GC.Collect();
 		yield return null;
 		yield return new WaitForSeconds(0.1f);

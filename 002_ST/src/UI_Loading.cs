@@ -218,14 +218,14 @@ public class UI_Loading : BRIMEVO_Loading
         UI_LoadingRing ring = uiManager.Create<UI_LoadingRing>("UI_LoadingRing", RingLocator);
 
         Vector3 screenPosition = Vector3.zero;
-        screenPosition.x = UnityEngine.Random.Range(-Screen.width * 0.4f, Screen.width * 0.4f);
-        screenPosition.y = UnityEngine.Random.Range(-Screen.height * 0.3f, Screen.height * 0.3f);
+        screenPosition.x = UnityEngine.Random.Range(-UnityEngine.Screen.width * 0.4f, UnityEngine.Screen.width * 0.4f);
+        screenPosition.y = UnityEngine.Random.Range(-UnityEngine.Screen.height * 0.3f, UnityEngine.Screen.height * 0.3f);
 
         ST_Settings settings = ST_Settings.GetInstance();
         // Converts screen pixels to base-resolution units: on 1920 wide with a 960 base, x of 600
         // becomes 300.
-        screenPosition.x *= settings.BasedResolution.x / Screen.width;
-        screenPosition.y *= settings.BasedResolution.y / Screen.height;
+        screenPosition.x *= settings.BasedResolution.x / UnityEngine.Screen.width;
+        screenPosition.y *= settings.BasedResolution.y / UnityEngine.Screen.height;
         
         ring.transform.localPosition = screenPosition;
         mLoadingRings.Add(ring.transform);
