@@ -1,0 +1,37 @@
+using UnityEngine;
+
+/// <summary>
+/// The host's part: creates the objects of the Main scene, runs the engine's frames for the count
+/// given on the command line (600 by default) or until the application quits, then quits it, so
+/// that OnApplicationQuit is sent. The log is printed as it goes.
+/// </summary>
+public static class Program
+{
+	private const int DEFAULT_FRAME_COUNT = 600;
+
+	public static int Main(string[] iArguments)
+	{
+		int aFrameCount = iArguments.Length > 0 ? int.Parse(iArguments[0]) : DEFAULT_FRAME_COUNT;
+
+		CreateMainScene();
+		Debug.Log("Player: the Main scene runs for up to " + aFrameCount + " frames.");
+		FrameLoop.RunFrames(aFrameCount);
+		Application.Quit();
+		Debug.Log("Player: the application has quit.");
+		return 0;
+	}
+
+	//! @brief The Main scene's objects: the UI camera and the main camera.
+	public static void CreateMainScene()
+	{
+		Application.LoadLevel("Main");
+
+		GameObject aUICamera = new GameObject("UI Camera");
+		aUICamera.tag = "ST_UI_Camera";
+		aUICamera.AddComponent<Camera>();
+
+		GameObject aMainCamera = new GameObject("Main Camera");
+		aMainCamera.tag = "MainCamera";
+		aMainCamera.AddComponent<Camera>();
+	}
+}
