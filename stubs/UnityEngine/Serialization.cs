@@ -12,7 +12,7 @@ namespace UnityEngine
 	/// A field is kept when it is public or marked [SerializeField], not static, readonly or
 	/// [NonSerialized], and of a kind the engine keeps: a primitive, an enum, a string, an engine
 	/// value (Vector3, Color, ...), a reference to an engine object, a [Serializable] class or
-	/// struct, or an array or List of these.
+	/// struct of the project, or an array or List of these.
 	/// </summary>
 	internal static class Serialization
 	{
@@ -84,7 +84,8 @@ namespace UnityEngine
 			{
 				return GetElementType(aElement) == null && IsKept(aElement);
 			}
-			return iType.IsSerializable && !iType.IsAbstract && !iType.IsGenericType && !typeof(Delegate).IsAssignableFrom(iType);
+			return iType.IsSerializable && !iType.IsAbstract && !iType.IsGenericType && !typeof(Delegate).IsAssignableFrom(iType)
+				&& !(iType.Namespace ?? "").StartsWith("System");
 		}
 
 		//! @brief The element type of an array or a List, else null.
