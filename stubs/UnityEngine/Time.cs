@@ -14,6 +14,7 @@ namespace UnityEngine
 
 		private static double sTime;
 		private static double sFixedTime;
+		private static double sRealTime;
 		private static float sDeltaTime;
 		private static bool sIsInFixedStep;
 
@@ -26,6 +27,8 @@ namespace UnityEngine
 		public static float deltaTime { get { return sIsInFixedStep ? fixedDeltaTime : sDeltaTime; } }
 		public static float timeScale { get; set; }
 		public static float fixedDeltaTime { get; set; }
+		//! @brief Unscaled: the steps of every frame so far, whatever timeScale was.
+		public static float realtimeSinceStartup { get { return (float) sRealTime; } }
 
 		//========================================================================
 		//	Internal.
@@ -38,6 +41,7 @@ namespace UnityEngine
 			float aStep = Application.targetFrameRate > 0 ? 1F / Application.targetFrameRate : 1F / 60F;
 			++frameCount;
 			sDeltaTime = aStep * timeScale;
+			sRealTime += aStep;
 			sTime += sDeltaTime;
 		}
 
@@ -59,6 +63,7 @@ namespace UnityEngine
 		{
 			sTime = 0;
 			sFixedTime = 0;
+			sRealTime = 0;
 			sDeltaTime = 0F;
 			sIsInFixedStep = false;
 			frameCount = 0;
