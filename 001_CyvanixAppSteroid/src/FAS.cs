@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using Cyvanix.AppSteroid.Services;
 using Cyvanix.AppSteroid.Models;
 using Cyvanix.AppSteroid.Util;
+using Cyvanix.AppSteroid.Net;
 
 namespace Cyvanix.AppSteroid {
 
@@ -41,7 +42,7 @@ namespace Cyvanix.AppSteroid {
         /// Page numbering starts at 1.
         /// </summary>
         public static readonly uint DefaultPageNumber = 1;
-        public static readonly string ProvisioningEndPoint = "https://provisioning.cyvanix.com/";
+        public static string ProvisioningEndPoint = "https://provisioning.cyvanix.com/";
 
         private static Action<Error> hu = null;
 

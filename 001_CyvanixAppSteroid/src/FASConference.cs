@@ -536,7 +536,7 @@ namespace Cyvanix.AppSteroid
 
             FASConference.groupId = groupId;
 
-            if (FAS.Instance.LogLevel <= FAS.LogLevels.Debug)
+            if (FAS.Instance.LogLevel <= FAS.LogLevels.Verbose)
             {
                 Debug.Log("================ HostCreateConference ===================");
             }
@@ -594,7 +594,7 @@ namespace Cyvanix.AppSteroid
                     InternalCyvanixStartConferenceResult(1);
                     callback.Invoke(error);
                 } else {
-                    if (FAS.Instance.LogLevel <= FAS.LogLevels.Debug)
+                    if (FAS.Instance.LogLevel <= FAS.LogLevels.Verbose)
                     {
                         Debug.Log("CreateConference : Success");
                     }
@@ -712,7 +712,7 @@ namespace Cyvanix.AppSteroid
 
                     if (conferenceState == ConferenceStates.Destroyed)
                     {
-                        if (FAS.Instance.LogLevel <= FAS.LogLevels.Debug)
+                        if (FAS.Instance.LogLevel <= FAS.LogLevels.Verbose)
                         {
                             Debug.Log("conferenceState == ConferenceStates.Destroyed");
                         }
@@ -721,7 +721,7 @@ namespace Cyvanix.AppSteroid
                         // role reported at Destroyed time may already be None.
                         if (myRole == ConferenceRole.Host)
                         {
-                            if (FAS.Instance.LogLevel <= FAS.LogLevels.Debug)
+                            if (FAS.Instance.LogLevel <= FAS.LogLevels.Verbose)
                             {
                                 Debug.Log("Host DeleteConference");
                             }
@@ -847,9 +847,9 @@ namespace Cyvanix.AppSteroid
                 return true;
             }
 
-            // Only Debug, Warning, Error and None change the engine logging; any other level keeps
+            // Only Verbose, Warning, Error and None change the engine logging; any other level keeps
             // the engine default.
-            if (FAS.Instance.LogLevel == FAS.LogLevels.Debug)
+            if (FAS.Instance.LogLevel == FAS.LogLevels.Verbose)
             {
                 VCEngineSetLogLevel(5);
             }

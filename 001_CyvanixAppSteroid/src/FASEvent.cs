@@ -65,7 +65,7 @@ namespace Cyvanix.AppSteroid
         /// </summary>
         public static void OnMessage(String message)
         {
-            if (FAS.Instance.LogLevel <= FAS.LogLevels.Debug)
+            if (FAS.Instance.LogLevel <= FAS.LogLevels.Verbose)
             {
                 Debug.Log("=========  Notificatioin  =========");
                 Debug.Log(message);
@@ -172,7 +172,7 @@ namespace Cyvanix.AppSteroid
                     {
                         if( e == null) {
                             OnDirectMessageCreated(dm);
-                            if (FAS.Instance.LogLevel <= FAS.LogLevels.Debug)
+                            if (FAS.Instance.LogLevel <= FAS.LogLevels.Verbose)
                             {
                                 Debug.Log("Direct Message : Subject : " + dm.Subject + ", Text : " + dm.Text);
                             }

@@ -45,7 +45,7 @@ namespace Cyvanix.AppSteroid.Models
 
             // エラー
             if (dict["error"] != null) {
-                if (FAS.Instance.LogLevel <= LogLevel.Error) {
+                if (FAS.Instance.LogLevel <= FAS.LogLevels.Error) {
                     UnityEngine.Debug.LogError(json);
                 }
                 // The error is rebuilt from the raw JSON text, not from the already parsed
@@ -64,7 +64,7 @@ namespace Cyvanix.AppSteroid.Models
                 accessToken.ExpiresAt = DateTime.Parse((string)dict["expires_at"]);
                 error = null;
             } catch(System.Exception e) {
-                if (FAS.Instance.LogLevel <= LogLevel.Error) {
+                if (FAS.Instance.LogLevel <= FAS.LogLevels.Error) {
                     UnityEngine.Debug.LogError(json);
                 }
                 error = new Error(Error.ErrorCode.InvalidJson, e);

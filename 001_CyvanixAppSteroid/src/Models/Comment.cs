@@ -103,7 +103,7 @@ namespace Cyvanix.AppSteroid.Models
                 error = null;
                 var comment = ParseJsonDictionary(dict, out error);
                 if (error != null) {
-                    if (FAS.Instance.LogLevel <= LogLevel.Error) {
+                    if (FAS.Instance.LogLevel <= FAS.LogLevels.Error) {
                         UnityEngine.Debug.LogError(json);
                     }
                     return null;
@@ -159,7 +159,7 @@ namespace Cyvanix.AppSteroid.Models
                     var comment = ParseJsonDictionary(threadDict, out error);
                     if (error != null) {
                         comments.Clear();
-                        if (FAS.Instance.LogLevel <= LogLevel.Error) {
+                        if (FAS.Instance.LogLevel <= FAS.LogLevels.Error) {
                             UnityEngine.Debug.LogError(json);
                         }
                         return false;

@@ -45,7 +45,7 @@ namespace Cyvanix.AppSteroid.Models
 
                 directMessage = ParseDirectMessageDictionary(jsonDictionary, out error);
                 if (error != null) {
-                    if (FAS.Instance.LogLevel <= LogLevel.Error) {
+                    if (FAS.Instance.LogLevel <= FAS.LogLevels.Error) {
                         UnityEngine.Debug.LogError(json);
                     }
                     return null;
@@ -54,7 +54,7 @@ namespace Cyvanix.AppSteroid.Models
                 return directMessage;
 
             } catch {
-                error = new Error(Error.ErrorCode.InvalidJson, Error.ErrorCode.InvalidJson.ToString());
+                error = new Error((int)Error.ErrorCode.InvalidJson, Error.ErrorCode.InvalidJson.ToString());
                 return null;
             }
         }

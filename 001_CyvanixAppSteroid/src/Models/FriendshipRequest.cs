@@ -54,7 +54,7 @@ namespace Cyvanix.AppSteroid.Models
 
                 friendship = ParseFriendshipDictionary(jsonDictionary, out error);
                 if (error != null) {
-                    if (FAS.Instance.LogLevel <= LogLevel.Error) {
+                    if (FAS.Instance.LogLevel <= FAS.LogLevels.Error) {
                         UnityEngine.Debug.LogError(json);
                     }
                     return null;

@@ -71,7 +71,7 @@ namespace Cyvanix.AppSteroid.Models
 
                 group = ParseGroupDictionary(jsonObject, out error);
                 if (error != null) {
-                    if (FAS.Instance.LogLevel <= LogLevel.Error) {
+                    if (FAS.Instance.LogLevel <= FAS.LogLevels.Error) {
                         UnityEngine.Debug.LogError(json);
                     }
                     return null;

@@ -38,7 +38,7 @@ namespace Cyvanix.AppSteroid.Models {
                 gc = ParseGroupConferenceDictionary(dict, out error);
 
                 if (error != null) {
-                    if (FAS.Instance.LogLevel <= FASDebugLogLevel.Error) {
+                    if (FAS.Instance.LogLevel <= FAS.LogLevels.Error) {
                         Debug.LogError(json);
                     }
                     return null;

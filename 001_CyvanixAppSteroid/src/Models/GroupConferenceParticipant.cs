@@ -97,7 +97,7 @@ namespace Cyvanix.AppSteroid.Models {
 
                     if (error != null) {
                         participants.Clear();
-                        if (FAS.Instance.LogLevel <= FASDebugLogLevel.Error) {
+                        if (FAS.Instance.LogLevel <= FAS.LogLevels.Error) {
                             Debug.LogError(json);
                         }
                         return false;

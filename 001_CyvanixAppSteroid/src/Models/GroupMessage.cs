@@ -54,7 +54,7 @@ namespace Cyvanix.AppSteroid.Models {
                 groupMessage = ParseGroupMessageDictionary(dict, out error);
 
                 if (error != null) {
-                    if (FAS.Instance.LogLevel <= FASDebugLogLevel.Error) {
+                    if (FAS.Instance.LogLevel <= FAS.LogLevels.Error) {
                         Debug.LogError(json);
                     }
                     return null;
@@ -154,7 +154,7 @@ namespace Cyvanix.AppSteroid.Models {
 
                     if (error != null) {
                         groupMessages.Clear();
-                        if (FAS.Instance.LogLevel <= FASDebugLogLevel.Error) {
+                        if (FAS.Instance.LogLevel <= FAS.LogLevels.Error) {
                             Debug.LogError(json);
                         }
                         return false;

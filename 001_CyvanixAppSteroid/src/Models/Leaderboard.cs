@@ -77,7 +77,7 @@ namespace Cyvanix.AppSteroid.Models {
                 leaderboard = ParseLeaderboardDictionary(dict, out error);
 
                 if (error != null) {
-                    if (FAS.Instance.LogLevel <= FASDebugLogLevel.Error) {
+                    if (FAS.Instance.LogLevel <= FAS.LogLevels.Error) {
                         Debug.LogError(json);
                     }
                     return null;
@@ -159,7 +159,7 @@ namespace Cyvanix.AppSteroid.Models {
                     Leaderboard leaderboard = ParseLeaderboardDictionary(obj, out error);
                     if (error != null) {
                         leaderboards.Clear();
-                        if (FAS.Instance.LogLevel <= FASDebugLogLevel.Error) {
+                        if (FAS.Instance.LogLevel <= FAS.LogLevels.Error) {
                             Debug.LogError(json);
                         }
                         return false;

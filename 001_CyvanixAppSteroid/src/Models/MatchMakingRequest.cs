@@ -122,8 +122,8 @@ namespace Cyvanix.AppSteroid.Models
 				mmr = ParseMatchMakingRequestDictionary(dict, out error);
 				if(error != null)
 				{
-					// The raw JSON is logged only when the configured log level is ERROR or lower.
-					if(FAS.Instance.LogLevel <= FAS.LogLevels.ERROR)
+					// The raw JSON is logged only when the configured log level is Error or lower.
+					if(FAS.Instance.LogLevel <= FAS.LogLevels.Error)
 					{
 						Debug.LogError(json);
 					}

@@ -70,7 +70,7 @@ namespace Cyvanix.AppSteroid.Models
                 m = ParseMemberDictionary(dict, out error);
                 if (error != null)
                 {
-                    if (FAS.Instance.LogLevel <= FAS.LogLevels.ERROR)
+                    if (FAS.Instance.LogLevel <= FAS.LogLevels.Error)
                     {
                         Debug.LogError(json);
                     }

@@ -47,7 +47,7 @@ namespace Cyvanix.AppSteroid.Models
                 r = ParseRankDictionary(dict, out error);
                 if(error != null)
                 {
-                    if(FAS.Instance.LogLevel <= FAS.LogLevels.ERROR)
+                    if(FAS.Instance.LogLevel <= FAS.LogLevels.Error)
                     {
                         Debug.LogError(json);
                     }

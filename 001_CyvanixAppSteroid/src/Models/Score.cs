@@ -61,7 +61,7 @@ namespace Cyvanix.AppSteroid.Models
                 s = ParseScoreDictionary(dict, out error);
                 if(error != null)
                 {
-                    if(FAS.Instance.LogLevel <= FAS.LogLevels.ERROR)
+                    if(FAS.Instance.LogLevel <= FAS.LogLevels.Error)
                     {
                         Debug.LogError(json);
                     }
@@ -165,7 +165,7 @@ namespace Cyvanix.AppSteroid.Models
                     if(error != null)
                     {
                         scores.Clear();
-                        if(FAS.Instance.LogLevel <= FAS.LogLevels.ERROR)
+                        if(FAS.Instance.LogLevel <= FAS.LogLevels.Error)
                         {
                             Debug.LogError(json);
                         }

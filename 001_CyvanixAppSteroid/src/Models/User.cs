@@ -165,7 +165,7 @@ namespace Cyvanix.AppSteroid.Models
                 // always gets null plus an error, never a partly filled user.
                 user = ParseUserDictionary(userdict, out error);
                 if (error != null) {
-                    if (FAS.Instance.LogLevel < FasLogLevel.Warn) {
+                    if (FAS.Instance.LogLevel < FAS.LogLevels.Warning) {
                         Debug.LogError(error.ToString());
                     }
                     return null;
@@ -217,7 +217,7 @@ namespace Cyvanix.AppSteroid.Models
                     var user = ParseUserDictionary(userdict, out error);
                     if (error != null) {
                         users.Clear();
-                        if (FAS.Instance.LogLevel < FasLogLevel.Warn) {
+                        if (FAS.Instance.LogLevel < FAS.LogLevels.Warning) {
                             Debug.LogError(json);
                         }
                         return false;

@@ -68,7 +68,7 @@ namespace Cyvanix.AppSteroid.Services
                 // null meta, not a null list.
                 if (response.Status != 200 && response.Status != 201) {
                     error = new Error(response.Status, response.Text);
-                    if (FAS.Instance.LogLevel < FasLogLevel.Warn) {
+                    if (FAS.Instance.LogLevel < FAS.LogLevels.Warning) {
                         Debug.LogError(error.ToString());
                     }
                     callback(new List<CustomMessage>(), null, error);

@@ -51,7 +51,7 @@ namespace Cyvanix.AppSteroid.Services {
                     string dbPath = Path.Combine (Application.persistentDataPath, dbFilename);
                     db.Open (dbPath);
                     foreach (KeyValue kv in keyValueList) {
-                        if (FAS.Instance.LogLevel <= LogLevel.INFO) {
+                        if (FAS.Instance.LogLevel <= FAS.LogLevels.Verbose) {
                             Debug.Log (kv.ToString());
                         }
                         // Doubling single quotes lets the key sit inside a quoted SQL literal, for
@@ -78,7 +78,7 @@ namespace Cyvanix.AppSteroid.Services {
                     // error. Rows written before the failure stay written.
                     error = new Error (AccessingLocalDatabaseFailedCode, 
 			                             Error.ErrorCode.AccessingLoacalDatabaseFailed.ToString());
-                    if (FAS.Instance.LogLevel <= LogLevel.ERROR) {
+                    if (FAS.Instance.LogLevel <= FAS.LogLevels.Error) {
                         Debug.LogError ("Database error.");
                     }
                     if (db != null) {
@@ -411,7 +411,7 @@ namespace Cyvanix.AppSteroid.Services {
             } catch {
                 error = new Error (AccessingLocalDatabaseFailedCode, 
 			                             Error.ErrorCode.AccessingLoacalDatabaseFailed.ToString());
-                if (FAS.Instance.LogLevel <= LogLevel.ERROR) {
+                if (FAS.Instance.LogLevel <= FAS.LogLevels.Error) {
                     Debug.LogError ("Database error.");
                 }
                 if (db != null) {
@@ -476,7 +476,7 @@ namespace Cyvanix.AppSteroid.Services {
             } catch {
                 error = new Error (AccessingLocalDatabaseFailedCode, 
 			                             Error.ErrorCode.AccessingLoacalDatabaseFailed.ToString());
-                if (FAS.Instance.LogLevel <= LogLevel.ERROR) {
+                if (FAS.Instance.LogLevel <= FAS.LogLevels.Error) {
                     Debug.LogError ("Database error.");
                 }
                 if (db != null) {

@@ -166,7 +166,7 @@ namespace Cyvanix.AppSteroid.Services
 			string url = FAS.SchemeHttps + "://" + FAS.Host + "/leaderboards/" + leaderboardId + "/scores";
 
 			FAS.Instance.Client.SecurityService.GenerateSignature (
-				method: "POST",
+				httpMethod: "POST",
 				url: url,
 				parameters: secureParams,
 				callback: delegate(string securityToken, string signature, Error _error) {

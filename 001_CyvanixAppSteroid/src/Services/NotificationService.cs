@@ -105,7 +105,7 @@ namespace Cyvanix.AppSteroid.Services
             FAS.Instance.WWWRunner.DoRequest(request, delegate(WWWRequest response) {
                 if ((response.Status != 200) && (response.Status != 201))
                 {
-                    if((int)FAS.Instance.LogLevel<=(int)LogLevel.DEBUG)
+                    if((int)FAS.Instance.LogLevel<=(int)FAS.LogLevels.Verbose)
                     {
                         Debug.Log("Request error");
                     }

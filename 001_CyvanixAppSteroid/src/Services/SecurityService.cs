@@ -117,8 +117,8 @@ namespace Cyvanix.AppSteroid.Services
                 if ((response.Status != 200) && (response.Status != 201))
                 {
                     error = new Error(response.Status, response.Text);
-                    // Failures are logged only when the log level is set to ERROR or lower.
-                    if ((int)FAS.Instance.LogLevel <= (int)LogLevel.ERROR) {
+                    // Failures are logged only when the log level is set to Error or lower.
+                    if ((int)FAS.Instance.LogLevel <= (int)FAS.LogLevels.Error) {
                         Debug.LogError(error);
                     }
                 }

@@ -338,7 +338,7 @@ public class ResourceManager : MonoBehaviour {
 		while(textureTotalMemSizeKB / 1024 > textureMaxMemSizeMB && count < sortedTextures.Count) {
 			// 最大数をオーバーしているので古いやつから削除する
 			if(sortedTextures[count].Value.autoRelease) {
-				if (FAS.Instance.LogLevel <= FAS.eLogLevel.FAS_LOG_INFO) {
+				if (FAS.Instance.LogLevel <= FAS.LogLevels.Verbose) {
 					Debug.Log( "ReleaseOldMaskedTextures : " +sortedTextures[count].Value);
 				}
 				UnityEngine.Object.Destroy(sortedTextures[count].Value.texture);
