@@ -50,10 +50,10 @@ namespace Cyvanix.AppSteroid.Net
 
 			// With no body the engine's WWW sends a GET, with one a POST.
 			var www = new WWW(request.Url, data, headers);
-			float startedAt = Time.realtimeSinceStartup;
+			DateTime startedAt = DateTime.UtcNow;
 
 			while (!www.isDone) {
-				if (Time.realtimeSinceStartup - startedAt > TimeOut) {
+				if ((DateTime.UtcNow - startedAt).TotalSeconds > TimeOut) {
 					www.Dispose();
 					request.Status = (int)Error.ErrorCode.WWWTimeOut;
 					request.Text = Error.ErrorCode.WWWTimeOut.ToString();
