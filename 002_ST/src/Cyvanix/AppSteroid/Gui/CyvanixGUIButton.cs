@@ -23,14 +23,19 @@ namespace Cyvanix.AppSteroid.Gui
 
 			if (e.type == EventType.MouseDown)
 			{
-				pressed = position.Contains(e.mousePosition);
+				pressed = Inside(position, e.mousePosition);
 			}
 			else if (e.type == EventType.MouseUp && pressed)
 			{
 				pressed = false;
-				return position.Contains(e.mousePosition);
+				return Inside(position, e.mousePosition);
 			}
 			return false;
+		}
+
+		static bool Inside(Rect position, Vector2 point)
+		{
+			return point.x >= position.x && point.x < position.x + position.width && point.y >= position.y && point.y < position.y + position.height;
 		}
 	}
 }

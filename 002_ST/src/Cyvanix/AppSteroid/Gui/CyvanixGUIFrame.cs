@@ -43,17 +43,23 @@ namespace Cyvanix.AppSteroid.Gui
 		/// </summary>
 		public void Tween(Vector2 from, Vector2 to, Action onComplete)
 		{
-			StopAllCoroutines();
-			StartCoroutine(Slide(from, to, onComplete));
+			tweenCount++;
+			StartCoroutine(Slide(from, to, onComplete, tweenCount));
 		}
 
-		IEnumerator Slide(Vector2 from, Vector2 to, Action onComplete)
+		int tweenCount = 0;
+
+		IEnumerator Slide(Vector2 from, Vector2 to, Action onComplete, int tween)
 		{
 			float time = 0f;
 			offset = from;
 			while (time < tweenTime)
 			{
 				yield return null;
+				if (tween != tweenCount)
+				{
+					yield break;
+				}
 				time += Time.deltaTime;
 				// Exponential ease-out: most of the way early, e.g. 0.5 of the time gives 0.97.
 				float t = (time >= tweenTime) ? 1f : 1f - (float)Math.Pow(2, -10 * time / tweenTime);
