@@ -24,7 +24,7 @@ namespace Game.Tests
 			TlsTestServer aServer = null;
 
 			using (aServer = new TlsTestServer((iRequest) => {
-				if (iRequest.Path == "/provisioning?environment=production")
+				if (iRequest.Path == "/provisioning?environment=production&uuid=app-1")
 				{
 					return new KeyValuePair<int, string>(200, "{\"host\":\"" + aServer.Host + "\"}");
 				}

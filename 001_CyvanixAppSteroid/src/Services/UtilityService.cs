@@ -22,8 +22,8 @@ namespace Cyvanix.AppSteroid.Services
 
 		/// <summary>
 		/// Asks FAS.ProvisioningEndPoint for the host that serves the application uuid in the given
-		/// environment: GET {end point}provisioning?environment=production|development, the uuid
-		/// in the application id header, answered by {"host": "name[:port]"}. No session is needed.
+		/// environment: GET {end point}provisioning?environment=production|development&amp;uuid=...,
+		/// answered by {"host": "name[:port]"}. No session is needed.
 		/// </summary>
 		public void GetProvisioning(string uuid, FAS.ProvisioningEnvironment environment, Action<string, Error> callback)
 		{
@@ -33,7 +33,7 @@ namespace Cyvanix.AppSteroid.Services
 			headers.Add(FAS.HeaderSDKVersion, FAS.PlatformAndroid + "/" + FAS.Version);
 
 			var request = new WWWRequest(
-				FAS.ProvisioningEndPoint + "provisioning?environment=" + environment.ToString().ToLowerInvariant(),
+				FAS.ProvisioningEndPoint + "provisioning?environment=" + environment.ToString().ToLowerInvariant() + "&uuid=" + Uri.EscapeDataString(uuid ?? string.Empty),
 				headers,
 				Method.GET
 			);
