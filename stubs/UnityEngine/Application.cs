@@ -8,7 +8,7 @@ namespace UnityEngine
 	/// <summary>
 	/// Runs as the play mode of the editor. Its folders lie under the root that UNITY_DATA_ROOT
 	/// names (by default UnityData under the working directory). Levels are not written: loading
-	/// one destroys what is not kept on load, then sends OnLevelWasLoaded.
+	/// one destroys what is not kept on load, then sends OnLevelWasLoaded; adding one adds nothing.
 	/// </summary>
 	public static class Application
 	{
@@ -23,6 +23,9 @@ namespace UnityEngine
 		public static int targetFrameRate { get; set; }
 		public static string loadedLevelName { get; private set; }
 
+		//! @brief The servers the game talks to run on this machine's network.
+		public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
+
 		/// <summary>
 		/// Takes effect at the end of the frame; between frames (the host setting up its first
 		/// scene) at once.
@@ -34,6 +37,15 @@ namespace UnityEngine
 			{
 				RunPendingLoad();
 			}
+		}
+
+		/// <summary>
+		/// Adds a level's objects to the loaded ones. The levels are not written, so nothing is
+		/// added: the operation is done at once, and nothing is destroyed or sent.
+		/// </summary>
+		public static AsyncOperation LoadLevelAdditiveAsync(string iName)
+		{
+			return new AsyncOperation();
 		}
 
 		//! @brief OnApplicationQuit is sent at the end of the frame, and no frame runs after it.

@@ -1,4 +1,4 @@
-// Stands in for Unity's engine type UnityEngine.AudioClip: a sound (silent here).
+// Stands in for Unity's engine type UnityEngine.AudioClip: a sound (silent here, and of no length).
 namespace UnityEngine
 {
 	public sealed class AudioClip : Object
@@ -6,5 +6,7 @@ namespace UnityEngine
 		internal AudioClip()
 		{
 		}
+
+		public float length { get { return 0F; } }
 	}
 }

@@ -1,0 +1,9 @@
+// Stands in for Unity's engine type UnityEngine.NetworkReachability: whether and how the network can be reached.
+namespace UnityEngine
+{
+	public enum NetworkReachability
+	{
+		NotReachable = 0,
+		ReachableViaLocalAreaNetwork = 2,
+	}
+}
