@@ -8,7 +8,7 @@ public class FriendManager : ST_Singleton<FriendManager>
 	private const float	AUTO_UPDATE_SPAN=300;									///< 自動更新スパン.
 	private const float	RETRY_UPDATE_SPAN=20;									///< 再試行更新スパン.
 
-	public static Event	UpdatedFriendsEvent=new Event(()=>{ });					///< フレンド情報更新イベント.
+	public static ST.Event	UpdatedFriendsEvent=new ST.Event(()=>{ });					///< フレンド情報更新イベント.
 
 	private bool							mIsLoaded;								///< 読み込みが済んでいるか.
 	private List<ServerTypes.Friend>		mFriends;								///< フレンド情報リスト.

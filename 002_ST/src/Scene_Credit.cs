@@ -45,7 +45,7 @@ public class Scene_Credit : SceneBase
 		//================================================================================
 		yield return null;
 		
-		TitleSceneController aTitleSceneController = (TitleSceneController)FindObjectOfType(typeof(TitleSceneController));
+		TitleSceneController aTitleSceneController = (TitleSceneController)UnityEngine.Object.FindObjectOfType(typeof(TitleSceneController));
 		
 		if( aTitleSceneController != null )
 		{

@@ -30,7 +30,7 @@ public class Scene_Home : SceneBase
 		
 		// This assumes map 103 contains a StageSelectController. If none is found, the cast yields
 		// null and the SetUp call fails.
-		StageSelectController aStageSelectController = (StageSelectController)FindObjectOfType(typeof(StageSelectController));
+		StageSelectController aStageSelectController = (StageSelectController)Object.FindObjectOfType(typeof(StageSelectController));
 		aStageSelectController.SetUp();
 		yield return null;
 		

@@ -34,7 +34,7 @@ public class Scene_Title : SceneBase
 		aUIManager.GetMenu<BRIMEVO_Menu>(MENU_NAME_HELP, true);
 		yield return null;
 		
-		TitleSceneController aTitleSceneController = (TitleSceneController)FindObjectOfType(typeof(TitleSceneController));
+		TitleSceneController aTitleSceneController = (TitleSceneController)Object.FindObjectOfType(typeof(TitleSceneController));
 		
 		if (aTitleSceneController != null)
 		{

@@ -17,8 +17,8 @@ public class EventManager : ST_Singleton<EventManager>
 	/// </summary>
 	private const float	RETRY_UPDATE_SPAN=20;									///< 再試行更新スパン.
 
-	public static Event	UpdatedEventsEvent=new Event(()=>{ });					///< イベント保有状況更新イベント.
-	public static Event	DownloadedBannerDevent=new Event(()=>{ });				///< バナー取得完了.
+	public static ST.Event	UpdatedEventsEvent=new ST.Event(()=>{ });					///< イベント保有状況更新イベント.
+	public static ST.Event	DownloadedBannerDevent=new ST.Event(()=>{ });				///< バナー取得完了.
 
 	private bool						mIsLoaded;								///< 読み込みが済んでいるか.
 	private ServerTypes.Event			mCurrentEvent;							///< 現在のイベント.
