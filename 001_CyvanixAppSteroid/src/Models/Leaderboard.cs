@@ -78,7 +78,7 @@ namespace Cyvanix.AppSteroid.Models {
                 leaderboard = ParseLeaderboardDictionary(dict, out error);
 
                 if (error != null) {
-                    if (FAS.Instance.LogLevel <= FASDebugLogLevel.Error) {
+                    if (FAS.Instance.LogLevel <= FAS.LogLevels.Error) {
                         Debug.LogError(json);
                     }
                     return null;
@@ -160,7 +160,7 @@ namespace Cyvanix.AppSteroid.Models {
                     Leaderboard leaderboard = ParseLeaderboardDictionary(obj, out error);
                     if (error != null) {
                         leaderboards.Clear();
-                        if (FAS.Instance.LogLevel <= FASDebugLogLevel.Error) {
+                        if (FAS.Instance.LogLevel <= FAS.LogLevels.Error) {
                             Debug.LogError(json);
                         }
                         return false;

@@ -62,7 +62,7 @@ namespace Cyvanix.AppSteroid.Models
                 s = ParseScoreDictionary(dict, out error);
                 if(error != null)
                 {
-                    if(FAS.Instance.LogLevel <= FAS.LogLevels.ERROR)
+                    if(FAS.Instance.LogLevel <= FAS.LogLevels.Error)
                     {
                         Debug.LogError(json);
                     }
@@ -166,7 +166,7 @@ namespace Cyvanix.AppSteroid.Models
                     if(error != null)
                     {
                         scores.Clear();
-                        if(FAS.Instance.LogLevel <= FAS.LogLevels.ERROR)
+                        if(FAS.Instance.LogLevel <= FAS.LogLevels.Error)
                         {
                             Debug.LogError(json);
                         }
