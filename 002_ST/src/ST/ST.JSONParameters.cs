@@ -23,7 +23,7 @@ namespace ST
 		/// </summary>
 		public void	SetParameters(string	iJSON)
 		{
-			Dictionary<string, object>	aValues	= (iJSON != null) ? MiniJSON.Json.Deserialize(iJSON) as Dictionary<string, object> : null;
+			Dictionary<string, object>	aValues	= MiniJSON.Json.Deserialize(iJSON) as Dictionary<string, object>;
 
 			mValues	= (aValues != null) ? aValues : new Dictionary<string, object>();
 		}
