@@ -66,7 +66,7 @@ namespace Cyvanix.AppSteroid
         /// </summary>
         public static void OnMessage(String message)
         {
-            if (FAS.Instance.LogLevel <= FAS.LogLevels.Debug)
+            if (FAS.Instance.LogLevel <= FAS.LogLevels.Verbose)
             {
                 Debug.Log("=========  Notificatioin  =========");
                 Debug.Log(message);
@@ -173,7 +173,7 @@ namespace Cyvanix.AppSteroid
                     {
                         if( e == null) {
                             OnDirectMessageCreated(dm);
-                            if (FAS.Instance.LogLevel <= FAS.LogLevels.Debug)
+                            if (FAS.Instance.LogLevel <= FAS.LogLevels.Verbose)
                             {
                                 Debug.Log("Direct Message : Subject : " + dm.Subject + ", Text : " + dm.Text);
                             }

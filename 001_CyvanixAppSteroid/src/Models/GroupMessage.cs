@@ -55,7 +55,7 @@ namespace Cyvanix.AppSteroid.Models {
                 groupMessage = ParseGroupMessageDictionary(dict, out error);
 
                 if (error != null) {
-                    if (FAS.Instance.LogLevel <= FASDebugLogLevel.Error) {
+                    if (FAS.Instance.LogLevel <= FAS.LogLevels.Error) {
                         Debug.LogError(json);
                     }
                     return null;
@@ -155,7 +155,7 @@ namespace Cyvanix.AppSteroid.Models {
 
                     if (error != null) {
                         groupMessages.Clear();
-                        if (FAS.Instance.LogLevel <= FASDebugLogLevel.Error) {
+                        if (FAS.Instance.LogLevel <= FAS.LogLevels.Error) {
                             Debug.LogError(json);
                         }
                         return false;

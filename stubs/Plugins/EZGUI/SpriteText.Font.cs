@@ -1,5 +1,4 @@
-// Stand-in for EZ GUI's SpriteText (continued): the font that OutlineText sets. Apart from the
-// rest of SpriteText only because the engine stand-in has no Material yet (Plugins.csproj).
+// Stand-in for EZ GUI's SpriteText (continued): the font that OutlineText sets.
 
 using UnityEngine;
 
