@@ -168,12 +168,19 @@ public class Game : ST_Singleton<Game>,
 	public void		SetEquipmentTrickPowerMax( float iValue )	{ mEquipmentTrickPowerMax = Mathf.Max( mEquipmentTrickPowerMax, iValue ); }
 
 	/// <summary>
-	/// 初期化: Game is created before the tables that fill the equipment ranges (Boards, Wears,
-	/// Necklaces) and before the save data is loaded.
+	/// 初期化: the Main scene's object boots the game. The framework comes first (Game registers
+	/// with ST_GameData); then the singletons nothing else creates, each after those its
+	/// Initialize uses: Game before the tables that fill the equipment ranges (Boards, Wears,
+	/// Necklaces), ST_PurchaseManager before Products, ST_UIManager before SocialManager; then the
+	/// save data is loaded (ServerManager's load asks SocialManager for the user), the scenes are
+	/// registered, the SDK is set up from the settings and the title is requested.
 	/// </summary>
 	protected override void
 	Initialize()
 	{
+		STFramework.Initialize();
+		ST.Debug.Log( "Game::Initialize() framework up" );
+
 		mIsDisableAds = false;
 		mIsHideAds = false;
 		mIsShowAds = false;
@@ -195,5 +202,46 @@ public class Game : ST_Singleton<Game>,
 		mEquipmentTrickPowerMax = float.MinValue;
 
 		ST_GameData.GetInstance().Register( KEY, this );
+
+		ST.Unity.CreateComponent<GamePlayer>( "GamePlayer" );
+		ST.Unity.CreateComponent<TutorialManager>( "TutorialManager" );
+		ST.Unity.CreateComponent<Surfers>( "Surfers" );
+		ST.Unity.CreateComponent<Boards>( "Boards" );
+		ST.Unity.CreateComponent<Stages>( "Stages" );
+		ST.Unity.CreateComponent<Wears>( "Wears" );
+		ST.Unity.CreateComponent<Necklaces>( "Necklaces" );
+		ST.Unity.CreateComponent<AirTricks>( "AirTricks" );
+		ST.Unity.CreateComponent<AirTurns>( "AirTurns" );
+		ST.Unity.CreateComponent<AirTrickRatings>( "AirTrickRatings" );
+		ST.Unity.CreateComponent<Achievements>( "Achievements" );
+		ST.Unity.CreateComponent<DailyBonuses>( "DailyBonuses" );
+		ST.Unity.CreateComponent<InviteRewards>( "InviteRewards" );
+		ST.Unity.CreateComponent<Products>( "Products" );
+		ST.Unity.CreateComponent<EventRanks>( "EventRanks" );
+		ST.Unity.CreateComponent<MovieManager>( "MovieManager" );
+		ST.Unity.CreateComponent<Native>( "Native" );
+		ST.Unity.CreateComponent<MapManager>( "MapManager" );
+		ST.Unity.CreateComponent<ServerManager>( "ServerManager" );
+		ST.Unity.CreateComponent<SocialManager>( "SocialManager" );
+		ST.Unity.CreateComponent<FacebookManager>( "FacebookManager" );
+		ST.Unity.CreateComponent<FriendManager>( "FriendManager" );
+		ST.Unity.CreateComponent<GiftManager>( "GiftManager" );
+		ST.Unity.CreateComponent<RALRANOR.EventManager>( "EventManager" );
+
+		ST_GameData.GetInstance().Load();
+		ST.Debug.Log( "Game::Initialize() data loaded: {0} surfers, {1} boards, {2} stages", Surfers.GetInstance().GetSurfers().Length, Boards.GetInstance().GetBoards().Length, Stages.GetInstance().GetStages().Length );
+
+		ST_SceneManager wSceneManager = ST_SceneManager.GetInstance();
+		wSceneManager.RegisterScene<Scene_Title>( Scene.TITLE );
+		wSceneManager.RegisterScene<Scene_Credit>( Scene.CREDIT );
+		wSceneManager.RegisterScene<Scene_Home>( Scene.HOME );
+		wSceneManager.RegisterScene<Scene_Custom>( Scene.CUSTOM );
+		wSceneManager.RegisterScene<Scene_Surfing>( Scene.SURFING );
+
+		ST_Settings wSettings = ST_Settings.GetInstance();
+		Cyvanix.AppSteroid.FAS.ProvisioningEndPoint = wSettings.FASProvisioningEndPoint;
+		Cyvanix.AppSteroid.FAS.Init( null, wSettings.FASUuid, wSettings.FASAppSecretKey, Cyvanix.AppSteroid.FAS.ProvisioningEnvironment.Production );
+
+		ST.Debug.Log( "Game::Initialize() request {0}: {1}", Scene.TITLE, wSceneManager.RequestScene( Scene.TITLE ) );
 	}
 }

@@ -36,4 +36,8 @@ public class ST_Settings : ScriptableObject
 	public string UIName_Loading = "UI_Loading";
 	public string UIName_CommonDialog = "Dialog_Common";
 	public string UIName_PurchaseDialog = "Dialog_Purchase";
+	public string ServerURL = "https://game-api.example/api/v1";
+	public string FASUuid = string.Empty;
+	public string FASAppSecretKey = string.Empty;
+	public string FASProvisioningEndPoint = Cyvanix.AppSteroid.FAS.ProvisioningEndPoint;
 }

@@ -15,7 +15,6 @@ public abstract class ServerAPI : ST.AsyncAPI<ServerManager>
 		DELETE
 	}
 	
-	private const string ENDPOINT_URL = "https://game-api.example/api/v1";
 	private const float TIME_OUT_SECONDS = 10.0f;
 	
 	private Method mMethod;
@@ -137,7 +136,7 @@ public abstract class ServerAPI : ST.AsyncAPI<ServerManager>
 	private WWW CreateWWW()
 	{
 		ServerManager aServer = GetManager<ServerManager>();
-		string aURL = ENDPOINT_URL + GetPath();
+		string aURL = ST_Settings.GetInstance().ServerURL + GetPath();
 		
 		ST.JSONParameters aParams = GetParameters();
 		// The common parameters are written into the request's own parameter object. That object

@@ -21,7 +21,11 @@ public static class Program
 		return 0;
 	}
 
-	//! @brief The Main scene's objects: the UI camera and the main camera.
+	/// <summary>
+	/// The Main scene's objects: the UI camera, the main camera carrying CameraController with its
+	/// camera below it, and the object carrying Game, which boots the game. As a scene loads, the
+	/// fields are set before Awake: the main camera wakes once its controller is set.
+	/// </summary>
 	public static void CreateMainScene()
 	{
 		Application.LoadLevel("Main");
@@ -32,6 +36,13 @@ public static class Program
 
 		GameObject aMainCamera = new GameObject("Main Camera");
 		aMainCamera.tag = "MainCamera";
-		aMainCamera.AddComponent<Camera>();
+		aMainCamera.SetActive(false);
+		GameObject aCamera = new GameObject("Camera");
+		aCamera.AddComponent<Camera>();
+		aCamera.transform.parent = aMainCamera.transform;
+		aMainCamera.AddComponent<CameraController>().MainCamera = aCamera.transform;
+		aMainCamera.SetActive(true);
+
+		new GameObject("Game").AddComponent<Game>();
 	}
 }

@@ -1,7 +1,6 @@
 extern alias GameCode;
 
 using System.Linq;
-using UnityEngine;
 using Xunit;
 
 /// <summary>
@@ -10,29 +9,26 @@ using Xunit;
 /// </summary>
 public class GameTests
 {
-	public GameTests()
-	{
-		FrameLoop.Reset();
-	}
-
 	[Fact]
-	public void TheEquipmentRangesSpanEveryBoardLevelAndNecklace()
+	public void TheEquipmentRangesSpanEveryBoardLevelWearAndNecklace()
 	{
-		ST.Unity.CreateComponent<ST_GameData>("ST_GameData");
-		GameCode::Game aGame = ST.Unity.CreateComponent<GameCode::Game>("Game");
-		ST.Unity.CreateComponent<Boards>("Boards");
-		ST.Unity.CreateComponent<Necklaces>("Necklaces");
+		GameBoot.Boot(GameBoot.NewDataRoot(), 0);
+		GameCode::Game aGame = GameCode::Game.GetInstance();
 
 		Board.Level[] aLevels = Boards.GetInstance().GetBoards().SelectMany(iBoard => iBoard.Levels).ToArray();
+		Wear[] aWears = Wears.GetInstance().GetWears();
 		Necklace[] aNecklaces = Necklaces.GetInstance().GetNecklaces();
+		float[] aSpeeds = aLevels.Select(iLevel => iLevel.MaxSpeed).Concat(aWears.Select(iWear => iWear.MaxSpeed)).ToArray();
+		float[] aAccels = aLevels.Select(iLevel => iLevel.Acceleration).Concat(aWears.Select(iWear => iWear.Acceleration)).ToArray();
+		float[] aTurnSpeeds = aLevels.Select(iLevel => iLevel.TurnSpeed).Concat(aWears.Select(iWear => iWear.TurnSpeed)).ToArray();
 
-		Assert.True(aLevels.Length > 1 && aNecklaces.Length > 1);
-		Assert.Equal(aLevels.Min(iLevel => iLevel.MaxSpeed), aGame.GetEquipmentSpeedMin());
-		Assert.Equal(aLevels.Max(iLevel => iLevel.MaxSpeed), aGame.GetEquipmentSpeedMax());
-		Assert.Equal(aLevels.Min(iLevel => iLevel.Acceleration), aGame.GetEquipmentAccelMin());
-		Assert.Equal(aLevels.Max(iLevel => iLevel.Acceleration), aGame.GetEquipmentAccelMax());
-		Assert.Equal(aLevels.Min(iLevel => iLevel.TurnSpeed), aGame.GetEquipmentTurnSpeedMin());
-		Assert.Equal(aLevels.Max(iLevel => iLevel.TurnSpeed), aGame.GetEquipmentTurnSpeedMax());
+		Assert.True(aLevels.Length > 1 && aWears.Length > 1 && aNecklaces.Length > 1);
+		Assert.Equal(aSpeeds.Min(), aGame.GetEquipmentSpeedMin());
+		Assert.Equal(aSpeeds.Max(), aGame.GetEquipmentSpeedMax());
+		Assert.Equal(aAccels.Min(), aGame.GetEquipmentAccelMin());
+		Assert.Equal(aAccels.Max(), aGame.GetEquipmentAccelMax());
+		Assert.Equal(aTurnSpeeds.Min(), aGame.GetEquipmentTurnSpeedMin());
+		Assert.Equal(aTurnSpeeds.Max(), aGame.GetEquipmentTurnSpeedMax());
 		Assert.Equal(aNecklaces.Min(iNecklace => iNecklace.TrickPowerRate), aGame.GetEquipmentTrickPowerMin());
 		Assert.Equal(aNecklaces.Max(iNecklace => iNecklace.TrickPowerRate), aGame.GetEquipmentTrickPowerMax());
 		Assert.True(aGame.GetEquipmentSpeedMin() < aGame.GetEquipmentSpeedMax());

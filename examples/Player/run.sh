@@ -1,0 +1,10 @@
+#!/bin/sh
+# Builds, starts the server stand-in in the background on its default ports (the ones
+# 002_ST/Resources/STAssets/ST_Settings.json names), runs the player (frame count: $1), stops the server.
+cd "$(dirname "$0")/../.." && dotnet build stubs/Server && dotnet build examples/Player || exit 1
+aLog=$(mktemp)
+SDK_APP_SECRETS=local-app:local-secret dotnet stubs/Server/bin/Debug/net10.0/Server.dll --game-port 8080 --sdk-port 8443 >"$aLog" 2>&1 &
+aServer=$!
+until grep -q '^server:' "$aLog"; do kill -0 $aServer 2>/dev/null || { cat "$aLog"; exit 1; }; sleep 0.2; done
+mono examples/Player/bin/Debug/net48/Player.exe "$@"; aResult=$?
+kill $aServer; rm -f "$aLog"; exit $aResult

@@ -1,0 +1,37 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using UnityEngine;
+
+/// <summary>
+/// Boots the game as the player does: a fresh engine, the data folders under the given root, the
+/// Main scene's objects (Game boots the game as it wakes), then frames.
+/// </summary>
+public static class GameBoot
+{
+	private static readonly string ROOT = Path.Combine(Path.GetTempPath(), "GameTests-" + Process.GetCurrentProcess().Id);
+
+	//! @brief The root is emptied when the tests are done.
+	static GameBoot()
+	{
+		AppDomain.CurrentDomain.DomainUnload += (iSender, iArguments) => NewDataRoot();
+	}
+
+	//! @brief An empty root for the data folders (save data, PlayerPrefs): a first start.
+	public static string NewDataRoot()
+	{
+		if (Directory.Exists(ROOT))
+		{
+			Directory.Delete(ROOT, true);
+		}
+		return ROOT;
+	}
+
+	public static void Boot(string iDataRoot, int iFrameCount)
+	{
+		FrameLoop.Reset();
+		Environment.SetEnvironmentVariable("UNITY_DATA_ROOT", iDataRoot);
+		Program.CreateMainScene();
+		FrameLoop.RunFrames(iFrameCount);
+	}
+}
