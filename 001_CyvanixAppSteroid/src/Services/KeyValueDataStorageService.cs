@@ -66,7 +66,7 @@ namespace Cyvanix.AppSteroid.Services {
                         if (!q.Step ()) {
                             q.Release ();
                             string json = Cipher.Encrypt (Json.Serialize (kv.Value));
-                            sql = "replace into kvstore values('" + escapedKey + "','" + EscapeSqlLiteral (json) + "','" + EscapeSqlLiteral (kv.CreatedAt) + "','" + EscapeSqlLiteral (kv.UpdatedAt) + "');";
+                            sql = "replace into kvstore values('" + escapedKey + "','" + EscapeSqlLiteral (json) + "',1);";
                             q = new SQLiteQuery (db, sql);
                             q.Step ();
                         }
@@ -238,9 +238,9 @@ namespace Cyvanix.AppSteroid.Services {
             json.Add (key, value);
             
             string jsonStr = Json.Serialize (json);
-            // The whole serialized {key: value} body is measured against KeyMaxLength. A longer
+            // The whole serialized {key: value} body is measured against ValueMaxBytes. A longer
             // body fails with DataTooLargeCode and no request is sent.
-            if (jsonStr.Length > KeyValue.KeyMaxLength) {
+            if (jsonStr.Length > KeyValue.ValueMaxBytes) {
                 callback (null, new Error(DataTooLargeCode, "value : too large"));
                 return;
             }

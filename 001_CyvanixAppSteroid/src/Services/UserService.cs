@@ -567,8 +567,8 @@ namespace Cyvanix.AppSteroid.Services
           else
           {
             user = User.ParseJson(response.Text, out error);
-            // Unlike GetAccount, the parsed user replaces client.User without keeping the stored
-            // token. Any carry-over would have to be added here.
+            // As in GetAccount, the stored user token is kept across the swap for ReLogIn.
+            user.Token = client.User.Token;
             client.User = user;
           }
           callback(user, error);
