@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using ST;
-using RALRANORPrefGlobal;
 
 public class FriendManager : ST_Singleton<FriendManager>
 {

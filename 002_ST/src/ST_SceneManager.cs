@@ -130,7 +130,7 @@ public class ST_SceneManager : ST_Singleton<ST_SceneManager>
 	//	③	次シーンのロードが終わったらフェードイン
 	//　⑤	しっぱいしたらfalse。
 
-	public bool RequestScene<T_TYPE>(T_TYPE iScene, bool iIsReload)
+	public bool RequestScene<T_TYPE>(T_TYPE iScene, bool iIsReload = false)
 	{
 		return RequestScene(iScene.ToString(), iIsReload);
 	}
