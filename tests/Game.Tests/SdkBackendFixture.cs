@@ -156,6 +156,7 @@ namespace Game.Tests
 		public void Dispose()
 		{
 			FrameLoop.Reset();
+			FAS.Host = string.Empty;
 			Environment.SetEnvironmentVariable("UNITY_DATA_ROOT", mOldDataRoot);
 			if (Directory.Exists(mDataRoot))
 			{

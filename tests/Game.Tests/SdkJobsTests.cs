@@ -6,10 +6,11 @@ using Cyvanix.AppSteroid.Models;
 using Cyvanix.AppSteroid.Services;
 using UnityEngine;
 using Xunit;
-using static Game.Tests.SdkBackendFixture;
 
 namespace Game.Tests
 {
+	using static SdkBackendFixture;
+
 	/// <summary>
 	/// The SDK's jobs (S1-S12), each from its public calls, on the engine's frames, against the SDK
 	/// backend's stand-in.
