@@ -208,7 +208,7 @@ public class Menu_Cyvanix : Menu_Base
 			string message = gm_strings.GetString("Cyvanix_SignUpFailed");
 			ui_manager.BootCommonDialogOK(this.gameObject, message);
 		}
-		else if (!this.mCyvanixLogin.IsSignUp())
+		else if (!this.mCyvanixLogin.IsLogIn())
 		{
 			string message = gm_strings.GetString("Cyvanix_LoginFailed");
 			ui_manager.BootCommonDialogOK(this.gameObject, message);
