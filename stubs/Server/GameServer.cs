@@ -108,7 +108,7 @@ public static class GameServer
 
 	/// <summary>
 	/// Reads the request's parameters, runs iHandler under the store's lock and answers its data
-	/// with success true, or a refusal with success false.
+	/// with success true, or a refusal with success false; the answer is logged to stdout.
 	/// </summary>
 	static async Task Answer(HttpContext iContext, Func<Dictionary<string, object>, Dictionary<string, object>> iHandler, bool iIsGame = true)
 	{
@@ -128,6 +128,7 @@ public static class GameServer
 		{
 			aResult = new Dictionary<string, object> { ["success"] = false, ["message"] = aRefusal.Message, ["status"] = aRefusal.Status, ["error_code"] = aRefusal.Code };
 		}
+		Console.WriteLine("game: " + iContext.Request.Method + " " + iContext.Request.Path + " -> " + (aResult["success"] is true ? "success" : "refused " + aResult["error_code"] + " " + aResult["message"]));
 		await iContext.Response.WriteAsJsonAsync(aResult);
 	}
 

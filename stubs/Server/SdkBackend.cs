@@ -164,8 +164,10 @@ public static class SdkBackend
 		return new JsonObject { ["error"] = iFail.Status + " " + ReasonPhrases.GetReasonPhrase(iFail.Status) + ": " + iFail.Message };
 	}
 
+	//! @brief Answers, and logs the request and its status to stdout.
 	private static Task Answer(HttpContext iHttp, int iStatus, JsonNode iBody)
 	{
+		Console.WriteLine("sdk: " + iHttp.Request.Method + " " + iHttp.Request.Path + " -> " + iStatus);
 		iHttp.Response.StatusCode = iStatus;
 		iHttp.Response.ContentType = "application/json; charset=utf-8";
 		return iHttp.Response.WriteAsync(iBody?.ToJsonString(sJsonOptions) ?? "null");

@@ -27,10 +27,15 @@ public static class GameBoot
 		return ROOT;
 	}
 
-	public static void Boot(string iDataRoot, int iFrameCount)
+	//! @brief iSettings, when given, changes the loaded settings before Game reads them.
+	public static void Boot(string iDataRoot, int iFrameCount, Action iSettings = null)
 	{
 		FrameLoop.Reset();
 		Environment.SetEnvironmentVariable("UNITY_DATA_ROOT", iDataRoot);
+		if (iSettings != null)
+		{
+			iSettings();
+		}
 		Program.CreateMainScene();
 		FrameLoop.RunFrames(iFrameCount);
 	}

@@ -1,9 +1,6 @@
 using System;
 using System.Collections;
-using System.Diagnostics;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
 using Cyvanix.AppSteroid;
 using Cyvanix.AppSteroid.Models;
 using UnityEngine;
@@ -12,48 +9,26 @@ using Xunit;
 namespace Game.Tests
 {
 	/// <summary>
-	/// Test helper: the SDK backend's stand-in (stubs/Server, built with the tests) in its own
-	/// process on free ports, knowing the test app's secret; and, per test, a fresh data folder
+	/// Test helper: the SDK backend's stand-in (ServerStandIn); and, per test, a fresh data folder
 	/// and a fresh FAS whose provisioning points at it.
 	/// </summary>
 	public sealed class SdkBackendFixture : IDisposable
 	{
-		public const string AppId = "app-1";
-		public const string AppSecret = "secret-1";
+		public const string AppId = ServerStandIn.AppId;
+		public const string AppSecret = ServerStandIn.AppSecret;
 
-		readonly Process mServer;
+		readonly ServerStandIn mServer = new ServerStandIn();
 		readonly string mDataRoot = Path.Combine(Path.GetTempPath(), "sdk-tests-" + Guid.NewGuid().ToString("N"));
 		readonly string mOldDataRoot = Environment.GetEnvironmentVariable("UNITY_DATA_ROOT");
 
 		public SdkBackendFixture()
 		{
-			// tests/Game.Tests/bin/<configuration>/net48 -> the repository, and the server built
-			// in the same configuration.
-			DirectoryInfo aOut = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
-			string aRoot = Path.Combine(aOut.FullName, "..", "..", "..", "..", "..");
-			string aDll = Path.Combine(aRoot, "stubs", "Server", "bin", aOut.Parent.Name, "net10.0", "Server.dll");
-			ProcessStartInfo aStart = new ProcessStartInfo("dotnet", "\"" + aDll + "\" --game-port " + FreePort() + " --sdk-port " + FreePort());
-			aStart.UseShellExecute = false;
-			aStart.RedirectStandardOutput = true;
-			aStart.EnvironmentVariables["SDK_APP_SECRETS"] = AppId + ":" + AppSecret;
-			mServer = Process.Start(aStart);
-			// "server: game http://127.0.0.1:N sdk https://127.0.0.1:M"
-			string aLine = mServer.StandardOutput.ReadLine() ?? "";
-			Host = aLine.Substring(aLine.LastIndexOf("https://", StringComparison.Ordinal) + "https://".Length);
+			Host = mServer.SdkHost;
 			Environment.SetEnvironmentVariable("UNITY_DATA_ROOT", mDataRoot);
 		}
 
 		//! @brief The backend's host:port, as provisioning answers it.
 		public string Host { get; private set; }
-
-		public static int FreePort()
-		{
-			TcpListener aProbe = new TcpListener(IPAddress.Loopback, 0);
-			aProbe.Start();
-			int aPort = ((IPEndPoint)aProbe.LocalEndpoint).Port;
-			aProbe.Stop();
-			return aPort;
-		}
 
 		/// <summary>
 		/// A fresh device (no PlayerPrefs, no databases) and a fresh FAS, initialised with the test
@@ -162,8 +137,6 @@ namespace Game.Tests
 			{
 				Directory.Delete(mDataRoot, true);
 			}
-			mServer.Kill();
-			mServer.WaitForExit();
 			mServer.Dispose();
 		}
 	}

@@ -34,7 +34,7 @@ namespace Game.Tests
 			// A provisioning end point where nothing answers: the host stays unknown until a retry reaches the backend.
 			FrameLoop.Reset();
 			FAS.Host = string.Empty;
-			FAS.ProvisioningEndPoint = "https://127.0.0.1:" + FreePort() + "/";
+			FAS.ProvisioningEndPoint = "https://127.0.0.1:" + ServerStandIn.FreePort() + "/";
 			FAS.Init(null, AppId, AppSecret, FAS.ProvisioningEnvironment.Development);
 			FAS.Instance.GetProvisioningRetryInterval = 0.1F;
 			FrameLoop.RunFrames(30);

@@ -22,8 +22,8 @@ namespace Game.Tests
 		{
 			FrameLoop.Reset();
 			// Provisioning, which FAS starts on its own, goes to a port where nothing listens.
-			FAS.ProvisioningEndPoint = "http://127.0.0.1:" + SdkBackendFixture.FreePort() + "/";
-			int aPort = SdkBackendFixture.FreePort();
+			FAS.ProvisioningEndPoint = "http://127.0.0.1:" + ServerStandIn.FreePort() + "/";
+			int aPort = ServerStandIn.FreePort();
 
 			using (HttpListener aListener = new HttpListener())
 			{
