@@ -26,5 +26,6 @@ builder.WebHost.ConfigureKestrel(k =>
 var app = builder.Build();
 GameServer.Map(app.MapGroup("").RequireHost($"*:{gamePort}"), version);
 SdkBackend.Map(app.MapGroup("").RequireHost($"*:{sdkPort}"), $"127.0.0.1:{sdkPort}");
+app.Start();
 Console.WriteLine($"server: game http://127.0.0.1:{gamePort} sdk https://127.0.0.1:{sdkPort}");
-app.Run();
+app.WaitForShutdown();
