@@ -34,4 +34,11 @@ public static class GameBoot
 		Program.CreateMainScene();
 		FrameLoop.RunFrames(iFrameCount);
 	}
+
+	//! @brief The CUSTOM tutorial over, as its end leaves it: until then the player's data is not saved.
+	public static void FinishTutorial()
+	{
+		TutorialManager.GetInstance().SetFinish(TutorialPhase.CUSTOM, true);
+		TutorialManager.GetInstance().SetEnabled(false);
+	}
 }
