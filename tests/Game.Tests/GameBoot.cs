@@ -27,11 +27,23 @@ public static class GameBoot
 		return ROOT;
 	}
 
-	public static void Boot(string iDataRoot, int iFrameCount)
+	//! @brief iSettings, when given, changes the loaded settings before Game reads them.
+	public static void Boot(string iDataRoot, int iFrameCount, Action iSettings = null)
 	{
 		FrameLoop.Reset();
 		Environment.SetEnvironmentVariable("UNITY_DATA_ROOT", iDataRoot);
+		if (iSettings != null)
+		{
+			iSettings();
+		}
 		Program.CreateMainScene();
 		FrameLoop.RunFrames(iFrameCount);
+	}
+
+	//! @brief The CUSTOM tutorial over, as its end leaves it: until then the player's data is not saved.
+	public static void FinishTutorial()
+	{
+		TutorialManager.GetInstance().SetFinish(TutorialPhase.CUSTOM, true);
+		TutorialManager.GetInstance().SetEnabled(false);
 	}
 }
