@@ -19,8 +19,8 @@ public class DailyBonusTests
 		DailyBonus aCoins = aBonuses.GetBonuses().First(iBonus => iBonus.Type == BonusType.COIN);
 		DailyBonus aStone = aBonuses.GetBonuses().First(iBonus => iBonus.Type == BonusType.MATERIAL_RED);
 		int aCoin = aPlayer.GetCoin();
-		// Scene_Custom offers the bonus once the tutorial is over; the player declined it.
-		TutorialManager.GetInstance().SetEnabled(false);
+		// Scene_Custom offers the bonus once the tutorial is over.
+		GameBoot.FinishTutorial();
 		// The last bonus was paid yesterday.
 		aBonuses.SetLastDate(DateTime.Now.Date.AddDays(-1));
 		Assert.True(aBonuses.IsBonus());
