@@ -1,5 +1,3 @@
-extern alias GameCode;
-
 using System.Linq;
 using Xunit;
 
@@ -13,7 +11,7 @@ public class GameTests
 	public void TheEquipmentRangesSpanEveryBoardLevelWearAndNecklace()
 	{
 		GameBoot.Boot(GameBoot.NewDataRoot(), 0);
-		GameCode::Game aGame = GameCode::Game.GetInstance();
+		Game aGame = Game.GetInstance();
 
 		Board.Level[] aLevels = Boards.GetInstance().GetBoards().SelectMany(iBoard => iBoard.Levels).ToArray();
 		Wear[] aWears = Wears.GetInstance().GetWears();

@@ -1,5 +1,3 @@
-extern alias GameCode;
-
 using UnityEngine;
 using Xunit;
 
@@ -16,7 +14,7 @@ public class NativeTests
 		string aRoot = GameBoot.NewDataRoot();
 		GameBoot.Boot(aRoot, 1);
 		Native aNative = Native.GetInstance();
-		GameCode::Game aGame = GameCode::Game.GetInstance();
+		Game aGame = Game.GetInstance();
 		Assert.False(aNative.IsInitialize());
 
 		// The banner, through Game: hidden under another view, shown again, bought off.
@@ -39,6 +37,6 @@ public class NativeTests
 		Assert.False(aNative.IsFullScreenAds());
 
 		GameBoot.Boot(aRoot, 1);
-		Assert.True(GameCode::Game.GetInstance().IsReviewQuestion());
+		Assert.True(Game.GetInstance().IsReviewQuestion());
 	}
 }

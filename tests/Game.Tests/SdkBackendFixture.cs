@@ -6,7 +6,7 @@ using Cyvanix.AppSteroid.Models;
 using UnityEngine;
 using Xunit;
 
-namespace Game.Tests
+namespace Tests
 {
 	/// <summary>
 	/// Test helper: the SDK backend's stand-in (ServerStandIn); and, per test, a fresh data folder

@@ -3,7 +3,7 @@ using Cyvanix.AppSteroid.Util;
 using UnityEngine;
 using Xunit;
 
-namespace Game.Tests
+namespace Tests
 {
 	/// <summary>
 	/// The SDK's Cipher names stored keys, so its output must not change between runs or versions,

@@ -7,7 +7,7 @@ using Cyvanix.AppSteroid.Services;
 using UnityEngine;
 using Xunit;
 
-namespace Game.Tests
+namespace Tests
 {
 	using static SdkBackendFixture;
 

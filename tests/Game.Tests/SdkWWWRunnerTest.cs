@@ -8,7 +8,7 @@ using Cyvanix.AppSteroid;
 using UnityEngine;
 using Xunit;
 
-namespace Game.Tests
+namespace Tests
 {
 	/// <summary>
 	/// Every call of the SDK goes through WWWRunner: the request must reach the server with the

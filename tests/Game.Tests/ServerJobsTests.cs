@@ -6,7 +6,7 @@ using Cyvanix.AppSteroid;
 using Cyvanix.AppSteroid.Models;
 using Xunit;
 
-namespace Game.Tests
+namespace Tests
 {
 	using static SdkBackendFixture;
 

@@ -4,7 +4,7 @@ using System.IO;
 using System.Net;
 using System.Net.Sockets;
 
-namespace Game.Tests
+namespace Tests
 {
 	/// <summary>
 	/// Test helper: the server stand-in (stubs/Server, built with the tests) in its own process on

@@ -1,5 +1,3 @@
-extern alias GameCode;
-
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -49,7 +47,7 @@ public class StoreTests
 		Assert.Equal(1, aRestoreFailures);
 		Assert.Equal(mCoin, mPlayer.GetCoin());
 		Assert.Equal(mMedal, mPlayer.GetEventMedal());
-		Assert.False(GameCode::Game.GetInstance().IsDisableAds());
+		Assert.False(Game.GetInstance().IsDisableAds());
 	}
 
 	[Fact]

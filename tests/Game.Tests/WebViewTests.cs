@@ -1,5 +1,3 @@
-extern alias GameCode;
-
 using UnityEngine;
 using Xunit;
 
@@ -13,7 +11,7 @@ public class WebViewTests
 	public void TheWebViewOpensOverTheGameAndClosesAgain()
 	{
 		GameBoot.Boot(GameBoot.NewDataRoot(), 1);
-		GameCode::Game aGame = GameCode::Game.GetInstance();
+		Game aGame = Game.GetInstance();
 		Vector2 aResolution = ST_Settings.GetInstance().BasedResolution;
 		int aSide = (int)(150f * (Screen.width / aResolution.x));
 
