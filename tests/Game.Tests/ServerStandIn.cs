@@ -28,6 +28,8 @@ namespace Tests
 			ProcessStartInfo aStart = new ProcessStartInfo("dotnet", "\"" + aDll + "\" --game-port " + FreePort() + " --sdk-port " + FreePort() + " " + iArguments);
 			aStart.UseShellExecute = false;
 			aStart.RedirectStandardOutput = true;
+			// Not the test run's own error stream: a server outliving a crashed run holds no pipe of the build's.
+			aStart.RedirectStandardError = true;
 			aStart.EnvironmentVariables["SDK_APP_SECRETS"] = AppId + ":" + AppSecret;
 			mServer = Process.Start(aStart);
 			// "server: game http://127.0.0.1:N sdk https://127.0.0.1:M"
@@ -36,6 +38,7 @@ namespace Tests
 			SdkHost = aLine[4].Substring("https://".Length);
 			// The stand-in logs each request it answers; nobody reads them here.
 			mServer.StandardOutput.BaseStream.CopyToAsync(Stream.Null);
+			mServer.StandardError.BaseStream.CopyToAsync(Console.OpenStandardError());
 		}
 
 		//! @brief The game server's base URL, as ST_Settings.ServerURL names it.
