@@ -117,13 +117,17 @@ namespace Tests
 			return aReply;
 		}
 
-		//! @brief Runs the engine's frames (the SDK's requests are answered on another thread) until done.
+		/// <summary>
+		/// Runs the engine's frames (requests are answered on other threads) until done, at the
+		/// game's pace of 60 a second, so that a timeout in game time (ServerAPI's 10 s) spans as
+		/// much real time on a loaded machine.
+		/// </summary>
 		public static void RunUntil(Func<bool> iDone)
 		{
 			for (int i = 0; i < 10000 && !iDone(); i++)
 			{
 				FrameLoop.RunFrame();
-				System.Threading.Thread.Sleep(1);
+				System.Threading.Thread.Sleep(16);
 			}
 			Assert.True(iDone());
 		}

@@ -46,7 +46,7 @@ namespace Tests
 					aContext.Response.StatusCode = 201;
 					aContext.Response.OutputStream.Write(aAnswer, 0, aAnswer.Length);
 					aContext.Response.Close();
-				});
+				}) { IsBackground = true };
 				aServed.Start();
 
 				Dictionary<string, string> aSdkHeaders = new Dictionary<string, string>();
@@ -59,11 +59,7 @@ namespace Tests
 				WWWRequest aAnswered = null;
 
 				FAS.Instance.WWWRunner.DoRequest(aRequest, (iResponse) => { aAnswered = iResponse; });
-				for (int i = 0; i < 3000 && aAnswered == null; i++)
-				{
-					FrameLoop.RunFrame();
-					Thread.Sleep(1);
-				}
+				SdkBackendFixture.RunUntil(() => aAnswered != null);
 
 				Assert.True(aServed.Join(1000));
 				Assert.Equal("POST", aMethod);
