@@ -9,19 +9,21 @@ public class BRIMEVO_Area : MonoBehaviour
 	public Vector2 Size;
 
 	/// <summary>
-	/// iPosition is in UI units, as this object's position is.
+	/// iScreenPosition is in screen pixels, as touches are; it is converted to UI units, as this
+	/// object's position is.
 	/// </summary>
-	public bool IsArea(Vector2 iPosition)
+	public bool IsArea(Vector2 iScreenPosition)
 	{
+		Vector2 aPosition = ST_Singleton<ST_UIManager>.GetInstance().ConvertPositionByAspect(iScreenPosition);
 		Vector3 aCenter = transform.position;
-		return (Mathf.Abs(iPosition.x - aCenter.x) <= Size.x * 0.5f) && (Mathf.Abs(iPosition.y - aCenter.y) <= Size.y * 0.5f);
+		return (Mathf.Abs(aPosition.x - aCenter.x) <= Size.x * 0.5f) && (Mathf.Abs(aPosition.y - aCenter.y) <= Size.y * 0.5f);
 	}
 
 	/// <summary>
-	/// iScreenPosition is in screen pixels, as touches are.
+	/// The same as IsArea: iScreenPosition is in screen pixels.
 	/// </summary>
 	public bool IsScreenArea(Vector2 iScreenPosition)
 	{
-		return IsArea(ST_Singleton<ST_UIManager>.GetInstance().ConvertPositionByAspect(iScreenPosition));
+		return IsArea(iScreenPosition);
 	}
 }

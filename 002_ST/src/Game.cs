@@ -217,7 +217,6 @@ public class Game : ST_Singleton<Game>,
 		ST.Unity.CreateComponent<DailyBonuses>( "DailyBonuses" );
 		ST.Unity.CreateComponent<InviteRewards>( "InviteRewards" );
 		ST.Unity.CreateComponent<Products>( "Products" );
-		ST.Unity.CreateComponent<EventRanks>( "EventRanks" );
 		ST.Unity.CreateComponent<MovieManager>( "MovieManager" );
 		ST.Unity.CreateComponent<Native>( "Native" );
 		ST.Unity.CreateComponent<MapManager>( "MapManager" );
@@ -229,7 +228,6 @@ public class Game : ST_Singleton<Game>,
 		ST.Unity.CreateComponent<RALRANOR.EventManager>( "EventManager" );
 
 		ST_GameData.GetInstance().Load();
-		ST.Debug.Log( "Game::Initialize() data loaded: {0} surfers, {1} boards, {2} stages", Surfers.GetInstance().GetSurfers().Length, Boards.GetInstance().GetBoards().Length, Stages.GetInstance().GetStages().Length );
 
 		ST_SceneManager wSceneManager = ST_SceneManager.GetInstance();
 		wSceneManager.RegisterScene<Scene_Title>( Scene.TITLE );
@@ -242,6 +240,6 @@ public class Game : ST_Singleton<Game>,
 		Cyvanix.AppSteroid.FAS.ProvisioningEndPoint = wSettings.FASProvisioningEndPoint;
 		Cyvanix.AppSteroid.FAS.Init( null, wSettings.FASUuid, wSettings.FASAppSecretKey, Cyvanix.AppSteroid.FAS.ProvisioningEnvironment.Production );
 
-		ST.Debug.Log( "Game::Initialize() request {0}: {1}", Scene.TITLE, wSceneManager.RequestScene( Scene.TITLE ) );
+		wSceneManager.RequestScene( Scene.TITLE );
 	}
 }

@@ -1,9 +1,10 @@
 using UnityEngine;
 
 /// <summary>
-/// The host's part: creates the objects of the Main scene, runs the engine's frames for the count
-/// given on the command line (600 by default) or until the application quits, then quits it, so
-/// that OnApplicationQuit is sent. The log is printed as it goes.
+/// The host's part: loads the first scene, whose OBBDownloader checks the expansion files and then
+/// loads Main, creates the Main scene's objects as Main loads, runs the engine's frames for the
+/// count given on the command line (600 by default) or until the application quits, then quits it,
+/// so that OnApplicationQuit is sent. The log is printed as it goes.
 /// </summary>
 public static class Program
 {
@@ -13,12 +14,39 @@ public static class Program
 	{
 		int aFrameCount = iArguments.Length > 0 ? int.Parse(iArguments[0]) : DEFAULT_FRAME_COUNT;
 
-		CreateMainScene();
-		Debug.Log("Player: the Main scene runs for up to " + aFrameCount + " frames.");
-		FrameLoop.RunFrames(aFrameCount);
+		CreateFirstScene();
+		Debug.Log("Player: the first scene runs for up to " + aFrameCount + " frames.");
+		RunFrames(aFrameCount);
 		Application.Quit();
 		Debug.Log("Player: the application has quit.");
 		return 0;
+	}
+
+	/// <summary>
+	/// The first scene's object: OBBDownloader, which loads Main once the expansion files are there.
+	/// </summary>
+	public static void CreateFirstScene()
+	{
+		Application.LoadLevel("OBBDownloader");
+		new GameObject("OBBDownloader").AddComponent<OBBDownloader>();
+	}
+
+	/// <summary>
+	/// Runs frames until the count is reached or the application quits; a frame that loads Main
+	/// is followed by the Main scene's objects, as the scene brings them.
+	/// </summary>
+	public static void RunFrames(int iCount)
+	{
+		for (int i = 0; i < iCount && !FrameLoop.HasQuit; ++i)
+		{
+			string aLevel = Application.loadedLevelName;
+			FrameLoop.RunFrame();
+			if (Application.loadedLevelName == "Main" && aLevel != "Main")
+			{
+				Debug.Log("Player: Main has loaded: its objects are created.");
+				CreateMainScene();
+			}
+		}
 	}
 
 	/// <summary>
@@ -28,8 +56,6 @@ public static class Program
 	/// </summary>
 	public static void CreateMainScene()
 	{
-		Application.LoadLevel("Main");
-
 		GameObject aUICamera = new GameObject("UI Camera");
 		aUICamera.tag = "ST_UI_Camera";
 		aUICamera.AddComponent<Camera>();

@@ -3,7 +3,7 @@ using Xunit;
 
 /// <summary>
 /// A tap on the EZ GUI button of a BRIMEVO_Button reaches the OnButtonPressed of the menu above it,
-/// with that button.
+/// with that button; a scroll area takes a touch where the screen shows it.
 /// </summary>
 public class ButtonTests
 {
@@ -29,5 +29,16 @@ public class ButtonTests
 
 		Assert.Equal(Button.YES, aDialog.GetResult());
 		Assert.True(aDialog.IsTerminate());
+	}
+
+	[Fact]
+	public void AScrollAreaTakesTheTouchInScreenPixels()
+	{
+		GameBoot.Boot(GameBoot.NewDataRoot(), 1);
+		BRIMEVO_Area aArea = new GameObject("ScrollArea").AddComponent<BRIMEVO_Area>();
+		aArea.Size = new Vector2(200.0f, 200.0f);
+
+		Assert.True(aArea.IsArea(new Vector2(Screen.width * 0.5f, Screen.height * 0.5f)));
+		Assert.False(aArea.IsArea(Vector2.zero));
 	}
 }

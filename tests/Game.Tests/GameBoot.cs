@@ -5,7 +5,8 @@ using UnityEngine;
 
 /// <summary>
 /// Boots the game as the player does: a fresh engine, the data folders under the given root, the
-/// Main scene's objects (Game boots the game as it wakes), then frames.
+/// first scene, whose first frame loads Main (its objects: Game boots the game as it wakes), then
+/// frames.
 /// </summary>
 public static class GameBoot
 {
@@ -36,8 +37,8 @@ public static class GameBoot
 		{
 			iSettings();
 		}
-		Program.CreateMainScene();
-		FrameLoop.RunFrames(iFrameCount);
+		Program.CreateFirstScene();
+		Program.RunFrames(1 + iFrameCount);
 	}
 
 	//! @brief The CUSTOM tutorial over, as its end leaves it: until then the player's data is not saved.

@@ -29,7 +29,6 @@ public class StartTests
 		Assert.Equal(Count("DailyBonuses"), DailyBonuses.GetInstance().GetBonuses().Length);
 		Assert.Equal(Count("InviteRewards"), InviteRewards.GetInstance().GetInviteRewards().Length);
 		Assert.Equal(Count("Products"), Products.GetInstance().GetProducts().Length);
-		Assert.Equal(Count("EventRanks"), EventRanks.GetInstance().GetEventRanks().Length);
 		Assert.Equal(Count("ST_GameStrings"), ST_GameStrings.GetInstance().GetGameStrings().Length);
 		ST_SceneManager aScenes = ST_SceneManager.GetInstance();
 		foreach (Scene aScene in System.Enum.GetValues(typeof(Scene)))

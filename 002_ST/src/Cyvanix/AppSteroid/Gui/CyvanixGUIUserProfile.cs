@@ -8,11 +8,12 @@ namespace Cyvanix.AppSteroid.Gui
 	/// </summary>
 	public class CyvanixGUIUserProfile : MonoBehaviour
 	{
-		User user;
-
+		/// <summary>
+		/// The user whose profile the frame shows; the profile is only drawn, and nothing is drawn
+		/// here, so nothing of it is kept.
+		/// </summary>
 		public void SetUser(User user)
 		{
-			this.user = user;
 		}
 	}
 }
