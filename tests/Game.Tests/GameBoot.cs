@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 
 /// <summary>
@@ -41,10 +42,50 @@ public static class GameBoot
 		Program.RunFrames(1 + iFrameCount);
 	}
 
-	//! @brief The CUSTOM tutorial over, as its end leaves it: until then the player's data is not saved.
+	/// <summary>
+	/// Ends the scene change that the loading screen stops, as a scene ends its loading
+	/// (SceneFinish, then SceneStart), and lets the screen fade in: the menus' handlers run after it.
+	/// </summary>
+	public static void EndSceneChange()
+	{
+		ST_SceneManager aScenes = ST_SceneManager.GetInstance();
+		aScenes.SceneFinish();
+		FrameLoop.RunFrame();
+		aScenes.SceneStart();
+		FrameLoop.RunFrames(60);
+	}
+
+	/// <summary>
+	/// The common dialog closed by a tap on its iResult button, handed to iMenu's OnDialogFinish as
+	/// the closing dialog hands it.
+	/// </summary>
+	public static void Answer(Component iMenu, Button iResult)
+	{
+		BRIMEVO_Dialog aDialog = new GameObject(ST_Settings.GetInstance().UIName_CommonDialog).AddComponent<BRIMEVO_Dialog>();
+		GameObject aButton = new GameObject(iResult.ToString());
+		aButton.transform.parent = aDialog.transform;
+		UIButton aUIButton = aButton.AddComponent<UIButton>();
+		aButton.AddComponent<BRIMEVO_Button>();
+		aDialog.Buttons = new Transform[4];
+		aDialog.Buttons[(int)iResult] = aButton.transform;
+		FrameLoop.RunFrame();
+
+		POINTER_INFO aTap = new POINTER_INFO();
+		aTap.evt = POINTER_INFO.INPUT_EVENT.TAP;
+		aUIButton.OnInput(ref aTap);
+		iMenu.gameObject.SendMessage("OnDialogFinish", aDialog);
+	}
+
+	/// <summary>
+	/// The tutorial over as the player leaves it: the opening played, then Menu_Title's tutorial
+	/// question answered No. The question's dialog prefab is not written, so the menu is told the
+	/// question is up as CheckTutorial tells it. Until then the player's data is not saved.
+	/// </summary>
 	public static void FinishTutorial()
 	{
-		TutorialManager.GetInstance().SetFinish(TutorialPhase.CUSTOM, true);
-		TutorialManager.GetInstance().SetEnabled(false);
+		TutorialManager.GetInstance().SetFinish(TutorialPhase.WELCOME, true);
+		Menu_Title aTitle = new GameObject("Menu_Title").AddComponent<Menu_Title>();
+		typeof(Menu_Title).GetField("mIsTutorialQuestion", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(aTitle, true);
+		Answer(aTitle, Button.NO);
 	}
 }
