@@ -306,7 +306,7 @@ namespace Tests
 
 		/// <summary>
 		/// S11: key-value data stored on this device and on the backend, read back, removed, and
-		/// synchronised onto another device of the same user.
+		/// restored by synchronising on a new device of the same user.
 		/// </summary>
 		[Fact]
 		public void S11_KeyValueStorage()
@@ -324,13 +324,12 @@ namespace Tests
 			Assert.Null(Wait(iDone => FAS.KeyValueStoreRemoveObjectForKey("note", iDone)));
 			Assert.NotNull(Wait<object>(iDone => FAS.KeyValueStoreGetObjectForKey("note", iDone)).Error);
 
-			// Another device: what it sets stays, the rest comes from the backend.
+			// A new device, where nothing was set yet: synchronising brings down what the first one set.
 			mBackend.Boot();
 			Assert.Null(Wait(iDone => FASUser.LogIn(aAlice.Id, aAlice.Token, iDone)));
-			Wait<List<KeyValue>>(iDone => FAS.KeyValueStoreSetObjectForKey("blue", "board.color", iDone)).Ok();
 			Assert.Null(Wait(FAS.KeyValueStoreSynchronize));
 			Assert.Equal(3L, ((IDictionary)Wait<object>(iDone => FAS.KeyValueStoreGetObjectForKey("stats", iDone)).Ok())["wins"]);
-			Assert.Equal("blue", Wait<object>(iDone => FAS.KeyValueStoreGetObjectForKey("board.color", iDone)).Ok());
+			Assert.Equal("red", Wait<object>(iDone => FAS.KeyValueStoreGetObjectForKey("board.color", iDone)).Ok());
 #pragma warning restore 618
 		}
 

@@ -51,6 +51,9 @@ namespace Cyvanix.AppSteroid.Services {
                     SQLiteQuery q;
                     string dbPath = Path.Combine (Application.persistentDataPath, dbFilename);
                     db.Open (dbPath);
+                    q = new SQLiteQuery (db, "create table if not exists kvstore(key text, json text, sync integer);");
+                    q.Step ();
+                    q.Release ();
                     foreach (KeyValue kv in keyValueList) {
                         if (FAS.Instance.LogLevel <= FAS.LogLevels.Verbose) {
                             Debug.Log (kv.ToString());
