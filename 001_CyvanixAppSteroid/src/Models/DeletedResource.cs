@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using Cyvanix.AppSteroid.Util;
-using MiniJSON;
 
 namespace Cyvanix.AppSteroid.Models
 {

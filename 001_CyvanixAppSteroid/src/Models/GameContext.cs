@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using Cyvanix.AppSteroid.Util;
-using MiniJSON;
 
 namespace Cyvanix.AppSteroid.Models
 {

@@ -1,5 +1,4 @@
 using Cyvanix.AppSteroid.Util;
-using MiniJSON;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,6 +1,5 @@
 using System;
 using Cyvanix.AppSteroid.Util;
-using MiniJSON;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Collections;
 using Cyvanix.AppSteroid.Util;
-using MiniJSON;
 using UnityEngine;
 
 namespace Cyvanix.AppSteroid.Models

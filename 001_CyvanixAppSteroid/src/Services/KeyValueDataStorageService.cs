@@ -7,7 +7,6 @@ using System.Collections.Generic;
 using System.IO;
 
 using Cyvanix.AppSteroid.Util;
-using MiniJSON;
 using Cyvanix.AppSteroid.Models;
 
 namespace Cyvanix.AppSteroid.Services {

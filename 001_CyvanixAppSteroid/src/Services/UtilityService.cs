@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using MiniJSON;
+using Cyvanix.AppSteroid.Util;
 using Cyvanix.AppSteroid.Models;
 
 namespace Cyvanix.AppSteroid.Services
