@@ -126,7 +126,7 @@ namespace Cyvanix.AppSteroid.Models
                 // exception.
                 if(dictThreadList == null)
                 {
-                    error = new Error(3, Error.ErrorCode.InvalidJson.ToString());
+                    error = new Error((int)Error.ErrorCode.InvalidJson, Error.ErrorCode.InvalidJson.ToString());
                     return false;
                 }
             
