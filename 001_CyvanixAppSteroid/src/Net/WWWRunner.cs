@@ -31,16 +31,9 @@ namespace Cyvanix.AppSteroid.Net
 		}
 
 		private IEnumerator Run(WWWRequest request, Action<WWWRequest> callback) {
-			// Header names are matched without regard to case, as HTTP does, so a "content-type"
-			// given by the caller is not doubled by the default below. A header given no value is
-			// not sent.
-			var headers = new Hashtable(StringComparer.OrdinalIgnoreCase);
-			if (request.Headers != null) {
-				foreach (var header in request.Headers) {
-					if (header.Value != null) {
-						headers[header.Key] = header.Value;
-					}
-				}
+			var headers = new Hashtable();
+			foreach (var header in request.Headers) {
+				headers[header.Key] = header.Value;
 			}
 
 			byte[] data = (request.Method == Method.POST) ? request.Data : null;

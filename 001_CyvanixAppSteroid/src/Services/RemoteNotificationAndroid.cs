@@ -63,9 +63,6 @@ namespace Cyvanix.AppSteroid.Services
 		/// </summary>
 		public void RegisterForRemoteNotification()
 		{
-			if (Application.platform != RuntimePlatform.Android) {
-				return;
-			}
 			var plugin = new AndroidJavaClass(JavaClassName);
 			plugin.CallStatic("Register", gameObject.name, gcmProjectId, gcmApiKey);
 		}

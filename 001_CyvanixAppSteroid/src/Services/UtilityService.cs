@@ -33,7 +33,7 @@ namespace Cyvanix.AppSteroid.Services
 			headers.Add(FAS.HeaderSDKVersion, FAS.PlatformAndroid + "/" + FAS.Version);
 
 			var request = new WWWRequest(
-				FAS.ProvisioningEndPoint + "provisioning?environment=" + environment.ToString().ToLowerInvariant() + "&uuid=" + Uri.EscapeDataString(uuid ?? string.Empty),
+				FAS.ProvisioningEndPoint + "provisioning?environment=" + environment.ToString().ToLowerInvariant() + "&uuid=" + Uri.EscapeDataString(uuid),
 				headers,
 				Method.GET
 			);
