@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using Cyvanix.AppSteroid.Util;
-using MiniJSON;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -127,7 +126,7 @@ namespace Cyvanix.AppSteroid.Models
                 // exception.
                 if(dictThreadList == null)
                 {
-                    error = new Error(3, Error.ErrorCode.InvalidJson.ToString());
+                    error = new Error((int)Error.ErrorCode.InvalidJson, Error.ErrorCode.InvalidJson.ToString());
                     return false;
                 }
             
