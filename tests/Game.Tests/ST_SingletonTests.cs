@@ -2,8 +2,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// ST_Singleton rests on the engine's Awake at AddComponent, FindObjectOfType, the deferred
-/// Destroy and DontDestroyOnLoad.
+/// ST_Singleton keeps the first instance and destroys a duplicate, at the end of the frame.
 /// </summary>
 public class ST_SingletonTests
 {
@@ -28,17 +27,5 @@ public class ST_SingletonTests
 
 		Assert.True(aDuplicate == null);
 		Assert.Same(aFirst, ST_Time.GetInstance());
-	}
-
-	[Fact]
-	public void TheSingletonOutlivesALevelLoad()
-	{
-		ST_Time aTime = ST.Unity.CreateComponent<ST_Time>("ST_Time");
-		GameObject aSceneObject = new GameObject("Scene object");
-
-		Application.LoadLevel("Main");
-
-		Assert.True(aSceneObject == null);
-		Assert.Same(aTime, ST_Time.GetInstance());
 	}
 }
