@@ -1,20 +1,37 @@
+using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// G3: the language the player picks decides the text ST_GameStrings gives (StartTests shows the
-/// choice kept in the save data).
+/// G3: the language the player picks in Menu_Language decides the text ST_GameStrings gives, and
+/// its OK keeps the choice in the save data, with the question answered, for the next start. The
+/// menu's prefab is not written: it is created as Menu_Title would open it, with the marks its
+/// redraw touches and the transitions its close plays.
 /// </summary>
 public class LocalizeTests
 {
 	[Fact]
-	public void ALanguageSwitchChangesTheGameStrings()
+	public void ThePickedLanguageChangesTheStringsAndIsKept()
 	{
-		GameBoot.Boot(GameBoot.NewDataRoot(), 1);
-		ST_GameStrings aStrings = ST_GameStrings.GetInstance();
-		Assert.Equal("Privacy Policy", aStrings.GetString("Option_PrivacyPolicy"));
+		string aRoot = GameBoot.NewDataRoot();
+		GameBoot.Boot(aRoot, 1);
+		GameBoot.EndSceneChange();
+		Assert.Equal("Privacy Policy", ST_GameStrings.GetInstance().GetString("Option_PrivacyPolicy"));
+		Menu_Language aMenu = new GameObject("Menu_Language").AddComponent<Menu_Language>();
+		aMenu.AnchorTops = aMenu.AnchorCenters = new Transform[0];
+		aMenu.Transitions = new Animator[0];
+		aMenu.EnglishEnabled = new GameObject("English");
+		aMenu.JapaneseEnabled = new GameObject("Japanese");
+		aMenu.KoreanEnabled = new GameObject("Korean");
+		// The tap that opened the menu presses nothing in it.
+		FrameLoop.RunFrame();
 
-		ST_Localize.GetInstance().SetLanguage(ST.Language.JAPANESE);
+		aMenu.OnButtonPressed(new GameObject("Japanese").AddComponent<BRIMEVO_ButtonGroup>());
+		Assert.Equal("プライバシーポリシー", ST_GameStrings.GetInstance().GetString("Option_PrivacyPolicy"));
+		FrameLoop.RunFrame();
+		aMenu.OnButtonPressed(new GameObject("OK").AddComponent<BRIMEVO_ButtonAction>());
 
-		Assert.Equal("プライバシーポリシー", aStrings.GetString("Option_PrivacyPolicy"));
+		GameBoot.Boot(aRoot, 1);
+		Assert.Equal(ST.Language.JAPANESE, ST_Localize.GetInstance().GetLanguage());
+		Assert.True(Game.GetInstance().IsLanguageQuestion());
 	}
 }

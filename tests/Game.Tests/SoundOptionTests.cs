@@ -1,38 +1,66 @@
+using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// G4, sound options: the pause menu's buttons set ST_SoundManager's BGM and SE volumes (On is
-/// full, Off is silent, the sliders in between) and save the sound part of the data at once; the
-/// next start loads them back. Playing a sound stops at its prefab (Sounds/*), which is not written.
+/// G4, sound options: the option and pause menus' On and Off buttons set ST_SoundManager's
+/// volumes, and the pause menu saves the sound part of the data at once; the next start loads it
+/// back. The menus' prefabs are not written: each is created as its scene holds it, with the
+/// anchors, sliders and labels its redraw touches, and its buttons are tapped. The sliders' drags
+/// follow a touch over a gauge sized by the prefab, and are not driven here; the tap sound stops
+/// at its prefab (ST_Sound.Awake), after the volume is set.
 /// </summary>
 public class SoundOptionTests
 {
 	[Fact]
-	public void TheVolumesThePauseMenuSetsAreKeptInTheSave()
+	public void TheOptionAndPauseButtonsSetTheVolumesAndThePauseSavesThem()
 	{
 		string aRoot = GameBoot.NewDataRoot();
 		GameBoot.Boot(aRoot, 1);
+		GameBoot.EndSceneChange();
 		ST_SoundManager aSound = ST_SoundManager.GetInstance();
 
-		// BGM Off, then the SE slider dragged past its end, each saved as Menu_Pause saves it.
-		aSound.SetVolumeBGM(0.0f);
-		ST_GameData.GetInstance().Save(new string[] { "SND" });
-		aSound.SetVolumeSE(1.4f);
-		ST_GameData.GetInstance().Save(new string[] { "SND" });
-		Assert.Equal(1.0f, aSound.GetVolumeSE());
+		Menu_Option aOption = new GameObject("Menu_Option").AddComponent<Menu_Option>();
+		aOption.AnchorTops = aOption.AnchorCenters = new Transform[0];
+		aOption.BGMSlider = Slider();
+		aOption.SESlider = Slider();
+		aOption.Languages = new GameObject[0];
+		aOption.PrivacyPolicyLabel = new GameObject("PrivacyPolicy").AddComponent<OutlineText>();
+		Tap(aOption, "SE", "Off");
+		Assert.Equal(0.0f, aSound.GetVolumeSE());
+		Assert.Equal(0.0f, aOption.SESlider.GetValue());
+
+		Menu_Pause aPause = new GameObject("Menu_Pause").AddComponent<Menu_Pause>();
+		aPause.AnchorTops = aPause.AnchorCenters = new Transform[0];
+		aPause.BGMSlider = Slider();
+		aPause.SESlider = Slider();
+		Tap(aPause, "BGM", "Off");
 
 		GameBoot.Boot(aRoot, 1);
-		aSound = ST_SoundManager.GetInstance();
-		Assert.Equal(0.0f, aSound.GetMasterVolumeBGM());
-		Assert.Equal(1.0f, aSound.GetMasterVolumeSE());
+		Assert.Equal(0.0f, ST_SoundManager.GetInstance().GetVolumeBGM());
+	}
 
-		// BGM On, then the SE slider at 0.4.
-		aSound.SetVolumeBGM(1.0f);
-		aSound.SetVolumeSE(0.4f);
-		ST_GameData.GetInstance().Save(new string[] { "SND" });
+	//! @brief A slider with its gauge and knob, as the menus' prefabs hold one.
+	private static BRIMEVO_Slider Slider()
+	{
+		BRIMEVO_Slider aSlider = new GameObject("Slider").AddComponent<BRIMEVO_Slider>();
+		aSlider.Gauge = new GameObject("Gauge").AddComponent<BRIMEVO_Gauge>();
+		aSlider.Slider = new GameObject("Knob").transform;
+		return aSlider;
+	}
 
-		GameBoot.Boot(aRoot, 1);
-		Assert.Equal(1.0f, ST_SoundManager.GetInstance().GetVolumeBGM());
-		Assert.Equal(0.4f, ST_SoundManager.GetInstance().GetVolumeSE());
+	//! @brief A tap on the button iButton of the button group iGroup under iMenu.
+	private static void Tap(Component iMenu, string iGroup, string iButton)
+	{
+		GameObject aGroup = new GameObject(iGroup);
+		aGroup.transform.parent = iMenu.transform;
+		aGroup.AddComponent<BRIMEVO_ButtonGroup>();
+		GameObject aButton = new GameObject(iButton);
+		aButton.transform.parent = aGroup.transform;
+		UIButton aUIButton = aButton.AddComponent<UIButton>();
+		aButton.AddComponent<BRIMEVO_Button>();
+
+		POINTER_INFO aTap = new POINTER_INFO();
+		aTap.evt = POINTER_INFO.INPUT_EVENT.TAP;
+		aUIButton.OnInput(ref aTap);
 	}
 }

@@ -7,15 +7,14 @@ using Xunit;
 /// <summary>
 /// G1, the start: Game, the Main scene's object, brings up the framework and the singletons, loads
 /// the tables from the data files and the save data, registers the scenes and requests TITLE;
-/// quitting saves, and the next start loads it back.
+/// quitting saves (what a save keeps: SaveDataTests, LocalizeTests, SoundOptionTests).
 /// </summary>
 public class StartTests
 {
 	[Fact]
-	public void TheGameBootsOnItsDataRequestsTitleAndLoadsBackWhatQuittingSaved()
+	public void TheGameBootsOnItsDataRequestsTitleAndQuittingSaves()
 	{
-		string aRoot = GameBoot.NewDataRoot();
-		GameBoot.Boot(aRoot, 60);
+		GameBoot.Boot(GameBoot.NewDataRoot(), 60);
 
 		Assert.Equal(Count("Surfers"), Surfers.GetInstance().GetSurfers().Length);
 		Assert.Equal(Count("Boards"), Boards.GetInstance().GetBoards().Length);
@@ -39,12 +38,8 @@ public class StartTests
 
 		string aSaveFile = Path.Combine(Application.persistentDataPath, ST_Settings.GetInstance().SaveFileName);
 		Assert.False(File.Exists(aSaveFile));
-		ST_Localize.GetInstance().SetLanguage(ST.Language.KOREAN);
 		Application.Quit();
 		Assert.True(File.Exists(aSaveFile));
-
-		GameBoot.Boot(aRoot, 1);
-		Assert.Equal(ST.Language.KOREAN, ST_Localize.GetInstance().GetLanguage());
 	}
 
 	//! @brief The number of items in a table's data file.
