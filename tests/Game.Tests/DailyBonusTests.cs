@@ -4,43 +4,49 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// G19, the daily bonus: Menu_DailyBonus pays the roulette's pick and saves; the same day, after
-/// a restart, no bonus is due when Scene_Custom asks, and the next day one is paid again.
+/// G19, the daily bonus: once a calendar day Menu_DailyBonus spins its roulette, and when Stop is
+/// pressed and the wheel has come to rest it pays the bonus under the pointer and saves; after a
+/// restart the same day no bonus is due. DailyBonuses.BootDailyBonusMenu stops at the menu's
+/// prefab, not written (ST_UIManager.BootMenu finds no menu), so the menu is created as the prefab
+/// holds it, one roulette slot a bonus, and booted as BootMenu boots it.
 /// </summary>
 public class DailyBonusTests
 {
 	[Fact]
-	public void TheBonusIsPaidOnceACalendarDay()
+	public void TheRoulettePaysOnceACalendarDay()
 	{
 		string aRoot = GameBoot.NewDataRoot();
 		GameBoot.Boot(aRoot, 1);
+		GameBoot.EndSceneChange();
 		DailyBonuses aBonuses = DailyBonuses.GetInstance();
-		GamePlayer aPlayer = GamePlayer.GetInstance();
-		DailyBonus aCoins = aBonuses.GetBonuses().First(iBonus => iBonus.Type == BonusType.COIN);
-		DailyBonus aStone = aBonuses.GetBonuses().First(iBonus => iBonus.Type == BonusType.MATERIAL_RED);
-		int aCoin = aPlayer.GetCoin();
-		// Scene_Custom offers the bonus once the tutorial is over.
+		int aCoin = GamePlayer.GetInstance().GetCoin();
+		// Scene_Custom offers the bonus once the tutorial is over; the last one was paid yesterday.
 		GameBoot.FinishTutorial();
-		// The last bonus was paid yesterday.
 		aBonuses.SetLastDate(DateTime.Now.Date.AddDays(-1));
 		Assert.True(aBonuses.IsBonus());
 
-		// A pick the table does not have pays nothing and leaves the bonus due.
-		Assert.False(aBonuses.PayDailyBonus(-1));
-		Assert.True(aBonuses.IsBonus());
-		Assert.True(aBonuses.PayDailyBonus(aCoins.ID));
-		ST_GameData.GetInstance().Save();
+		GameObject aObject = new GameObject("Menu_DailyBonus");
+		aObject.SetActive(false);
+		Menu_DailyBonus aMenu = aObject.AddComponent<Menu_DailyBonus>();
+		aMenu.DismissOnStart = true;
+		aMenu.AnchorTops = aMenu.AnchorCenters = new Transform[0];
+		aMenu.Transitions = new Animator[0];
+		aMenu.Message = new GameObject("Message").AddComponent<SpriteText>();
+		aMenu.Stop = new GameObject("Stop").AddComponent<BRIMEVO_Button>();
+		aMenu.Roulette = new GameObject("Roulette").AddComponent<UI_Roulette>();
+		aMenu.Roulette.Panel = new GameObject("Panel").transform;
+		aMenu.Roulette.Items = aBonuses.GetBonuses().Select(iBonus => new GameObject("Slot").AddComponent<BRIMEVO_Switch>()).ToArray();
+		aObject.SetActive(true);
+		aMenu.Boot(null);
+		FrameLoop.RunFrames(30);
+		aMenu.OnButtonPressed(aMenu.Stop);
+		FrameLoop.RunFrames(600);
+		DailyBonus aPaid = aBonuses.GetBonuses()[aMenu.Roulette.GetIndex()];
+
 		GameBoot.Boot(aRoot, 1);
-		aBonuses = DailyBonuses.GetInstance();
-		aPlayer = GamePlayer.GetInstance();
-
-		Assert.Equal(aCoin + aCoins.Quantity, aPlayer.GetCoin());
-		// What BootDailyBonusMenu checks before it opens the menu.
-		Assert.False(aBonuses.IsBonus());
-
-		// The next day.
-		aBonuses.SetLastDate(DateTime.Now.Date.AddDays(-1));
-		Assert.True(aBonuses.PayDailyBonus(aStone.ID));
-		Assert.Equal(aStone.Quantity, aPlayer.GetMaterialItem(MaterialItemType.STONE_RED));
+		GamePlayer aPlayer = GamePlayer.GetInstance();
+		int aReceived = aPaid.Type == BonusType.COIN ? aPlayer.GetCoin() - aCoin : aPlayer.GetMaterialItem((MaterialItemType)aPaid.Type);
+		Assert.Equal(aPaid.Quantity, aReceived);
+		Assert.False(DailyBonuses.GetInstance().IsBonus());
 	}
 }

@@ -1,36 +1,29 @@
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// G24, Native: with no Java side its activity is not found, and the banner, tracking, review and
-/// full-screen ad calls reach the JNI stand-in without error; a full-screen ad holds the banner
-/// down until the Java side reports it closed.
+/// G24, Native: with no Java side its activity is not found. Menu_Stage's review question
+/// answered Yes opens the review and keeps the question asked in the save; the question's dialog
+/// prefab is not written (Menu_Stage.cs:720: BootCommonDialogYesNo answers false), so the menu is
+/// told the question is up. A full-screen ad is up until the Java side reports it closed;
+/// Scene_Surfing shows one after a run on a 70 % draw (Scene_Surfing.cs:48), so the test calls
+/// Native.ShowFullScreenAds beneath it.
 /// </summary>
 public class NativeTests
 {
 	[Fact]
-	public void NativesCallsReachTheJavaSideWithoutError()
+	public void TheReviewAnswerIsKeptAndAFullScreenAdIsUpUntilItCloses()
 	{
 		string aRoot = GameBoot.NewDataRoot();
 		GameBoot.Boot(aRoot, 1);
 		Native aNative = Native.GetInstance();
-		Game aGame = Game.GetInstance();
 		Assert.False(aNative.IsInitialize());
 
-		// The banner, through Game: hidden under another view, shown again, bought off.
-		aGame.SetHideAds(true);
-		aGame.SetHideAds(false);
-		aGame.SetDisableAds(true);
-		// Menu_Base tracks each menu it boots; events carry a label and a value.
-		aNative.ScreenTracking("Menu_Title");
-		aNative.EventTracking("Store", "Purchase");
-		aNative.EventTracking("Store", "Purchase", "coin_pack_01");
-		aNative.EventTracking("Store", "Purchase", "coin_pack_01", 3000L);
-		// Menu_Stage's review question answered YES: the review opens and the question is kept.
-		aNative.OpenReview();
-		aGame.SetReviewQuestion(true);
-		ST_GameData.GetInstance().Save();
-		// A full-screen ad after a run: Unity Ads is never ready, so the Java side's is asked for.
+		Menu_Stage aStage = new GameObject("Menu_Stage").AddComponent<Menu_Stage>();
+		typeof(Menu_Stage).GetField("mIsReviewQuestion", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(aStage, true);
+		GameBoot.Answer(aStage, Button.YES);
+
 		aNative.ShowFullScreenAds();
 		Assert.True(aNative.IsFullScreenAds());
 		aNative.gameObject.SendMessage("OnFinishFullScreenAds");

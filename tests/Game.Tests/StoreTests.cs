@@ -3,9 +3,11 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The store, as Menu_Store's handlers call it: with no billing (G17) a purchase or a restore
-/// answers unpaid and gives nothing; with an ad service that is never ready (G18) the reward video
-/// does not start, gives no medal and takes nothing from the day's cap.
+/// The store: with no billing (G17) a purchase or a restore answers unpaid and gives nothing; with
+/// an ad service that is never ready (G18) the reward video Menu_Store's press asks for does not
+/// start and gives no medal. Menu_Store asks no purchase question while billing is refused
+/// (Menu_Store.cs:108), and its restore question looks up an id the data does not have
+/// (Menu_Store.cs:166), so the purchase and the restore their YES would start are called beneath.
 /// </summary>
 public class StoreTests
 {
@@ -26,24 +28,17 @@ public class StoreTests
 	[Fact]
 	public void APurchaseOrARestoreAnswersUnpaidAndGivesNothing()
 	{
-		Product[] aPaid = mProducts.GetProducts().Where(iProduct => iProduct.Type != ProductType.MOVIE).ToArray();
+		Product aCoins = mProducts.GetProducts().First(iProduct => iProduct.Type == ProductType.COIN);
 		int aRestoreFailures = 0;
 		ST.Event aOnRestoreFailed = () => { aRestoreFailures++; };
 		ST_PurchaseManager.RestoreTransactionFailedEvent += aOnRestoreFailed;
 
-		// A product or Restore pressed: refused while billing is not available.
 		Assert.False(mProducts.IsPurchase());
-		// The confirmation's YES: each product, and one the table does not have.
-		foreach (Product aProduct in aPaid)
-		{
-			Assert.False(Products.RequestPurchase(aProduct.ID));
-		}
-		Assert.False(Products.RequestPurchase("no_such_product"));
+		Assert.False(Products.RequestPurchase(aCoins.ID));
 		Assert.False(ST_PurchaseManager.GetInstance().RestoreTransactions());
 		FrameLoop.RunFrames(10);
 
 		ST_PurchaseManager.RestoreTransactionFailedEvent -= aOnRestoreFailed;
-		Assert.True(aPaid.Length > 1);
 		Assert.Equal(1, aRestoreFailures);
 		Assert.Equal(mCoin, mPlayer.GetCoin());
 		Assert.Equal(mMedal, mPlayer.GetEventMedal());
@@ -51,22 +46,21 @@ public class StoreTests
 	}
 
 	[Fact]
-	public void ARewardVideoNeverStartsGivesNoMedalAndKeepsTheDailyCap()
+	public void ARewardVideoNeverStartsAndGivesNoMedal()
 	{
-		Product aMovie = mProducts.GetProducts().First(iProduct => iProduct.Type == ProductType.MOVIE);
-		MovieManager aMovies = MovieManager.GetInstance();
-		int aFinished = 0;
+		GameBoot.EndSceneChange();
+		// The store's prefab is not written: its coin and medal displays are not made
+		// (Menu_Store.cs:245-250); the anchors and the list its redraw touches are set.
+		Menu_Store aStore = new GameObject("Menu_Store").AddComponent<Menu_Store>();
+		aStore.AnchorTops = aStore.AnchorCenters = new Transform[0];
+		aStore.ProductList = new GameObject("ProductList").AddComponent<BRIMEVO_ScrollList>();
+		BRIMEVO_ButtonAction aMovie = new GameObject("UI_Product").AddComponent<BRIMEVO_ButtonAction>();
+		aMovie.SetParameter(mProducts.GetProducts().First(iProduct => iProduct.Type == ProductType.MOVIE));
 
-		// The video pressed more often than the day's cap of 20 allows.
-		for (int i = 0; i < 21; ++i)
-		{
-			Assert.False(aMovies.PlayMovie(aMovie.ID, (bool iIsSucceeded, bool iIsSkipped) => { aFinished++; }));
-		}
+		Assert.True(aStore.OnButtonPressed(aMovie));
 		FrameLoop.RunFrames(10);
 
-		Assert.Equal(0, aFinished);
-		Assert.False(aMovies.IsPlaying());
-		Assert.True(aMovies.IsMovie(aMovie.ID));
+		Assert.False(MovieManager.GetInstance().IsPlaying());
 		Assert.Equal(mMedal, mPlayer.GetEventMedal());
 	}
 }

@@ -3,45 +3,36 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// G20, the tutorial: its phases' flags are written to the save once its last phase (CUSTOM) is
-/// over, and a restart reads them back; phases done before that are not kept, so a tutorial left
-/// half way starts again.
+/// G20, the tutorial: its flags are written to the save only once it is over, so a player who
+/// quits after the opening sees it again; answering No to Menu_Title's tutorial question ends it
+/// (GameBoot.FinishTutorial), and the next start finds every phase done and boots none. The
+/// opening's own end (TutorialManager.cs:543) waits on the title menu from its prefab, not written
+/// (TutorialManager.cs:499-500), so its flag is set as that end sets it.
 /// </summary>
 public class TutorialTests
 {
 	[Fact]
-	public void ThePhasesFlagsAreKeptOnceTheTutorialIsOver()
+	public void ThePhasesAreKeptOnlyOnceTheTutorialIsOver()
 	{
 		string aRoot = GameBoot.NewDataRoot();
 		GameBoot.Boot(aRoot, 1);
-		TutorialPhase[] aPhases = (TutorialPhase[])Enum.GetValues(typeof(TutorialPhase));
+		TutorialManager.GetInstance().SetFinish(TutorialPhase.WELCOME, true);
+		Application.Quit();
+
+		GameBoot.Boot(aRoot, 1);
 		TutorialManager aTutorial = TutorialManager.GetInstance();
 		Assert.True(aTutorial.IsEnabled());
+		Assert.False(aTutorial.IsFinish(TutorialPhase.WELCOME));
+		GameBoot.FinishTutorial();
+		Application.Quit();
 
-		// Left half way: the first phases done, then the game saved and restarted.
-		aTutorial.SetFinish(TutorialPhase.WELCOME, true);
-		aTutorial.SetFinish(TutorialPhase.START_QUESTION, true);
-		ST_GameData.GetInstance().Save();
 		GameBoot.Boot(aRoot, 1);
 		aTutorial = TutorialManager.GetInstance();
-		Assert.False(aTutorial.IsFinishDirect(TutorialPhase.WELCOME));
-
-		// Every phase played to its end; Execute_Custom then turns the tutorial off and saves.
-		foreach (TutorialPhase aPhase in aPhases)
-		{
-			aTutorial.SetFinish(aPhase, true);
-		}
-		aTutorial.SetEnabled(false);
-		ST_GameData.GetInstance().Save();
-		GameBoot.Boot(aRoot, 1);
-		aTutorial = TutorialManager.GetInstance();
-
 		Assert.False(aTutorial.IsEnabled());
-		foreach (TutorialPhase aPhase in aPhases)
+		foreach (TutorialPhase aPhase in Enum.GetValues(typeof(TutorialPhase)))
 		{
 			Assert.True(aTutorial.IsFinishDirect(aPhase));
 		}
-		// Booting it again once it is over does nothing.
 		Assert.False(aTutorial.BootTutorial());
 	}
 }

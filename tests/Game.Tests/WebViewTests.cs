@@ -2,35 +2,32 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// G22, the privacy policy's web view: Menu_Option opens Dialog_WebView, whose prefab is not
-/// written; what the dialog calls once it is up and when OK closes it runs here in that order.
+/// G22, the privacy policy's web view: Dialog_WebView, given its page and booted, opens a web view
+/// over the game once it is up, and its OK closes the view with the dialog. Menu_Option's
+/// PrivacyPolicy stops at the dialog's prefab, not written (Menu_Option.cs:193-197: GetMenu finds
+/// no dialog), so the dialog is created as the prefab holds it, dismissed until booted, and given
+/// the English page as that handler gives it.
 /// </summary>
 public class WebViewTests
 {
 	[Fact]
-	public void TheWebViewOpensOverTheGameAndClosesAgain()
+	public void TheWebViewOpensOverTheGameAndOKClosesIt()
 	{
 		GameBoot.Boot(GameBoot.NewDataRoot(), 1);
-		Game aGame = Game.GetInstance();
-		Vector2 aResolution = ST_Settings.GetInstance().BasedResolution;
-		int aSide = (int)(150f * (Screen.width / aResolution.x));
+		GameObject aObject = new GameObject("Dialog_WebView");
+		aObject.SetActive(false);
+		Dialog_WebView aDialog = aObject.AddComponent<Dialog_WebView>();
+		aDialog.DismissOnStart = true;
+		aObject.SetActive(true);
 
-		WebViewObject aView = new GameObject("WebViewObject").AddComponent<WebViewObject>();
-		aView.Init(cb: null);
-		aView.LoadURL("http://www.privacy-site.example/privacy-policies/english.html");
-		aView.SetMargins(aSide, (int)(120f * (Screen.height / aResolution.y)), aSide, (int)(140f * (Screen.height / aResolution.y)));
-		aView.SetVisibility(true);
-		aGame.SetHideAds(true);
-		FrameLoop.RunFrame();
+		aDialog.SetURL("http://www.privacy-site.example/privacy-policies/english.html");
+		aDialog.Boot(null);
+		FrameLoop.RunFrames(30);
 		Assert.NotNull(Object.FindObjectOfType(typeof(WebViewObject)));
 
-		aView.SetVisibility(false);
-		ST.Unity.DestroyGameObject(ref aView);
-		aGame.SetHideAds(false);
-		// A second close finds no view left to destroy.
-		ST.Unity.DestroyGameObject(ref aView);
-		FrameLoop.RunFrame();
-
+		aDialog.OnButtonPressed(new GameObject("OK").AddComponent<BRIMEVO_ButtonAction>());
+		FrameLoop.RunFrames(30);
 		Assert.Null(Object.FindObjectOfType(typeof(WebViewObject)));
+		Assert.False(aDialog.IsBoot());
 	}
 }
