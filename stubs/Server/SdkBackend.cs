@@ -15,7 +15,9 @@
 //   The app secrets come from SDK_APP_SECRETS="appId:secret,...".
 // - Answers are JSON with status 200; a refusal has its HTTP status and {"error":"<status> <reason>: <why>"}.
 // - Not called by the SDK: /developer/custom_messages and /developer/direct_messages (the developer's
-//   side, with X-Cyvanix-Application-Id and X-Cyvanix-Application-Secret) and /images/<name>.
+//   side, with X-Cyvanix-Application-Id and X-Cyvanix-Application-Secret).
+// - GET /images/<name> serves the uploaded images at the URLs the answers give (profile, message and
+//   comment images), which the SDK's ResourceManager downloads.
 using System.Globalization;
 using System.Security.Cryptography;
 using System.Text;
@@ -915,7 +917,7 @@ public static class SdkBackend
 			return Done();
 		});
 		On("GET", "/match_making/requests/matching", iCall => {
-			MatchRequest aLatest = sStore.Requests.Values.LastOrDefault(iMine => iMine.UserId == iCall.User.Id) ?? throw new Fail(404, "no matchmaking request");
+			MatchRequest aLatest = sStore.Requests.Values.Where(iMine => iMine.UserId == iCall.User.Id).MaxBy(iMine => iMine.CreatedAt) ?? throw new Fail(404, "no matchmaking request");
 			return MatchRequestJson(aLatest, iCall.User);
 		});
 		On("GET", "/match_making/matches/{id}", iCall => MatchJson(aMatch(iCall), iCall.User));

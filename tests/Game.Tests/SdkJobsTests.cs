@@ -214,17 +214,17 @@ namespace Tests
 			Assert.Equal(2, Wait<Rank>(iDone => FASLeaderboard.GetUserRanking("lb_high", aAlice.Id, iDone)).Ok().Ranking);
 		}
 
-		//! @brief S8: two requests of one segment make a match; its game context is played, then the match disposed.
+		//! @brief S8: two requests of one segment make a match (another segment's waits, and is cancelled); its game context is played, then the match disposed; the player's latest request is the new one.
 		[Fact]
 		public void S8_MatchMaking()
 		{
 			mBackend.Boot();
+			User aCarol = SignUp("carol");
+			MatchMakingRequest aFirst = Wait<MatchMakingRequest>(iDone => FASMatchMaking.CreateMatchMakingRequest(2, 2, null, null, "reef", iDone)).Ok();
+			Assert.Equal(MatchMakingRequest.Statuses.Matching, aFirst.Status);
 			User aAlice = SignUp("alice");
 			string aTooLong = new string('s', MatchMakingRequest.SegmentMaxLength + 1);
 			Assert.Equal((int)Error.ErrorCode.TextTooLong, Wait<MatchMakingRequest>(iDone => FASMatchMaking.CreateMatchMakingRequest(2, 2, null, null, aTooLong, iDone)).Error.Code);
-			MatchMakingRequest aFirst = Wait<MatchMakingRequest>(iDone => FASMatchMaking.CreateMatchMakingRequest(2, 2, null, null, "beach", iDone)).Ok();
-			Assert.Equal(MatchMakingRequest.Statuses.Matching, aFirst.Status);
-			Assert.Null(Wait(iDone => FASMatchMaking.CancelMatchMakingRequest(aFirst.Id, iDone)));
 			Wait<MatchMakingRequest>(iDone => FASMatchMaking.CreateMatchMakingRequest(2, 2, null, null, "beach", iDone)).Ok();
 
 			SignUp("bob");
@@ -234,6 +234,8 @@ namespace Tests
 			Assert.Equal(Match.Statuses.Complete, aMatch.Status);
 			Assert.Equal(2, aMatch.Players.Count);
 			Assert.Equal(1u, Wait<GameContext>(iDone => FASMatchMaking.UpdateGameContext(aMatch.Id, "{\"wave\":3}", iDone)).Ok().UpdatedCount);
+			LogInAs(aCarol);
+			Assert.Null(Wait(iDone => FASMatchMaking.CancelMatchMakingRequest(aFirst.Id, iDone)));
 
 			LogInAs(aAlice);
 			Assert.Equal(aMatch.Id, Wait<MatchMakingRequest>(FASMatchMaking.GetMatchMakingRequest).Ok().Match.Id);
@@ -241,6 +243,8 @@ namespace Tests
 			Assert.Equal("bob", aContext.UpdatedBy.Name);
 			Assert.Equal(3L, ((IDictionary<string, object>)aContext.Value)["wave"]);
 			Assert.Equal(Match.Statuses.Disposed, Wait<Match>(iDone => FASMatchMaking.DisposeMatch(aMatch.Id, iDone)).Ok().Status);
+			MatchMakingRequest aNext = Wait<MatchMakingRequest>(iDone => FASMatchMaking.CreateMatchMakingRequest(2, 2, null, null, "beach", iDone)).Ok();
+			Assert.Equal(aNext.Id, Wait<MatchMakingRequest>(FASMatchMaking.GetMatchMakingRequest).Ok().Id);
 		}
 
 		//! @brief S9: push registration, which is for devices, and the events raised from push payloads.
