@@ -5,7 +5,8 @@
 // carry user_id and access_token. Every answer is HTTP 200 with a JSON object: success true and the
 // data, or success false with message, status and error_code (a missing or wrong parameter, an
 // unknown user or access token, a wrong challenge token...), which the game reads only from a 200.
-// One endpoint is not the game's: POST /admin/m_events/{id}/finish ends an event now (see GameStore).
+// Not the game's API: POST /admin/m_events/{id}/finish ends an event now (see GameStore), and
+// GET /images/{name} serves the blank images that the events' banner URLs name.
 using System.Text.Json;
 
 /// <summary>
@@ -15,28 +16,22 @@ public static class GameServer
 {
 	static GameStore sStore;
 
-	public static void Map(RouteGroupBuilder iGroup, string iVersion)
+	public static void Map(RouteGroupBuilder iGroup, string iVersion, string iHost)
 	{
-		sStore = new GameStore(iVersion);
+		sStore = new GameStore(iVersion, "http://" + iHost + "/images/");
 		RouteGroupBuilder aAPI = iGroup.MapGroup("/api/v1");
 
 		// Users
 		aAPI.MapPost("/users", (HttpContext c) => Answer(c, p =>
 		{
 			GameStore.User aUser = sStore.SignIn(Long(p, "user_id", 0), Text(p, "name"), Text(p, "platform"), Text(p, "platform_user_id"));
-			return Data("user", sStore.UserJson(aUser, true), "platforms", sStore.PlatformsJson(aUser));
-		}));
-		aAPI.MapGet("/users/{id:long}", (HttpContext c, long id) => Answer(c, p =>
-		{
-			GameStore.User aMyself = Me(p);
-			GameStore.User aUser = sStore.FindUser(id) ?? throw new GameStore.Refusal(404, "not_found", "user not found");
-			return Data("user", sStore.UserJson(aUser, aUser == aMyself), "platforms", sStore.PlatformsJson(aUser));
+			return Data("user", sStore.UserJson(aUser), "platforms", sStore.PlatformsJson(aUser));
 		}));
 		aAPI.MapPost("/users/{id:long}/update", (HttpContext c, long id) => Answer(c, p =>
 		{
 			GameStore.User aMyself = Me(p);
 			sStore.Rename(aMyself, id, Text(p, "name"));
-			return Data("user", sStore.UserJson(aMyself, true), "platforms", sStore.PlatformsJson(aMyself));
+			return Data("user", sStore.UserJson(aMyself), "platforms", sStore.PlatformsJson(aMyself));
 		}));
 
 		// Invitations and friends
@@ -54,14 +49,9 @@ public static class GameServer
 
 		// Versions: the one version is the server's setting.
 		aAPI.MapGet("/versions/lastest", (HttpContext c) => Answer(c, p => Data("version", VersionJson())));
-		aAPI.MapGet("/versions", (HttpContext c) => Answer(c, p => Data("versions", new List<object> { VersionJson() })));
 
-		// Rewards and gifts
-		aAPI.MapGet("/m_achievements", (HttpContext c) => Answer(c, p =>
-		{
-			Me(p);
-			return Data("m_achievements", sStore.Achievements(Need(p, "m_event_id", Long)));
-		}));
+		// Rewards (master data: Menu_Reward asks without a log-in) and gifts
+		aAPI.MapGet("/m_achievements", (HttpContext c) => Answer(c, p => Data("m_achievements", sStore.Achievements(Need(p, "m_event_id", Long)))));
 		aAPI.MapGet("/gifts", (HttpContext c) => Answer(c, p => Data("gifts", sStore.Gifts(Me(p)))));
 		aAPI.MapPost("/gifts/{id:long}/update", (HttpContext c, long id) => Answer(c, p => Data("gift", sStore.ReceiveGift(Me(p), id))));
 
@@ -80,7 +70,7 @@ public static class GameServer
 		aAPI.MapGet("/m_stages/{id:long}/rankings", (HttpContext c, long id) => Answer(c, p => Rankings(p, "stage", id)));
 
 		// Events
-		aAPI.MapGet("/m_events", (HttpContext c) => Answer(c, p => Data("events", sStore.Events(Text(p, "type")))));
+		aAPI.MapGet("/m_events", (HttpContext c) => Answer(c, p => Data("events", sStore.Events())));
 		aAPI.MapGet("/m_events/{id:long}", (HttpContext c, long id) => Answer(c, p => Data("event", sStore.EventOf(id, MeIfGiven(p)))));
 		aAPI.MapPost("/m_events/{id:long}/join", (HttpContext c, long id) => Answer(c, p =>
 		{
@@ -95,15 +85,20 @@ public static class GameServer
 		aAPI.MapGet("/m_events/{id:long}/ranking", (HttpContext c, long id) => Answer(c, p => Data("ranking", sStore.Ranking(Me(p), "event", id))));
 		aAPI.MapGet("/m_events/{id:long}/rankings", (HttpContext c, long id) => Answer(c, p => Rankings(p, "event", id)));
 
-		// Seasons; the client asks a season's rankings under the singular "m_season".
-		aAPI.MapGet("/m_seasons", (HttpContext c) => Answer(c, p => Data("seasons", sStore.Seasons(Text(p, "type")))));
-		aAPI.MapGet("/m_seasons/{id:long}", (HttpContext c, long id) => Answer(c, p => Data("season", sStore.SeasonOf(id, MeIfGiven(p)))));
+		// Seasons
+		aAPI.MapGet("/m_seasons", (HttpContext c) => Answer(c, p => Data("seasons", sStore.Seasons())));
 		aAPI.MapGet("/m_seasons/{id:long}/ranking", (HttpContext c, long id) => Answer(c, p => Data("ranking", sStore.Ranking(Me(p), "season", id))));
-		aAPI.MapGet("/m_season/{id:long}/rankings", (HttpContext c, long id) => Answer(c, p => Rankings(p, "season", id)));
 
 		aAPI.MapFallback((HttpContext c) => Answer(c, p => throw new GameStore.Refusal(404, "not_found", "no such endpoint")));
 
 		iGroup.MapPost("/admin/m_events/{id:long}/finish", (HttpContext c, long id) => Answer(c, p => Data("event", sStore.FinishEvent(id)), false));
+		iGroup.MapGet("/images/{name}", (HttpContext c, string name) =>
+		{
+			bool aIsBanner;
+			lock (sStore) { aIsBanner = sStore.IsBanner(name); }
+			Console.WriteLine("game: GET " + c.Request.Path + " -> " + (aIsBanner ? "image" : "not found"));
+			return aIsBanner ? Results.Bytes(GameStore.BlankImage, "image/png") : Results.NotFound();
+		});
 	}
 
 	/// <summary>
@@ -218,7 +213,7 @@ public static class GameServer
 	}
 
 	/// <summary>
-	/// GetEvent and GetSeason send the player when registered (user_id 0 otherwise).
+	/// GetEvent sends the player when registered (user_id 0 otherwise).
 	/// </summary>
 	static GameStore.User MeIfGiven(Dictionary<string, object> iParams)
 	{

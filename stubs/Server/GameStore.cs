@@ -103,8 +103,15 @@ public class GameStore
 
 	static readonly string[] sPlatforms = { "google", "apple", "facebook" };
 	static readonly string[] sLanguages = { "en", "ja", "ko" };
+	static readonly string[] sBanners = { "banner1_", "banner2_", "achievement_banner_" };
+
+	/// <summary>
+	/// A blank image (a transparent 1x1 PNG): the stand-in has no banner art.
+	/// </summary>
+	public static readonly byte[] BlankImage = Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAAC0lEQVR42mNgAAIAAAUAAen63NgAAAAASUVORK5CYII=");
 
 	public readonly string Version;
+	readonly string mImages;
 	readonly DateTimeOffset mStarted = DateTimeOffset.Now;
 	long mNextID;
 	readonly List<User> mUsers = new List<User>();
@@ -116,9 +123,13 @@ public class GameStore
 	readonly List<Season> mSeasons = new List<Season>();
 	readonly List<Gift> mGifts = new List<Gift>();
 
-	public GameStore(string iVersion)
+	/// <summary>
+	/// iImages: the URL that the events' banner image names are answered under.
+	/// </summary>
+	public GameStore(string iVersion, string iImages)
 	{
 		Version = iVersion;
+		mImages = iImages;
 		DateTimeOffset aNow = mStarted;
 		mSeasons.Add(new Season { ID = 1, Title = new[] { "Season 1", "シーズン1", "시즌 1" }, Start = aNow.AddDays(-60), End = aNow.AddDays(-30), Created = aNow });
 		mSeasons.Add(new Season { ID = 2, Title = new[] { "Season 2", "シーズン2", "시즌 2" }, Start = aNow.AddDays(-30), End = aNow.AddDays(60), Created = aNow });
@@ -155,7 +166,6 @@ public class GameStore
 			for (int l = 0; l < sLanguages.Length; l++)
 			{
 				aReward["message1_" + sLanguages[l]] = aMessages[l];
-				aReward["message2_" + sLanguages[l]] = null;
 			}
 			iEvent.Rewards.Add(aReward);
 		}
@@ -267,16 +277,14 @@ public class GameStore
 		iUser.Updated = DateTimeOffset.Now;
 	}
 
-	public Dictionary<string, object> UserJson(User iUser, bool iIsMyself)
+	public Dictionary<string, object> UserJson(User iUser)
 	{
-		var aJson = new Dictionary<string, object>
+		return new Dictionary<string, object>
 		{
-			["id"] = iUser.ID, ["name"] = iUser.Name, ["state"] = iUser.State,
+			["id"] = iUser.ID, ["name"] = iUser.Name, ["state"] = iUser.State, ["access_token"] = iUser.Token,
 			["accepted_invitations"] = mInvitations.Count(l => l.UserID == iUser.ID && l.Accepted),
 			["created_at"] = Date(iUser.Created), ["updated_at"] = Date(iUser.Updated),
 		};
-		if (iIsMyself) { aJson["access_token"] = iUser.Token; }
-		return aJson;
 	}
 
 	public List<object> PlatformsJson(User iUser)
@@ -559,21 +567,33 @@ public class GameStore
 		{
 			aJson["title_" + sLanguages[l]] = iEvent.Title[l];
 			aJson["description_" + sLanguages[l]] = iEvent.Description[l];
-			// The stand-in has no banner images: the maps are there, their URLs are null.
-			foreach (string aBanner in new[] { "banner1_", "banner2_", "achievement_banner_" })
+			foreach (string aBanner in sBanners)
 			{
-				aJson[aBanner + sLanguages[l]] = new Dictionary<string, object> { ["url"] = null };
+				aJson[aBanner + sLanguages[l]] = new Dictionary<string, object> { ["url"] = mImages + BannerName(iEvent.ID, aBanner + sLanguages[l]) };
 			}
 		}
 		return aJson;
 	}
 
-	/// <summary>
-	/// GET /m_events: type "all" (or none) lists every event, another type the events of that type.
-	/// </summary>
-	public List<object> Events(string iType)
+	static string BannerName(long iEventID, string iBanner)
 	{
-		return mEvents.Where(e => iType == null || iType == "all" || e.Type == iType).Select(e => (object)EventJson(e, null)).ToList();
+		return "event" + iEventID + "_" + iBanner + ".png";
+	}
+
+	/// <summary>
+	/// GET /images/{name}: an event's banner in one language; each is the blank image.
+	/// </summary>
+	public bool IsBanner(string iName)
+	{
+		return mEvents.Exists(e => sBanners.Any(b => sLanguages.Any(l => BannerName(e.ID, b + l) == iName)));
+	}
+
+	/// <summary>
+	/// GET /m_events: every event (the game asks for type "all").
+	/// </summary>
+	public List<object> Events()
+	{
+		return mEvents.Select(e => (object)EventJson(e, null)).ToList();
 	}
 
 	public Dictionary<string, object> EventOf(long iID, User iUser)
@@ -589,13 +609,13 @@ public class GameStore
 		return aNow < iStart ? "coming" : iEnd < aNow ? "closed" : "open";
 	}
 
-	Dictionary<string, object> SeasonJson(Season iSeason, User iUser)
+	Dictionary<string, object> SeasonJson(Season iSeason)
 	{
 		var aJson = new Dictionary<string, object>
 		{
 			["id"] = iSeason.ID, ["start_date"] = Date(iSeason.Start), ["end_date"] = Date(iSeason.End),
 			["created_at"] = Date(iSeason.Created), ["updated_at"] = Date(iSeason.Created), ["status"] = Status(iSeason.Start, iSeason.End),
-			["m_events"] = mEvents.Where(e => e.SeasonID == iSeason.ID).Select(e => EventJson(e, iUser)).ToList(),
+			["m_events"] = mEvents.Where(e => e.SeasonID == iSeason.ID).Select(e => EventJson(e, null)).ToList(),
 		};
 		for (int l = 0; l < sLanguages.Length; l++)
 		{
@@ -605,20 +625,11 @@ public class GameStore
 	}
 
 	/// <summary>
-	/// GET /m_seasons: newest first, so the running season leads; a type other than "all" keeps the
-	/// seasons of that status (coming, open, closed).
+	/// GET /m_seasons: every season, newest first, so the running season leads.
 	/// </summary>
-	public List<object> Seasons(string iType)
+	public List<object> Seasons()
 	{
-		return mSeasons.OrderByDescending(s => s.Start).Where(s => iType == null || iType == "all" || Status(s.Start, s.End) == iType)
-			.Select(s => (object)SeasonJson(s, null)).ToList();
-	}
-
-	public Dictionary<string, object> SeasonOf(long iID, User iUser)
-	{
-		Season aSeason = mSeasons.Find(s => s.ID == iID);
-		if (aSeason == null) { throw NotFound("season"); }
-		return SeasonJson(aSeason, iUser);
+		return mSeasons.OrderByDescending(s => s.Start).Select(s => (object)SeasonJson(s)).ToList();
 	}
 
 	/// <summary>

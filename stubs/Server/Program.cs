@@ -24,7 +24,7 @@ builder.WebHost.ConfigureKestrel(k =>
 	k.Listen(IPAddress.Loopback, sdkPort, o => o.UseHttps(SdkCertificate.Create()));
 });
 var app = builder.Build();
-GameServer.Map(app.MapGroup("").RequireHost($"*:{gamePort}"), version);
+GameServer.Map(app.MapGroup("").RequireHost($"*:{gamePort}"), version, $"127.0.0.1:{gamePort}");
 SdkBackend.Map(app.MapGroup("").RequireHost($"*:{sdkPort}"), $"127.0.0.1:{sdkPort}");
 // The line is printed once both ports listen; then each answered request is logged.
 app.Start();

@@ -83,7 +83,7 @@ namespace Tests
 			Assert.Empty(Server(ServerAPIs.GetStageRankings.Create(1, Stages.Level.Hard, 0, 10)).GetRankings());
 		}
 
-		//! @brief G12: events listed (EventManager) with their reward tiers (Menu_Reward); joined (one asking more ranking points is refused), played and ranked; at the event's end the season and the player's rank (UpdateMyself).
+		//! @brief G12: events listed (EventManager, which downloads their banners) with their reward tiers (Menu_Reward); joined (one asking more ranking points is refused), played and ranked; at the event's end the season and the player's rank (UpdateMyself).
 		[Fact]
 		public void G12_EventsJoinedScoredRankedAndTheSeason()
 		{
@@ -92,11 +92,13 @@ namespace Tests
 			PlayEvent(1, 400);
 
 			Boot("alice");
-			Register("Alice");
 			RALRANOR.EventManager aEvents = RALRANOR.EventManager.GetInstance();
 			Assert.True(aEvents.IsLoaded());
 			Assert.Equal(new long[] { 3, 1, 2 }, aEvents.GetEvents().Select(iEvent => iEvent.GetID()));
+			RunUntil(() => aEvents.GetEvents().All(iEvent => iEvent.GetBanner() != null));
+			// Menu_Reward asks whether or not the player is registered.
 			Assert.Equal(new[] { 3000, 1500, 500 }, Server(ServerAPIs.GetAchievements.Create(1)).Get().Select(iTier => iTier.GetCoin()));
+			Register("Alice");
 			ServerAPIs.JoinEvent aRefused = Server(ServerAPIs.JoinEvent.Create(2));
 			Assert.Equal(403, aRefused.GetErrorCode());
 			Assert.False(Server(ServerAPIs.GetEvent.Create(2)).Get().IsJoined());
