@@ -1,6 +1,5 @@
 // Stands in for Unity's engine type UnityEngine.Animator: plays a controller's states (plain: nothing moves; it keeps its parameters and its current state).
 using System.Collections.Generic;
-using System.Text;
 
 namespace UnityEngine
 {
@@ -19,19 +18,10 @@ namespace UnityEngine
 
 		public RuntimeAnimatorController runtimeAnimatorController { get; set; }
 
-		//! @brief A hash of the name (CRC-32 of its UTF-8 bytes), the same wherever the name is asked.
+		//! @brief A hash of the name: the same for the same name.
 		public static int StringToHash(string iName)
 		{
-			uint aCrc = 0xFFFFFFFF;
-			foreach (byte aByte in Encoding.UTF8.GetBytes(iName))
-			{
-				aCrc ^= aByte;
-				for (int i = 0; i < 8; ++i)
-				{
-					aCrc = (aCrc & 1) != 0 ? (aCrc >> 1) ^ 0xEDB88320 : aCrc >> 1;
-				}
-			}
-			return (int) ~aCrc;
+			return iName.GetHashCode();
 		}
 
 		//! @brief A name without a layer is a state of the base layer.

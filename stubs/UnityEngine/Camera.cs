@@ -54,11 +54,10 @@ namespace UnityEngine
 				aLocal.z);
 		}
 
-		//! @brief The ray from the near plane through a screen point.
+		//! @brief A ray through a screen point: nothing is hit by a ray here, so it carries nothing.
 		public Ray ScreenPointToRay(Vector3 iPoint)
 		{
-			Vector3 aOrigin = ScreenToWorldPoint(new Vector3(iPoint.x, iPoint.y, nearClipPlane));
-			return new Ray(aOrigin, orthographic ? transform.forward : aOrigin - transform.position);
+			return new Ray();
 		}
 
 		private Rect GetPixelRect()

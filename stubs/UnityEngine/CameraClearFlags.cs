@@ -3,6 +3,6 @@ namespace UnityEngine
 {
 	public enum CameraClearFlags
 	{
-		Depth = 3,
+		Depth,
 	}
 }

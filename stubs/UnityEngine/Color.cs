@@ -16,10 +16,6 @@ namespace UnityEngine
 			a = iA;
 		}
 
-		public Color(float iR, float iG, float iB) : this(iR, iG, iB, 1F)
-		{
-		}
-
 		public static Color white { get { return new Color(1F, 1F, 1F, 1F); } }
 		public static Color black { get { return new Color(0F, 0F, 0F, 1F); } }
 		public static Color gray { get { return new Color(0.5F, 0.5F, 0.5F, 1F); } }
@@ -31,11 +27,11 @@ namespace UnityEngine
 			return new Color(iColor.r * iScale, iColor.g * iScale, iColor.b * iScale, iColor.a * iScale);
 		}
 
-		//! @brief Equal when nearer than 1e-5 (the four components taken as a vector), as in Unity.
+		//! @brief Equal when nearer than 1e-5 (the four components taken as a vector).
 		public static bool operator ==(Color iLeft, Color iRight)
 		{
 			float aR = iLeft.r - iRight.r, aG = iLeft.g - iRight.g, aB = iLeft.b - iRight.b, aA = iLeft.a - iRight.a;
-			return aR * aR + aG * aG + aB * aB + aA * aA < 9.99999944E-11F;
+			return aR * aR + aG * aG + aB * aB + aA * aA < Mathf.EQUAL_SQR_DISTANCE;
 		}
 
 		public static bool operator !=(Color iLeft, Color iRight)

@@ -15,8 +15,6 @@ namespace UnityEngine
 		internal object Wait;
 		internal float ResumeTime;
 		internal int YieldFrame;
-		internal int YieldFixedStep;
-		internal bool IsYieldAtEndOfFrame;
 		internal bool IsDone;
 
 		internal Coroutine(MonoBehaviour iOwner, IEnumerator iRoutine, string iMethodName, bool iIsInvoke)

@@ -1,10 +1,10 @@
-// Stands in for Unity's engine type UnityEngine.EventType: the kind of a GUI event (values as the engine's).
+// Stands in for Unity's engine type UnityEngine.EventType: the kind of a GUI event.
 namespace UnityEngine
 {
 	public enum EventType
 	{
-		MouseDown = 0,
-		MouseUp = 1,
-		Layout = 8,
+		MouseDown,
+		MouseUp,
+		Layout,
 	}
 }

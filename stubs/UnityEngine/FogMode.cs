@@ -1,10 +1,7 @@
-// Stands in for Unity's engine type UnityEngine.FogMode: how fog thickens with distance.
+// Stands in for Unity's engine type UnityEngine.FogMode: how fog thickens with distance (the code only keeps and restores it).
 namespace UnityEngine
 {
 	public enum FogMode
 	{
-		Linear = 1,
-		Exponential = 2,
-		ExponentialSquared = 3,
 	}
 }

@@ -3,6 +3,6 @@ namespace UnityEngine
 {
 	public enum FontStyle
 	{
-		Bold = 1,
+		Bold,
 	}
 }

@@ -3,6 +3,6 @@ namespace UnityEngine
 {
 	public enum ForceMode
 	{
-		Impulse = 1,
+		Impulse,
 	}
 }

@@ -5,10 +5,9 @@ using System.Linq;
 namespace UnityEngine
 {
 	/// <summary>
-	/// One frame, in Unity's order: Start for new scripts; FixedUpdate for each fixed step due,
-	/// each followed by the coroutines waiting for it; Update; Invokes and coroutines; LateUpdate;
-	/// OnGUI; coroutines waiting for the end of the frame; the destroys that are due; a level
-	/// load asked for during the frame; a quit asked for during the frame.
+	/// One frame, in Unity's order: Start for new scripts; FixedUpdate for each fixed step due;
+	/// Update; Invokes and coroutines; LateUpdate; OnGUI; the destroys that are due; a level load
+	/// asked for during the frame; a quit asked for during the frame.
 	/// </summary>
 	public static class FrameLoop
 	{
@@ -28,19 +27,16 @@ namespace UnityEngine
 			try
 			{
 				Time.BeginFrame();
-				Input.BeginFrame();
 				RunStarts();
 				while (Time.BeginFixedStep())
 				{
 					Send("FixedUpdate");
-					Scheduler.RunFixedUpdate();
 				}
 				RunStarts();
 				Send("Update");
 				Scheduler.RunUpdate();
 				Send("LateUpdate");
 				Send("OnGUI");
-				Scheduler.RunEndOfFrame();
 				Object.RunPendingDestroys();
 				Application.RunPendingLoad();
 			}
@@ -64,7 +60,7 @@ namespace UnityEngine
 		}
 
 		/// <summary>
-		/// Destroys every object and sets time, input, level and quit back, for a fresh boot.
+		/// Destroys every object and sets time, level and quit back, for a fresh boot.
 		/// </summary>
 		public static void Reset()
 		{
@@ -72,19 +68,9 @@ namespace UnityEngine
 			Scheduler.Reset();
 			Resources.Reset();
 			Application.Reset();
-			Input.Reset();
 			Time.Reset();
 			sIsQuitRequested = false;
 			HasQuit = false;
-		}
-
-		//! @brief Sends OnApplicationPause, as the system does when the application is sent away and back.
-		public static void SendApplicationPause(bool iIsPause)
-		{
-			foreach (MonoBehaviour aBehaviour in GetRunning())
-			{
-				Messages.Call(aBehaviour, "OnApplicationPause", iIsPause);
-			}
 		}
 
 		//========================================================================

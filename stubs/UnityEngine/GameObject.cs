@@ -150,7 +150,7 @@ namespace UnityEngine
 		{
 			if (!Send(iMethodName, iValue) && iOptions == SendMessageOptions.RequireReceiver)
 			{
-				Debug.LogError("SendMessage " + iMethodName + " has no receiver!");
+				Debug.LogError("SendMessage: nothing on " + name + " takes " + iMethodName + ".");
 			}
 		}
 
@@ -166,7 +166,7 @@ namespace UnityEngine
 			}
 			if (!aIsReceived && iOptions == SendMessageOptions.RequireReceiver)
 			{
-				Debug.LogError("BroadcastMessage " + iMethodName + " has no receiver!");
+				Debug.LogError("BroadcastMessage: nothing on " + name + " or below takes " + iMethodName + ".");
 			}
 		}
 

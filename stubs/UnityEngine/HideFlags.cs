@@ -3,11 +3,14 @@ using System;
 
 namespace UnityEngine
 {
+	/// <summary>
+	/// Bits: HideAndDontSave holds DontSave, which level loading looks for.
+	/// </summary>
 	[Flags]
 	public enum HideFlags
 	{
-		DontSave = 4,
-		NotEditable = 8,
-		HideAndDontSave = 13,
+		DontSave = 1,
+		NotEditable = 2,
+		HideAndDontSave = 4 | DontSave,
 	}
 }

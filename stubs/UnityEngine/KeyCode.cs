@@ -3,7 +3,7 @@ namespace UnityEngine
 {
 	public enum KeyCode
 	{
-		Escape = 27,
-		F5 = 286,
+		Escape,
+		F5,
 	}
 }

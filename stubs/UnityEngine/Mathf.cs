@@ -9,11 +9,12 @@ namespace UnityEngine
 		public const float Infinity = float.PositiveInfinity;
 		internal const float Deg2Rad = PI / 180F;
 		internal const float Rad2Deg = 180F / PI;
+		//! @brief Vectors and colours nearer than 1e-5 are equal: this is that distance squared.
+		internal const float EQUAL_SQR_DISTANCE = 1E-10F;
 
 		public static float Sin(float iAngle) { return (float) Math.Sin(iAngle); }
 		public static float Cos(float iAngle) { return (float) Math.Cos(iAngle); }
 		public static float Abs(float iValue) { return Math.Abs(iValue); }
-		public static int Abs(int iValue) { return Math.Abs(iValue); }
 		public static float Min(float iLeft, float iRight) { return iLeft < iRight ? iLeft : iRight; }
 		public static int Min(int iLeft, int iRight) { return iLeft < iRight ? iLeft : iRight; }
 		public static float Max(float iLeft, float iRight) { return iLeft > iRight ? iLeft : iRight; }

@@ -17,7 +17,7 @@ namespace UnityEngine
 			Call(iTarget, iName, null, false, out aResult);
 		}
 
-		//! @brief Calls a message with a value, such as OnApplicationPause(bool).
+		//! @brief Calls a message with a value, such as OnLevelWasLoaded(int).
 		internal static void Call(Object iTarget, string iName, object iValue)
 		{
 			object aResult;

@@ -30,7 +30,7 @@ namespace UnityEngine
 			object aRoutine = null;
 			if (!Messages.Call(this, iMethodName, null, false, out aRoutine) || !(aRoutine is IEnumerator))
 			{
-				Debug.LogError("Coroutine '" + iMethodName + "' couldn't be started!");
+				Debug.LogError("StartCoroutine: " + GetType().Name + " has no coroutine method " + iMethodName + ".");
 				return null;
 			}
 			return StartCoroutine((IEnumerator) aRoutine, iMethodName);
@@ -117,7 +117,7 @@ namespace UnityEngine
 		{
 			if (!gameObject.activeInHierarchy)
 			{
-				Debug.LogError("Coroutine couldn't be started because the the game object '" + name + "' is inactive!");
+				Debug.LogError("StartCoroutine: " + name + " is inactive, so no coroutine starts on it.");
 				return null;
 			}
 			Coroutine aCoroutine = new Coroutine(this, iRoutine, iMethodName, false);

@@ -3,7 +3,7 @@ namespace UnityEngine
 {
 	public enum NetworkReachability
 	{
-		NotReachable = 0,
-		ReachableViaLocalAreaNetwork = 2,
+		NotReachable,
+		ReachableViaLocalAreaNetwork,
 	}
 }

@@ -10,11 +10,6 @@ namespace UnityEngine
 	/// </summary>
 	public static class PlayerPrefs
 	{
-		public static string GetString(string iKey)
-		{
-			return GetString(iKey, "");
-		}
-
 		public static string GetString(string iKey, string iDefault)
 		{
 			string aValue;

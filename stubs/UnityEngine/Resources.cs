@@ -7,21 +7,14 @@ using Newtonsoft.Json.Linq;
 namespace UnityEngine
 {
 	/// <summary>
-	/// A ScriptableObject is read from "path.json" and a TextAsset from a text file of that path;
-	/// data with no file answers null, as in Unity. Any other asset with no file (the art is not
-	/// written) answers a blank placeholder named after the path: a prefab carrying the asked
-	/// component, a blank Texture2D, a silent AudioClip. A path loads once, and is answered again
-	/// while it lives.
+	/// A ScriptableObject is read from "path.json"; one with no file answers null. Any other asset
+	/// (the art is not written) answers a blank placeholder named after the path: a prefab
+	/// carrying the asked component, or a blank Texture2D. A path loads once, and is answered
+	/// again while it lives.
 	/// </summary>
 	public static class Resources
 	{
-		private static readonly string[] TEXT_EXTENSIONS = { ".txt", ".json", ".xml", ".bytes", ".csv", ".html", ".htm", ".yaml", ".fnt" };
 		private static readonly Dictionary<string, Object> sLoaded = new Dictionary<string, Object>();
-
-		public static Object Load(string iPath)
-		{
-			return Load(iPath, typeof(Object));
-		}
 
 		public static T Load<T>(string iPath) where T : Object
 		{
@@ -59,11 +52,6 @@ namespace UnityEngine
 			sLoaded.Clear();
 		}
 
-		private static bool IsData(Type iType)
-		{
-			return typeof(ScriptableObject).IsAssignableFrom(iType) || iType == typeof(TextAsset);
-		}
-
 		private static Object LoadFile(string iPath, Type iType)
 		{
 			string aPath = Path.Combine(Root, iPath);
@@ -76,23 +64,13 @@ namespace UnityEngine
 				aData.Wake();
 				return aData;
 			}
-			if (iType == typeof(TextAsset))
-			{
-				foreach (string aExtension in TEXT_EXTENSIONS)
-				{
-					if (File.Exists(aPath + aExtension))
-					{
-						return new TextAsset(aName, File.ReadAllBytes(aPath + aExtension));
-					}
-				}
-			}
 			return null;
 		}
 
 		private static Object CreatePlaceholder(string iPath, Type iType)
 		{
 			string aName = Path.GetFileName(iPath);
-			if (IsData(iType) || iType.IsAbstract)
+			if (typeof(ScriptableObject).IsAssignableFrom(iType) || iType.IsAbstract)
 			{
 				return null;
 			}
@@ -109,10 +87,6 @@ namespace UnityEngine
 			if (iType.IsAssignableFrom(typeof(Texture2D)))
 			{
 				aAsset = new Texture2D(1, 1);
-			}
-			else if (iType == typeof(AudioClip))
-			{
-				aAsset = new AudioClip();
 			}
 			else
 			{

@@ -3,6 +3,6 @@ namespace UnityEngine
 {
 	public enum ScaleMode
 	{
-		ScaleToFit = 1,
+		ScaleToFit,
 	}
 }

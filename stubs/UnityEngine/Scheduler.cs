@@ -6,15 +6,13 @@ using System.Collections.Generic;
 namespace UnityEngine
 {
 	/// <summary>
-	/// Resumes each coroutine at the point of the frame its last yield names: null or any other
-	/// value, WaitForSeconds (scaled time) and an object that is done (WWW, AsyncOperation) after
-	/// Update of a later frame; WaitForFixedUpdate after the next FixedUpdate; WaitForEndOfFrame at
-	/// the end of the frame; a Coroutine as soon as that one ends.
+	/// Resumes each coroutine when its last yield is met: null or any other value, WaitForSeconds
+	/// (scaled time) and an object that is done (WWW, AsyncOperation) after Update of a later
+	/// frame; a Coroutine as soon as that one ends.
 	/// </summary>
 	internal static class Scheduler
 	{
 		private static readonly List<Coroutine> sRunning = new List<Coroutine>();
-		private static bool sIsAtEndOfFrame;
 
 		internal static void Start(Coroutine iCoroutine)
 		{
@@ -28,7 +26,7 @@ namespace UnityEngine
 			object aResult;
 			if (!Messages.Call(iOwner, iMethodName, null, false, out aResult))
 			{
-				Debug.LogError("Trying to Invoke method: " + iOwner.GetType().Name + "." + iMethodName + " couldn't be called.");
+				Debug.LogError("Invoke: " + iOwner.GetType().Name + " has no method " + iMethodName + ".");
 			}
 		}
 
@@ -54,17 +52,6 @@ namespace UnityEngine
 			}
 		}
 
-		internal static void RunFixedUpdate()
-		{
-			foreach (Coroutine aCoroutine in sRunning.ToArray())
-			{
-				if (!aCoroutine.IsDone && aCoroutine.Wait is WaitForFixedUpdate && aCoroutine.YieldFixedStep < Time.FixedStepCount)
-				{
-					Step(aCoroutine);
-				}
-			}
-		}
-
 		internal static void RunUpdate()
 		{
 			foreach (Coroutine aCoroutine in sRunning.ToArray())
@@ -76,20 +63,6 @@ namespace UnityEngine
 			}
 		}
 
-		internal static void RunEndOfFrame()
-		{
-			sIsAtEndOfFrame = true;
-			foreach (Coroutine aCoroutine in sRunning.ToArray())
-			{
-				if (!aCoroutine.IsDone && aCoroutine.Wait is WaitForEndOfFrame
-					&& !(aCoroutine.IsYieldAtEndOfFrame && aCoroutine.YieldFrame == Time.frameCount))
-				{
-					Step(aCoroutine);
-				}
-			}
-			sIsAtEndOfFrame = false;
-		}
-
 		internal static void Reset()
 		{
 			sRunning.Clear();
@@ -98,8 +71,7 @@ namespace UnityEngine
 		private static bool IsDue(Coroutine iCoroutine)
 		{
 			object aWait = iCoroutine.Wait;
-			if (iCoroutine.IsDone || iCoroutine.YieldFrame >= Time.frameCount
-				|| aWait is WaitForFixedUpdate || aWait is WaitForEndOfFrame)
+			if (iCoroutine.IsDone || iCoroutine.YieldFrame >= Time.frameCount)
 			{
 				return false;
 			}
@@ -145,8 +117,6 @@ namespace UnityEngine
 			object aWait = iCoroutine.Routine.Current;
 			iCoroutine.Wait = aWait;
 			iCoroutine.YieldFrame = Time.frameCount;
-			iCoroutine.YieldFixedStep = Time.FixedStepCount;
-			iCoroutine.IsYieldAtEndOfFrame = sIsAtEndOfFrame;
 			if (aWait is WaitForSeconds)
 			{
 				iCoroutine.ResumeTime = Time.time + ((WaitForSeconds) aWait).Seconds;

@@ -3,6 +3,6 @@ namespace UnityEngine
 {
 	public enum ScreenOrientation
 	{
-		AutoRotation = 5,
+		AutoRotation,
 	}
 }

@@ -9,15 +9,15 @@ using Newtonsoft.Json.Linq;
 namespace UnityEngine
 {
 	/// <summary>
-	/// A field is kept when it is public or marked [SerializeField], not static, readonly or
-	/// [NonSerialized], and of a kind the engine keeps: a primitive, an enum, a string, an engine
-	/// value (Vector3, Color, ...), a reference to an engine object, a [Serializable] class or
-	/// struct of the project, or an array or List of these.
+	/// A field is kept when it is public, not static, readonly or [NonSerialized], and of a kind
+	/// the engine keeps: a primitive, an enum, a string, an engine value (Vector3, Color, ...), a
+	/// reference to an engine object, a [Serializable] class or struct of the project, or an array
+	/// or List of these.
 	/// </summary>
 	internal static class Serialization
 	{
 		private const int MAX_DEPTH = 7;
-		private const BindingFlags FIELD_FLAGS = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+		private const BindingFlags FIELD_FLAGS = BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly;
 
 		//========================================================================
 		//	Instantiate.
@@ -63,8 +63,7 @@ namespace UnityEngine
 			{
 				foreach (FieldInfo aField in aType.GetFields(FIELD_FLAGS))
 				{
-					if ((aField.IsPublic || aField.IsDefined(typeof(SerializeField), false))
-						&& !aField.IsInitOnly && !aField.IsLiteral && !aField.IsNotSerialized && IsKept(aField.FieldType))
+					if (!aField.IsInitOnly && !aField.IsLiteral && !aField.IsNotSerialized && IsKept(aField.FieldType))
 					{
 						yield return aField;
 					}

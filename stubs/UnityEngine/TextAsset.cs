@@ -1,18 +1,7 @@
-// Stands in for Unity's engine type UnityEngine.TextAsset: a text file loaded from Resources.
-using System.Text;
-
+// Stands in for Unity's engine type UnityEngine.TextAsset: a text file (a font's here); none is loaded.
 namespace UnityEngine
 {
 	public class TextAsset : Object
 	{
-		private readonly byte[] mBytes;
-
-		internal TextAsset(string iName, byte[] iBytes)
-		{
-			name = iName;
-			mBytes = iBytes;
-		}
-
-		internal string text { get { return Encoding.UTF8.GetString(mBytes); } }
 	}
 }

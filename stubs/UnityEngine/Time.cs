@@ -34,7 +34,6 @@ namespace UnityEngine
 		//	Internal.
 		//========================================================================
 		internal static int frameCount { get; private set; }
-		internal static int FixedStepCount { get; private set; }
 
 		internal static void BeginFrame()
 		{
@@ -54,7 +53,6 @@ namespace UnityEngine
 				return false;
 			}
 			sFixedTime += fixedDeltaTime;
-			++FixedStepCount;
 			sIsInFixedStep = true;
 			return true;
 		}
@@ -67,7 +65,6 @@ namespace UnityEngine
 			sDeltaTime = 0F;
 			sIsInFixedStep = false;
 			frameCount = 0;
-			FixedStepCount = 0;
 			timeScale = 1F;
 			fixedDeltaTime = DEFAULT_FIXED_DELTA_TIME;
 		}

@@ -1,11 +1,11 @@
-// Stands in for Unity's engine type UnityEngine.Touch: one finger on the screen; the host sets it before queuing it.
+// Stands in for Unity's engine type UnityEngine.Touch: one finger on the screen (Input has none here).
 namespace UnityEngine
 {
 	public struct Touch
 	{
-		public int fingerId { get; set; }
-		public Vector2 position { get; set; }
-		public Vector2 deltaPosition { get; set; }
-		public TouchPhase phase { get; set; }
+		public int fingerId { get; }
+		public Vector2 position { get; }
+		public Vector2 deltaPosition { get; }
+		public TouchPhase phase { get; }
 	}
 }

@@ -165,7 +165,7 @@ namespace UnityEngine
 
 		internal override void DestroyNow()
 		{
-			Debug.LogError("Destroying the Transform component is not allowed.");
+			Debug.LogError("A Transform is not destroyed alone: destroy its GameObject (" + name + ").");
 		}
 
 		private Vector3 GetWorldScale()

@@ -3,6 +3,6 @@ namespace UnityEngine
 {
 	public enum TransparencySortMode
 	{
-		Orthographic = 2,
+		Orthographic,
 	}
 }

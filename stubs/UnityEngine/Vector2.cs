@@ -49,20 +49,15 @@ namespace UnityEngine
 			return new Vector2(iVector.x * iScale, iVector.y * iScale);
 		}
 
-		public static Vector2 operator *(float iScale, Vector2 iVector)
-		{
-			return iVector * iScale;
-		}
-
 		public static Vector2 operator /(Vector2 iVector, float iDivisor)
 		{
 			return new Vector2(iVector.x / iDivisor, iVector.y / iDivisor);
 		}
 
-		//! @brief Equal when nearer than 1e-5, as in Unity.
+		//! @brief Equal when nearer than 1e-5.
 		public static bool operator ==(Vector2 iLeft, Vector2 iRight)
 		{
-			return (iLeft - iRight).sqrMagnitude < 9.99999944E-11F;
+			return (iLeft - iRight).sqrMagnitude < Mathf.EQUAL_SQR_DISTANCE;
 		}
 
 		public static bool operator !=(Vector2 iLeft, Vector2 iRight)

@@ -91,19 +91,9 @@ namespace UnityEngine
 			return new Vector3(iLeft.x - iRight.x, iLeft.y - iRight.y, iLeft.z - iRight.z);
 		}
 
-		public static Vector3 operator -(Vector3 iVector)
-		{
-			return new Vector3(-iVector.x, -iVector.y, -iVector.z);
-		}
-
 		public static Vector3 operator *(Vector3 iVector, float iScale)
 		{
 			return new Vector3(iVector.x * iScale, iVector.y * iScale, iVector.z * iScale);
-		}
-
-		public static Vector3 operator *(float iScale, Vector3 iVector)
-		{
-			return iVector * iScale;
 		}
 
 		public static Vector3 operator /(Vector3 iVector, float iDivisor)
@@ -111,10 +101,10 @@ namespace UnityEngine
 			return new Vector3(iVector.x / iDivisor, iVector.y / iDivisor, iVector.z / iDivisor);
 		}
 
-		//! @brief Equal when nearer than 1e-5, as in Unity.
+		//! @brief Equal when nearer than 1e-5.
 		public static bool operator ==(Vector3 iLeft, Vector3 iRight)
 		{
-			return (iLeft - iRight).sqrMagnitude < 9.99999944E-11F;
+			return (iLeft - iRight).sqrMagnitude < Mathf.EQUAL_SQR_DISTANCE;
 		}
 
 		public static bool operator !=(Vector3 iLeft, Vector3 iRight)

@@ -32,10 +32,6 @@ namespace UnityEngine
 		{
 		}
 
-		public WWW(string iURL, WWWForm iForm) : this(iURL, iForm.data, iForm.headers)
-		{
-		}
-
 		public WWW(string iURL, byte[] iPostData, Hashtable iHeaders) : this(iURL, iPostData, (IDictionary) iHeaders)
 		{
 		}
