@@ -2,9 +2,8 @@
 // UIButton.SetControlState that BRIMEVO_UIButton_NoState overrides.
 
 /// <summary>
-/// State of a control; a control starts NORMAL.
+/// State of a control (no caller names one).
 /// </summary>
 public enum CONTROL_STATE
 {
-	NORMAL,
 }

@@ -1,12 +1,13 @@
 // Stand-in for EZ GUI's SpriteText, the text component that the menus, OutlineText and
-// BRIMEVO_Color set. It keeps its text, colour, font and layout; nothing is drawn.
+// BRIMEVO_Color set. It keeps its colour; nothing is drawn, so its text, font and layout are
+// not kept.
 
 using UnityEngine;
 
 /// <summary>
-/// A text on the UI: keeps what is set on it.
+/// A text on the UI: keeps its colour.
 /// </summary>
-public partial class SpriteText : MonoBehaviour
+public class SpriteText : MonoBehaviour
 {
 	/// <summary>
 	/// Which point of the text sits at its transform.
@@ -28,20 +29,12 @@ public partial class SpriteText : MonoBehaviour
 	public bool		multiline;
 	public bool		dynamicLength;
 
-	string			mText			= "";
-	bool			mIsHidden;
-	Anchor_Pos		mAnchor;
-	Alignment_Type	mAlignment;
-	float			mCharacterSize;
-	float			mLineSpacing;
-
 	/// <summary>
-	/// The text shown.
+	/// The text shown (nothing is drawn, and nothing reads it back).
 	/// </summary>
 	public string Text
 	{
-		get { return mText; }
-		set { mText = value; }
+		set { }
 	}
 
 	/// <summary>
@@ -60,26 +53,25 @@ public partial class SpriteText : MonoBehaviour
 
 	public void Hide( bool iIsHidden )
 	{
-		mIsHidden = iIsHidden;
 	}
 
 	public void SetAnchor( Anchor_Pos iAnchor )
 	{
-		mAnchor = iAnchor;
 	}
 
 	public void SetAlignment( Alignment_Type iAlignment )
 	{
-		mAlignment = iAlignment;
 	}
 
 	public void SetCharacterSize( float iSize )
 	{
-		mCharacterSize = iSize;
 	}
 
 	public void SetLineSpacing( float iSpacing )
 	{
-		mLineSpacing = iSpacing;
+	}
+
+	public void SetFont( TextAsset iFont, Material iMaterial )
+	{
 	}
 }

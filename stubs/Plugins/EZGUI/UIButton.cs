@@ -1,7 +1,7 @@
 // Stand-in for EZ GUI's UIButton, the sprite button that the gauges, strings, scroll bars and
 // BRIMEVO_Color size and tint, that BRIMEVO_UIButton_NoState derives from, and whose taps
-// BRIMEVO_ButtonAction hears. It keeps its size, UVs, colour and control state, and tells its
-// value-changed delegates of a tap while its control is enabled; nothing is drawn.
+// BRIMEVO_ButtonAction hears. It keeps its size, UVs and colour, and tells its value-changed
+// delegates of a tap while its control is enabled; nothing is drawn.
 
 using UnityEngine;
 
@@ -15,7 +15,6 @@ public class UIButton : MonoBehaviour, IUIObject
 	public float	height;
 
 	Rect					mUVs;
-	CONTROL_STATE			mControlState;
 	bool					mControlIsEnabled	= true;
 	EZValueChangedDelegate	mValueChangedDelegates;
 
@@ -83,10 +82,9 @@ public class UIButton : MonoBehaviour, IUIObject
 	}
 
 	/// <summary>
-	/// Puts the button in a state (pressed, disabled, ...).
+	/// Puts the button in a state (pressed, disabled, ...): nothing is drawn, so none is kept.
 	/// </summary>
 	public virtual void SetControlState( CONTROL_STATE iState, bool iSuppressTransitions )
 	{
-		mControlState = iState;
 	}
 }

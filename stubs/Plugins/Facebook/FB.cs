@@ -1,7 +1,7 @@
 // Stand-in for the Facebook SDK for Unity's FB (namespace Facebook), the sign-in service, as
 // FacebookManager, FacebookAPI and FacebookAPIs call it. There is no Facebook here: Init
-// completes, nobody is logged in, Login answers as cancelled, API answers an error and
-// AppRequest answers as cancelled; each answers at once.
+// completes, nobody is logged in, Login answers that nobody is, API answers an error and
+// AppRequest answers with nobody sent to; each answers at once.
 
 using System.Collections.Generic;
 
@@ -32,12 +32,12 @@ public static class FB
 	}
 
 	/// <summary>
-	/// Answers as a login the user cancelled.
+	/// Answers that nobody is logged in.
 	/// </summary>
 	public static void Login( string iScope, FacebookDelegate iCallback )
 	{
 		if( iCallback != null ) {
-			iCallback( new FBResult( "{\"is_logged_in\":false,\"cancelled\":true}", null ) );
+			iCallback( new FBResult( "{\"is_logged_in\":false}", null ) );
 		}
 	}
 
@@ -59,12 +59,12 @@ public static class FB
 	}
 
 	/// <summary>
-	/// Answers as a request dialog the user cancelled: sent to nobody.
+	/// Answers a request sent to nobody.
 	/// </summary>
 	public static void AppRequest( string iMessage, string[] iTo, List<object> iFilters, string[] iExcludeIds, int? iMaxRecipients, string iData, string iTitle, FacebookDelegate iCallback )
 	{
 		if( iCallback != null ) {
-			iCallback( new FBResult( "{\"cancelled\":true}", null ) );
+			iCallback( new FBResult( "{}", null ) );
 		}
 	}
 }
