@@ -77,6 +77,39 @@ public static class GameBoot
 	}
 
 	/// <summary>
+	/// A button named iName under iParent, as a menu's prefab holds one: an EZ GUI button and the
+	/// press target (a BRIMEVO_Button, a group, a list's item) that hears it.
+	/// </summary>
+	public static T AddButton<T>(Component iParent, string iName) where T : BRIMEVO_ButtonAction
+	{
+		GameObject aButton = new GameObject(iName);
+		aButton.transform.parent = iParent.transform;
+		aButton.AddComponent<UIButton>();
+		return aButton.AddComponent<T>();
+	}
+
+	/// <summary>
+	/// A tap on iButton's EZ GUI button: the press goes up to the menu's OnButtonPressed, then a frame
+	/// ends the menu's one press a frame. The menus' prefabs are not written, so a menu's redraw
+	/// throws for want of their fields once the press has done its work; the throw is logged as the
+	/// engine logs one in a frame, and the test asserts the work.
+	/// </summary>
+	public static void Tap(Component iButton)
+	{
+		POINTER_INFO aTap = new POINTER_INFO();
+		aTap.evt = POINTER_INFO.INPUT_EVENT.TAP;
+		try
+		{
+			iButton.GetComponent<UIButton>().OnInput(ref aTap);
+		}
+		catch (Exception aException)
+		{
+			UnityEngine.Debug.LogException(aException);
+		}
+		FrameLoop.RunFrame();
+	}
+
+	/// <summary>
 	/// The tutorial over as the player leaves it: the opening played, then Menu_Title's tutorial
 	/// question answered No. The question's dialog prefab is not written, so the menu is told the
 	/// question is up as CheckTutorial tells it. Until then the player's data is not saved.

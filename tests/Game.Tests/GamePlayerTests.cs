@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
@@ -5,23 +6,33 @@ using Xunit;
 
 /// <summary>
 /// G10, a run's result: TrickController charges the costliest trick of the board that the spin's
-/// trick points pay for; landed, it scores as Menu_Main.FinishTrick counts it, its own points plus
-/// AirTurns' points for the spin, rated by AirTrickRatings for coins. MainResult adds distance and
-/// height; as SurfingManager.EndProcess does, its score, coins and stones reach GamePlayer, each
-/// record keeping the best run, and the stage's high score, and ST_GameData saves them for the
-/// next start. The jump, the trick commands' UI and the feedback stop at the player's and the
-/// menu's prefabs, which are not written.
+/// trick points pay for; landed, Menu_Main.FinishTrick keeps the jump's spin and height on the
+/// result where larger and scores the trick, its own points plus AirTurns' points for the spin,
+/// rated by AirTrickRatings for coins. SurfingManager.End reflects the result into GamePlayer
+/// (coins, stones, each record keeping the best run) and into the stage's high score for the
+/// difficulty played, and saves them for the next start. The run's preparation makes its result
+/// (SurfingManager.cs:560) and stops at the wave's prefab (:584), which each frame's distance and
+/// score then need (:299-301); the jump and the charge follow the player's prefab: the test hands
+/// the manager the result, the player its spin and height, and adds the distance, coins and stones
+/// that the wave and the pick-ups add.
 /// </summary>
 public class GamePlayerTests
 {
+	private const BindingFlags PRIVATE = BindingFlags.Instance | BindingFlags.NonPublic;
+
 	[Fact]
 	public void ATrickAndTheRunReachTheRecordsAndTheStageHighScoreKeepingTheBestAndAreSaved()
 	{
 		string aRoot = GameBoot.NewDataRoot();
 		GameBoot.Boot(aRoot, 1);
+		GameBoot.EndSceneChange();
 		GameBoot.FinishTutorial();
-		TrickController aTrick = new GameObject("Player").AddComponent<TrickController>();
+		GameObject aObject = new GameObject("Player");
+		PlayerController aPlayer = aObject.AddComponent<PlayerController>();
+		TrickController aTrick = aObject.AddComponent<TrickController>();
 		aTrick.SetUp(GamePlayer.GetInstance().GetCurrentSurfer().GetCapability());
+		new GameObject("SurfingManager").AddComponent<SurfingManager>();
+		Menu_Main aMenu = new GameObject("Menu_Main").AddComponent<Menu_Main>();
 
 		Assert.Null(Charge(aTrick, 9));
 		AirTrick aCharged = Charge(aTrick, 45);
@@ -30,56 +41,65 @@ public class GamePlayerTests
 
 		// Stage 1, Easy, rate 1. The trick: 1500 + 500 for 400 degrees = 2000, rated 50 coins;
 		// with 320.5 m and 2.5 m high, 2000 + 320 + 250 = 2570 points; coins 100 + 50 + 25 for
-		// the height + 400 for the spin = 575. The second run is worse in every record: 250
-		// points, 20 coins.
-		Play(aCharged, 400F, 2.5F, 320.5F, 100, 2);
-		Play(null, 0F, 1F, 50F, 10, 1);
+		// the height + 400 for the spin = 575. The second run, with no trick, is worse in every
+		// record: 50 points, 10 coins.
+		Play(aMenu, aPlayer, aCharged, 400F, 2.5F, 320.5F, 100, 2);
+		Play(aMenu, aPlayer, null, 0F, 0F, 50F, 10, 1);
 
 		Application.Quit();
 		GameBoot.Boot(aRoot, 1);
-		GamePlayer aPlayer = GamePlayer.GetInstance();
-		Assert.Equal(595, aPlayer.GetCoin());
-		Assert.Equal(595, aPlayer.GetAccumulatedCoin());
-		Assert.Equal(575, aPlayer.GetEarnCoinsInOnePlay());
-		Assert.Equal(2570, aPlayer.GetHighScore());
-		Assert.Equal(320.5F, aPlayer.GetLongDistance());
-		Assert.Equal(2.5F, aPlayer.GetGreatestHeight());
-		Assert.Equal(3, aPlayer.GetMaterialItem(MaterialItemType.STONE_RED));
-		Assert.Equal(2570, Stages.GetInstance().GetCurrentStageDifficulty().GetHighScore());
+		GamePlayer aGamePlayer = GamePlayer.GetInstance();
+		Assert.Equal(585, aGamePlayer.GetCoin());
+		Assert.Equal(585, aGamePlayer.GetAccumulatedCoin());
+		Assert.Equal(575, aGamePlayer.GetEarnCoinsInOnePlay());
+		Assert.Equal(2570, aGamePlayer.GetHighScore());
+		Assert.Equal(320.5F, aGamePlayer.GetLongDistance());
+		Assert.Equal(2.5F, aGamePlayer.GetGreatestHeight());
+		Assert.Equal(3, aGamePlayer.GetMaterialItem(MaterialItemType.STONE_RED));
+		Stage aStage = Stages.GetInstance().GetCurrentStage();
+		Assert.Equal(2570, aStage.GetDifficulty(Stages.Level.Easy).GetHighScore());
+		Assert.Equal(0, aStage.GetDifficulty(Stages.Level.Hard).GetHighScore());
 	}
 
 	/// <summary>
 	/// The trick that TrickController's charge picks for the trick points of a spin; the charge
-	/// itself follows the player's jump, whose prefab is not written.
+	/// itself follows the player's jump.
 	/// </summary>
 	private static AirTrick Charge(TrickController iTrick, int iTrickPoint)
 	{
-		MethodInfo aGetExecutableTrick = typeof(TrickController).GetMethod("GetExecutableTrick", BindingFlags.Instance | BindingFlags.NonPublic);
-		return (AirTrick)aGetExecutableTrick.Invoke(iTrick, new object[] { iTrickPoint });
+		return (AirTrick)typeof(TrickController).GetMethod("GetExecutableTrick", PRIVATE).Invoke(iTrick, new object[] { iTrickPoint });
 	}
 
 	/// <summary>
-	/// A run as SurfingManager makes it, from the difficulty's high score: a landed trick counted
-	/// as Menu_Main.FinishTrick counts it (with no spin after the trick, TrickController's score is
-	/// the trick's own), picked-up red stones, then EndProcess's ReflectResult and SaveGamePlayer.
+	/// A run, its result made from the difficulty's high score; a landed trick with no spin after
+	/// it, so that TrickController's score is the trick's own; then the run's end.
 	/// </summary>
-	private static void Play(AirTrick iTrick, float iSpin, float iHeight, float iDistance, int iCoin, int iStones)
+	private static void Play(Menu_Main iMenu, PlayerController iPlayer, AirTrick iTrick, float iSpin, float iHeight, float iDistance, int iCoin, int iStones)
 	{
 		MainResult aResult = new MainResult(Stages.GetInstance().GetCurrentStageDifficulty().GetHighScore());
-		aResult.SetTurnAngle(iSpin);
-		aResult.SetJumpHeight(iHeight);
+		typeof(SurfingManager).GetField("mResult", PRIVATE).SetValue(SurfingManager.GetInstance(), aResult);
 		if (iTrick != null)
 		{
-			int aTrickScore = iTrick.ScorePoint + AirTurns.GetInstance().GetAirTurnFromAngle(iSpin).ScorePoint;
-			aResult.AddScore(aTrickScore);
-			aResult.AddTrickCoin(AirTrickRatings.GetInstance().GetAirTrickRatingFromScore(aTrickScore).Coin);
-			aResult.SetBestTrick(iTrick);
+			typeof(PlayerController).GetField("mTurnAngle", PRIVATE).SetValue(iPlayer, iSpin);
+			typeof(PlayerController).GetField("mJumpHeight", PRIVATE).SetValue(iPlayer, iHeight);
+			// The jump's start, which the player's frame calls: the menu holds the player, takes
+			// its spin, then throws at the spin's label, the prefab's (Menu_Main.cs:771), as the
+			// engine logs it in that frame; the menu's next frame takes the height.
+			try
+			{
+				iMenu.StartTrick(iPlayer);
+			}
+			catch (NullReferenceException)
+			{
+			}
+			FrameLoop.RunFrame();
+			iMenu.FinishTrick(iTrick, iTrick.ScorePoint, true);
 		}
-		aResult.SetDistance(iDistance);
-		aResult.SetFloatCoin(iCoin);
+		aResult.AddDistance(iDistance);
+		aResult.AddFloatCoin(iCoin);
 		aResult.AddMaterialItem(MaterialItemType.STONE_RED, iStones);
 		aResult.UpdateScore();
-		aResult.ReflectResult();
-		aResult.SaveGamePlayer();
+		SurfingManager.SetPlaying(true);
+		SurfingManager.End(false);
 	}
 }

@@ -1,46 +1,36 @@
+using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// G8, the market: as Menu_Market's buy question does on Yes, an item is paid for in coins or
-/// event medals (its Purchase refuses what the player cannot pay), unlocked, worn and saved; its
-/// upgrade pays the next level's coins and stones; Equip puts an owned item on. The menu stops at
-/// its prefab, so the test makes its calls, in its order, up to its sounds, whose prefabs are not
-/// written either.
+/// G8, the market: Menu_Market's buttons on the item tapped in its list. Bought for coins or event
+/// medals and answered Yes, the item is paid for (Purchase.Buy refuses what the player cannot pay),
+/// unlocked, worn and saved; Upgrade answered Yes pays the board's next level in coins and stones
+/// and raises it (UpgradeProccess); Equip puts an owned item on.
 /// </summary>
 public class MarketTests
 {
-	private enum Cash { COIN, MEDAL }
-
 	[Fact]
 	public void ItemsAreBoughtForCoinsOrMedalsABoardIsUpgradedWithStonesAndEquipped()
 	{
 		string aRoot = GameBoot.NewDataRoot();
 		GameBoot.Boot(aRoot, 1);
+		GameBoot.EndSceneChange();
 		GameBoot.FinishTutorial();
 		GamePlayer aPlayer = GamePlayer.GetInstance();
 		aPlayer.AddCoin(3500);
 		aPlayer.AddEventMedal(30);
 		aPlayer.AddMaterialItem(MaterialItemType.STONE_RED, 3);
-		Surfer aSurfer = aPlayer.GetCurrentSurfer();
 		Board aBoard = Boards.GetInstance().GetBoard(2);
-		Wear aWear = Wears.GetInstance().GetWear(4);
-		Necklace aNecklace = Necklaces.GetInstance().GetNecklace(4);
 
-		Assert.True(Pay(aBoard.GetLevel().Price, Cash.COIN));
-		aBoard.SetUnlocked(true);
-		aSurfer.SetBoard(aBoard.Type, aBoard);
-		ST_GameData.GetInstance().Save();
-		Assert.True(Pay(aWear.EventMedal, Cash.MEDAL));
-		aWear.SetUnlocked(true);
-		aSurfer.SetWear(aWear);
-		ST_GameData.GetInstance().Save();
-		Assert.False(Pay(aNecklace.EventMedal, Cash.MEDAL));
-		Assert.True(Upgrade(aBoard));
-		Assert.False(Upgrade(aBoard));
-		Assert.Equal(2, aSurfer.GetCapability().GetBoardID());
+		Press(aBoard, "BuyAtCoin");
+		Press(Wears.GetInstance().GetWear(4), "BuyAtMedal");
+		Press(Necklaces.GetInstance().GetNecklace(4), "BuyAtMedal");
+		Press(aBoard, "Upgrade");
+		Press(aBoard, "Upgrade");
+		Assert.Equal(2, aPlayer.GetCurrentSurfer().GetCapability().GetBoardID());
 		// Equip: the first board, owned from the start, goes back on.
-		aSurfer.SetBoardID(BoardType.SHORT_BOARD, 1);
-		UnityEngine.Application.Quit();
+		GameBoot.Tap(GameBoot.AddButton<BRIMEVO_Button>(Market(Boards.GetInstance().GetBoard(1)), "Equip"));
+		Application.Quit();
 
 		GameBoot.Boot(aRoot, 1);
 		aPlayer = GamePlayer.GetInstance();
@@ -54,48 +44,29 @@ public class MarketTests
 		Assert.Equal(4, aPlayer.GetCurrentSurfer().GetWearID());
 	}
 
-	//! @brief What Menu_Market's Purchase.Buy does, up to its sound: it refuses what the player cannot pay.
-	private static bool Pay(int iPrice, Cash iCash)
+	//! @brief The market's iButton pressed on iItem, and its question answered Yes.
+	private static void Press(Object iItem, string iButton)
 	{
-		GamePlayer aPlayer = GamePlayer.GetInstance();
-		if ((iCash == Cash.COIN ? aPlayer.GetCoin() : aPlayer.GetEventMedal()) < iPrice)
-		{
-			return false;
-		}
-		if (iCash == Cash.COIN)
-		{
-			aPlayer.AddCoin(-iPrice);
-		}
-		else
-		{
-			aPlayer.AddEventMedal(-iPrice);
-		}
-		ST_GameData.GetInstance().Save();
-		return true;
+		Menu_Market aMarket = Market(iItem);
+		GameBoot.Tap(GameBoot.AddButton<BRIMEVO_Button>(aMarket, iButton));
+		GameBoot.Answer(aMarket, Button.YES);
 	}
 
-	//! @brief Menu_Market's upgrade question on Yes: IsUpgradableBoard, then what UpgradeProccess pays and raises, up to its sound.
-	private static bool Upgrade(Board iBoard)
+	/// <summary>
+	/// The market as the Custom scene shows it, with iItem tapped in its list. A new one a press:
+	/// what ends an answer, the redraw (Menu_Market.cs:774) or the upgrade's effect (:965), throws
+	/// for want of a prefab before the menu clears its question (:781) or its upgrade (:980), and
+	/// until then it takes no press.
+	/// </summary>
+	private static Menu_Market Market(Object iItem)
 	{
-		GamePlayer aPlayer = GamePlayer.GetInstance();
-		Board.Level aNextLevel = iBoard.GetNextLevel();
-		if (!iBoard.IsUnlocked() || iBoard.IsMaxLevel() || aPlayer.GetCoin() < aNextLevel.Price)
-		{
-			return false;
-		}
-		foreach (Board.MaterialItem aItem in aNextLevel.MaterialItems)
-		{
-			if (aPlayer.GetMaterialItem(aItem.MaterialItemType) < aItem.MaterialItemAmount)
-			{
-				return false;
-			}
-		}
-		aPlayer.AddCoin(-aNextLevel.Price);
-		foreach (Board.MaterialItem aItem in aNextLevel.MaterialItems)
-		{
-			aPlayer.AddMaterialItem(aItem.MaterialItemType, -aItem.MaterialItemAmount);
-		}
-		iBoard.SetLevelIndex(iBoard.GetLevelIndex() + 1);
-		return true;
+		Menu_Market aMarket = new GameObject("Menu_Market").AddComponent<Menu_Market>();
+		// UpgradeProccess stops the list's scrolling before it pays.
+		aMarket.Scroll = new GameObject("Scroll").AddComponent<BRIMEVO_ScrollList>();
+		BRIMEVO_ButtonGroup aItem = GameBoot.AddButton<BRIMEVO_ButtonGroup>(aMarket, "UI_Board");
+		aItem.gameObject.AddComponent<BRIMEVO_ScrollListItem>();
+		aItem.SetParameter(iItem);
+		GameBoot.Tap(aItem);
+		return aMarket;
 	}
 }

@@ -1,66 +1,43 @@
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// G9, stages: a stage unlocks for its coins as Menu_Stage's unlock question does on Yes; its Play
-/// button sets the stage and difficulty in Stages, and a run's result there keeps a high score for
-/// that difficulty only; the save keeps both. The menu stops at its prefab, so the test makes its
-/// calls, in its order, up to the unlock's production, whose prefab is not written either.
+/// G9, stages: on the stage shown, Menu_Stage's unlock question answered Yes unlocks it for its
+/// coins and saves (UnlockStage); the Hard button and Play set the stage and difficulty in Stages,
+/// which a run's result keeps its high score for (GamePlayerTests). The menu reads the stage shown
+/// from its list (Menu_Stage.cs:725), and its Unlock button asks the question through the common
+/// dialog's boot (:542), which answers whether it opened: both are prefabs that are not written,
+/// so the test tells the menu the stage and that its question is up.
 /// </summary>
 public class StageTests
 {
+	private const BindingFlags PRIVATE = BindingFlags.Instance | BindingFlags.NonPublic;
+
 	[Fact]
-	public void AStageUnlocksForCoinsAndKeepsAHighScorePerDifficulty()
+	public void AStageUnlocksForCoinsAndIsPlayedAtTheChosenDifficulty()
 	{
 		string aRoot = GameBoot.NewDataRoot();
 		GameBoot.Boot(aRoot, 1);
+		GameBoot.EndSceneChange();
 		GameBoot.FinishTutorial();
 		GamePlayer.GetInstance().AddCoin(1000);
 		Stages aStages = Stages.GetInstance();
+		Stage aStage = aStages.GetStage(2);
+		Menu_Stage aMenu = new GameObject("Menu_Stage").AddComponent<Menu_Stage>();
+		typeof(Menu_Stage).GetField("mSelectedStage", PRIVATE).SetValue(aMenu, aStage);
 
-		Assert.False(Unlock(aStages.GetStage(3)));
-		Assert.True(Unlock(aStages.GetStage(2)));
-		Assert.Equal(500, GamePlayer.GetInstance().GetCoin());
-		Play(aStages.GetStage(2), Stages.Level.Hard, 800);
-		Play(aStages.GetStage(2), Stages.Level.Easy, 300);
+		typeof(Menu_Stage).GetField("mIsUnlockQuestion", PRIVATE).SetValue(aMenu, true);
+		GameBoot.Answer(aMenu, Button.YES);
+		GameBoot.Tap(GameBoot.AddButton<BRIMEVO_Button>(GameBoot.AddButton<BRIMEVO_ButtonGroup>(aMenu, "Difficulty"), "Hard"));
+		GameBoot.Tap(GameBoot.AddButton<BRIMEVO_Button>(aMenu, "Play"));
+		Assert.Same(aStage, aStages.GetCurrentStage());
+		Assert.Same(aStage.GetDifficulty(Stages.Level.Hard), aStages.GetCurrentStageDifficulty());
 
 		Application.Quit();
 		GameBoot.Boot(aRoot, 1);
-		Stage aStage = Stages.GetInstance().GetStage(2);
-		Assert.True(aStage.IsUnlocked());
+		Assert.Equal(500, GamePlayer.GetInstance().GetCoin());
+		Assert.True(Stages.GetInstance().GetStage(2).IsUnlocked());
 		Assert.False(Stages.GetInstance().GetStage(3).IsUnlocked());
-		Assert.Equal(300, aStage.GetDifficulty(Stages.Level.Easy).GetHighScore());
-		Assert.Equal(0, aStage.GetDifficulty(Stages.Level.Normal).GetHighScore());
-		Assert.Equal(800, aStage.GetDifficulty(Stages.Level.Hard).GetHighScore());
-	}
-
-	//! @brief Menu_Stage's Unlock press and, on Yes, its UnlockStage, up to the production.
-	private static bool Unlock(Stage iStage)
-	{
-		GamePlayer aPlayer = GamePlayer.GetInstance();
-		if (iStage.IsUnlocked() || iStage.UnlockCoin > aPlayer.GetCoin())
-		{
-			return false;
-		}
-		iStage.SetUnlocked(true);
-		aPlayer.AddCoin(-iStage.UnlockCoin);
-		ST_GameData.GetInstance().Save();
-		return true;
-	}
-
-	/// <summary>
-	/// Menu_Stage's Play, then a run: SurfingManager starts the result from the difficulty's high
-	/// score and its EndProcess reflects and saves it.
-	/// </summary>
-	private static void Play(Stage iStage, Stages.Level iLevel, int iScore)
-	{
-		Stages aStages = Stages.GetInstance();
-		aStages.SetDifficulty(iLevel.ToString());
-		aStages.SetCurrentStage(iStage);
-		MainResult aResult = new MainResult(aStages.GetCurrentStageDifficulty().GetHighScore());
-		aResult.SetScore(iScore);
-		aResult.UpdateScore();
-		aResult.ReflectResult();
-		aResult.SaveGamePlayer();
 	}
 }

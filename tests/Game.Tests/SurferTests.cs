@@ -1,12 +1,16 @@
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// G7, surfers: a surfer unlocks for its coins as Menu_CharacterSelect's unlock question does on
-/// Yes; Menu_BoardSelect sets the board type, Menu_CharacterSelect's board list the board and
-/// Menu_BoardPosition the board's place, through Surfers, Boards and GamePlayer. The surfer's
-/// capability follows them and the save keeps them. The menus stop at their prefabs, so the test
-/// makes their calls, in their order, up to the unlock sound, whose prefab is not written either.
+/// G7, surfers: Menu_CharacterSelect's Unlock on the surfer shown, answered Yes, unlocks it for its
+/// coins, makes it the player's and saves; Menu_BoardSelect's Long sets its board type, a tap on
+/// Menu_CharacterSelect's board list its board, and Menu_BoardPosition's ControlUp taps and OK its
+/// place. The surfer's capability follows them and the save keeps them. The list's page, which the
+/// controller reads as the surfer shown, is the menu's prefab's, so the test turns it. And
+/// Menu_BoardPosition's BringIn, which starts the cursor at the surfer's place when the menu is
+/// booted, stops at the prefab's transitions (Menu_Base.cs:38): the cursor starts where Awake
+/// leaves it, at the first place.
 /// </summary>
 public class SurferTests
 {
@@ -15,47 +19,54 @@ public class SurferTests
 	{
 		string aRoot = GameBoot.NewDataRoot();
 		GameBoot.Boot(aRoot, 1);
+		GameBoot.EndSceneChange();
 		GameBoot.FinishTutorial();
 		GamePlayer aPlayer = GamePlayer.GetInstance();
 		aPlayer.AddCoin(6000);
+		// A long board bought beside the one owned from the start.
+		Boards.GetInstance().GetBoard(17).SetUnlocked(true);
+		CharacterSelectController aController = new GameObject("CharacterSelectController").AddComponent<CharacterSelectController>();
+		Menu_CharacterSelect aMenu = new GameObject("Menu_CharacterSelect").AddComponent<Menu_CharacterSelect>();
 
-		Assert.False(Unlock(3));
-		Assert.True(Unlock(2));
+		Unlock(aController, aMenu, 3);
+		Assert.False(Surfers.GetInstance().GetSurfer(3).IsUnlocked());
+		Unlock(aController, aMenu, 2);
 		Assert.Equal(1000, aPlayer.GetCoin());
 
-		Surfer aSurfer = aPlayer.GetCurrentSurfer();
-		aSurfer.SetBoardType(BoardType.LONG_BOARD);
-		Board aBoard = Boards.GetInstance().GetBoard(16);
-		aSurfer.SetBoard(aBoard.Type, aBoard);
-		// ControlUp three times from the middle of five places: the last place.
-		int aPosition = aSurfer.GetPositionIndex() + 3;
-		aSurfer.SetPositionIndex(Mathf.Clamp(aPosition, 0, aSurfer.Positioning.Length - 1));
+		GameBoot.Tap(GameBoot.AddButton<BRIMEVO_Button>(new GameObject("Menu_BoardSelect").AddComponent<Menu_BoardSelect>(), "Long"));
+		BRIMEVO_ButtonGroup aBoard = GameBoot.AddButton<BRIMEVO_ButtonGroup>(aMenu, "UI_Board_CS");
+		aBoard.SetParameter(Boards.GetInstance().GetBoard(17));
+		GameBoot.Tap(aBoard);
+		// ControlUp five times from the first of five places: the last place.
+		Menu_BoardPosition aPosition = new GameObject("Menu_BoardPosition").AddComponent<Menu_BoardPosition>();
+		BRIMEVO_Button aControlUp = GameBoot.AddButton<BRIMEVO_Button>(GameBoot.AddButton<BRIMEVO_ButtonGroup>(aPosition, "BoardPosition"), "ControlUp");
+		for (int i = 0; i < 5; i++)
+		{
+			GameBoot.Tap(aControlUp);
+		}
+		GameBoot.Tap(GameBoot.AddButton<BRIMEVO_Button>(aPosition, "OK"));
 
 		Application.Quit();
 		GameBoot.Boot(aRoot, 1);
-		aSurfer = GamePlayer.GetInstance().GetCurrentSurfer();
+		Surfer aSurfer = GamePlayer.GetInstance().GetCurrentSurfer();
 		Assert.Equal(2, aSurfer.ID);
 		Assert.True(aSurfer.IsUnlocked() && !Surfers.GetInstance().GetSurfer(3).IsUnlocked());
 		Assert.Equal(4, aSurfer.GetPositionIndex());
 		Capability aCapability = aSurfer.GetCapability();
-		Assert.Equal(16, aCapability.GetBoardID());
-		// Place -2 at 0.97, board 14, the surfer's long board 3, the first wear 1.
-		Assert.Equal(16.0 * 0.97, aCapability.GetMaxSpeed(), 4);
+		Assert.Equal(17, aCapability.GetBoardID());
+		// Place -2 at 0.97, board 17, the surfer's long board 3, the first wear 1.
+		Assert.Equal(19.0 * 0.97, aCapability.GetMaxSpeed(), 4);
 	}
 
-	//! @brief What Menu_CharacterSelect's unlock question does on Yes, up to its sound.
-	private static bool Unlock(int iSurferID)
+	/// <summary>
+	/// The list scrolled to surfer iSurferID, which the controller reads from the menu's list (a
+	/// prefab's) and the menu shows the next frame; then Unlock, answered Yes.
+	/// </summary>
+	private static void Unlock(CharacterSelectController iController, Menu_CharacterSelect iMenu, int iSurferID)
 	{
-		GamePlayer aPlayer = GamePlayer.GetInstance();
-		Surfer aSurfer = Surfers.GetInstance().GetSurfer(iSurferID);
-		if (aSurfer.IsUnlocked() || aPlayer.GetCoin() < aSurfer.NeedRainbowCoin)
-		{
-			return false;
-		}
-		aSurfer.SetUnlocked(true);
-		aPlayer.AddCoin(-aSurfer.NeedRainbowCoin);
-		aPlayer.SetCurrentSurferID(aSurfer.ID);
-		ST_GameData.GetInstance().Save();
-		return true;
+		typeof(CharacterSelectController).GetField("mCurrentSurferID", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(iController, iSurferID);
+		FrameLoop.RunFrame();
+		GameBoot.Tap(GameBoot.AddButton<BRIMEVO_Button>(iMenu, "Unlock"));
+		GameBoot.Answer(iMenu, Button.YES);
 	}
 }
