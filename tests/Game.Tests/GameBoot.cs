@@ -62,17 +62,10 @@ public static class GameBoot
 	public static void Answer(Component iMenu, Button iResult)
 	{
 		BRIMEVO_Dialog aDialog = new GameObject(ST_Settings.GetInstance().UIName_CommonDialog).AddComponent<BRIMEVO_Dialog>();
-		GameObject aButton = new GameObject(iResult.ToString());
-		aButton.transform.parent = aDialog.transform;
-		UIButton aUIButton = aButton.AddComponent<UIButton>();
-		aButton.AddComponent<BRIMEVO_Button>();
+		BRIMEVO_Button aButton = AddButton<BRIMEVO_Button>(aDialog, iResult.ToString());
 		aDialog.Buttons = new Transform[4];
 		aDialog.Buttons[(int)iResult] = aButton.transform;
-		FrameLoop.RunFrame();
-
-		POINTER_INFO aTap = new POINTER_INFO();
-		aTap.evt = POINTER_INFO.INPUT_EVENT.TAP;
-		aUIButton.OnInput(ref aTap);
+		Tap(aButton);
 		iMenu.gameObject.SendMessage("OnDialogFinish", aDialog);
 	}
 

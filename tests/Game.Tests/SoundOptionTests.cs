@@ -54,13 +54,6 @@ public class SoundOptionTests
 		GameObject aGroup = new GameObject(iGroup);
 		aGroup.transform.parent = iMenu.transform;
 		aGroup.AddComponent<BRIMEVO_ButtonGroup>();
-		GameObject aButton = new GameObject(iButton);
-		aButton.transform.parent = aGroup.transform;
-		UIButton aUIButton = aButton.AddComponent<UIButton>();
-		aButton.AddComponent<BRIMEVO_Button>();
-
-		POINTER_INFO aTap = new POINTER_INFO();
-		aTap.evt = POINTER_INFO.INPUT_EVENT.TAP;
-		aUIButton.OnInput(ref aTap);
+		GameBoot.Tap(GameBoot.AddButton<BRIMEVO_Button>(aGroup.transform, iButton));
 	}
 }
