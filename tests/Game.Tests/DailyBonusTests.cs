@@ -25,18 +25,14 @@ public class DailyBonusTests
 		aBonuses.SetLastDate(DateTime.Now.Date.AddDays(-1));
 		Assert.True(aBonuses.IsBonus());
 
-		GameObject aObject = new GameObject("Menu_DailyBonus");
-		aObject.SetActive(false);
-		Menu_DailyBonus aMenu = aObject.AddComponent<Menu_DailyBonus>();
-		aMenu.DismissOnStart = true;
-		aMenu.AnchorTops = aMenu.AnchorCenters = new Transform[0];
-		aMenu.Transitions = new Animator[0];
-		aMenu.Message = new GameObject("Message").AddComponent<SpriteText>();
-		aMenu.Stop = new GameObject("Stop").AddComponent<BRIMEVO_Button>();
-		aMenu.Roulette = new GameObject("Roulette").AddComponent<UI_Roulette>();
-		aMenu.Roulette.Panel = new GameObject("Panel").transform;
-		aMenu.Roulette.Items = aBonuses.GetBonuses().Select(iBonus => new GameObject("Slot").AddComponent<BRIMEVO_Switch>()).ToArray();
-		aObject.SetActive(true);
+		Menu_DailyBonus aMenu = GameBoot.Menu<Menu_DailyBonus>(true, iMenu =>
+		{
+			iMenu.Message = new GameObject("Message").AddComponent<SpriteText>();
+			iMenu.Stop = new GameObject("Stop").AddComponent<BRIMEVO_Button>();
+			iMenu.Roulette = new GameObject("Roulette").AddComponent<UI_Roulette>();
+			iMenu.Roulette.Panel = new GameObject("Panel").transform;
+			iMenu.Roulette.Items = aBonuses.GetBonuses().Select(iBonus => new GameObject("Slot").AddComponent<BRIMEVO_Switch>()).ToArray();
+		});
 		aMenu.Boot(null);
 		FrameLoop.RunFrames(30);
 		aMenu.OnButtonPressed(aMenu.Stop);

@@ -55,6 +55,27 @@ public static class GameBoot
 		FrameLoop.RunFrames(60);
 	}
 
+	//! @brief The menu T created bare, as a scene holds it; one dismissed on start waits to be booted.
+	public static T Menu<T>(bool iDismissOnStart = false, Action<T> iFields = null) where T : BRIMEVO_Menu
+	{
+		GameObject aObject = new GameObject(typeof(T).Name);
+		aObject.SetActive(false);
+		T aMenu = aObject.AddComponent<T>();
+		aMenu.DismissOnStart = iDismissOnStart;
+		Menu_Base aBase = aMenu as Menu_Base;
+		if (aBase != null)
+		{
+			aBase.AnchorTops = aBase.AnchorCenters = new Transform[0];
+			aBase.Transitions = new Animator[0];
+		}
+		if (iFields != null)
+		{
+			iFields(aMenu);
+		}
+		aObject.SetActive(true);
+		return aMenu;
+	}
+
 	/// <summary>
 	/// The common dialog closed by a tap on its iResult button, handed to iMenu's OnDialogFinish as
 	/// the closing dialog hands it.

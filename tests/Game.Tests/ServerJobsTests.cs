@@ -38,7 +38,7 @@ namespace Tests
 		{
 			Boot("alice");
 			Menu_Register aRegister = RegisterMenu(true);
-			Press(Menu<Menu_Title>(), "Start");
+			Press(GameBoot.Menu<Menu_Title>(), "Start");
 			Settle(() => aRegister.IsBoot() && !aRegister.IsTerminate());
 			Assert.True(SocialManager.GetInstance().IsVersion());
 			long aID = Regist(aRegister, "Alice").GetID();
@@ -70,7 +70,7 @@ namespace Tests
 			Boot("alice");
 			Register("Alice");
 			GameBoot.FinishTutorial();
-			Press(Menu<Menu_BoardSelect>(), "OK");
+			Press(GameBoot.Menu<Menu_BoardSelect>(), "OK");
 			Surf(700);
 
 			Assert.Equal(700, Server(ServerAPIs.GetStageRanking.Create(1, Stages.Level.Easy)).Get().GetScore());
@@ -174,7 +174,7 @@ namespace Tests
 			Assert.Equal(aAlice, SocialManager.GetInstance().GetMyself().GetID());
 			Assert.Equal(1, SocialManager.GetInstance().GetMyself().GetInvited());
 			InviteReward[] aRewards = InviteRewards.GetInstance().GetInviteRewards();
-			GameBoot.Answer(Menu<Menu_Invite>(), Button.OK);
+			GameBoot.Answer(GameBoot.Menu<Menu_Invite>(), Button.OK);
 			Assert.True(aRewards[0].GetWear().IsUnlocked());
 			Assert.False(aRewards[1].GetNecklace().IsUnlocked());
 		}
@@ -195,7 +195,7 @@ namespace Tests
 				iMenu.Message = iMenu.UserName = Text<SpriteText>();
 				iMenu.OK = iMenu.Cancel = Text<OutlineText>();
 			});
-			Press(Menu<Menu_Title>(), "Cyvanix");
+			Press(GameBoot.Menu<Menu_Title>(), "Cyvanix");
 			Settle(() => !aCyvanix.IsTerminate());
 			Press(aCyvanix, "SignUp");
 			RunUntil(() => Application.loadedLevelName == "CyvanixGUI");
@@ -204,7 +204,7 @@ namespace Tests
 			Boot("alice");
 			RunUntil(() => FAS.Host == mServer.SdkHost);
 			Assert.False(FASUser.IsLoggedIn());
-			Press(Menu<Menu_Title>(), "Cyvanix");
+			Press(GameBoot.Menu<Menu_Title>(), "Cyvanix");
 			RunUntil(() => Application.loadedLevelName == "CyvanixGUI");
 			Assert.Equal(FASUser.LoadSignedUpUsers().Single().Id, FAS.CurrentUser.Id);
 		}
@@ -225,31 +225,10 @@ namespace Tests
 			});
 		}
 
-		//! @brief The menu T created bare, as a scene holds it; one dismissed on start waits to be booted.
-		static T Menu<T>(bool iDismissOnStart = false, Action<T> iFields = null) where T : BRIMEVO_Menu
-		{
-			GameObject aObject = new GameObject(typeof(T).Name);
-			aObject.SetActive(false);
-			T aMenu = aObject.AddComponent<T>();
-			aMenu.DismissOnStart = iDismissOnStart;
-			Menu_Base aBase = aMenu as Menu_Base;
-			if (aBase != null)
-			{
-				aBase.AnchorTops = aBase.AnchorCenters = new Transform[0];
-				aBase.Transitions = new Animator[0];
-			}
-			if (iFields != null)
-			{
-				iFields(aMenu);
-			}
-			aObject.SetActive(true);
-			return aMenu;
-		}
-
 		//! @brief The menu T as ST_UIManager.GetMenu keeps it once made from its prefab.
 		static T Prefab<T>(bool iDismissOnStart, Action<T> iFields) where T : BRIMEVO_Menu
 		{
-			T aMenu = Menu(iDismissOnStart, iFields);
+			T aMenu = GameBoot.Menu(iDismissOnStart, iFields);
 			FieldInfo aMenus = typeof(ST_UIManager).GetField("mMenuMap", BindingFlags.Instance | BindingFlags.NonPublic);
 			((IDictionary)aMenus.GetValue(ST_UIManager.GetInstance()))[aMenu.name] = aMenu;
 			return aMenu;
@@ -344,7 +323,7 @@ namespace Tests
 		{
 			RALRANOR.EventManager aEvents = RALRANOR.EventManager.GetInstance();
 			ServerTypes.Event aEvent = aEvents.GetEvents().Single(iEvent => iEvent.GetID() == iEventID);
-			Menu_Stage aStages = Menu<Menu_Stage>(false, iMenu => iMenu.enabled = false);
+			Menu_Stage aStages = GameBoot.Menu<Menu_Stage>(false, iMenu => iMenu.enabled = false);
 			Set(aStages, "mSelectedStage", Stages.GetInstance().GetStage(ServerManager.ServerToStageID(aEvent.GetStageID())));
 			Set(aStages, "mIsUnlockQuestion", true);
 			GameBoot.Answer(aStages, Button.YES);
@@ -352,7 +331,7 @@ namespace Tests
 			Menu_Event aMenu = Prefab<Menu_Event>(true, iMenu => iMenu.InformationWindow = new GameObject("InformationWindow"));
 			Assert.True(ST_UIManager.GetInstance().BootMenu("Menu_Event"));
 			Settle(() => !aMenu.IsTerminate() && !ServerManager.GetInstance().IsRunning());
-			Press(Menu<Menu_BoardSelect>(), "OK");
+			Press(GameBoot.Menu<Menu_BoardSelect>(), "OK");
 			GameBoot.Answer(aMenu, Button.YES);
 			RunUntil(() => ST_SceneManager.GetInstance().IsRequestScene(Scene.SURFING));
 			Surf(iScore);
