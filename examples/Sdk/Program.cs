@@ -19,9 +19,9 @@ public static class Program
 	// The backend makes a leaderboard with its first score.
 	private const string LEADERBOARD = "high_score";
 
-	public static int Main(string[] iArguments)
+	public static int Main()
 	{
-		FAS.ProvisioningEndPoint = iArguments.Length > 0 ? iArguments[0] : "https://127.0.0.1:8443/";
+		FAS.ProvisioningEndPoint = "https://127.0.0.1:8443/";
 		FAS.Init(null, APP_ID, APP_SECRET, FAS.ProvisioningEnvironment.Production);
 		RunUntil(() => FAS.Initialized);
 		Debug.Log("Sdk: initialised, the backend is " + FAS.Host);

@@ -6,7 +6,7 @@
 // data, or success false with message, status and error_code (a missing or wrong parameter, an
 // unknown user or access token, a wrong challenge token...), which the game reads only from a 200.
 // Not the game's API: POST /admin/m_events/{id}/finish ends an event now (see GameStore), and
-// GET /images/{name} serves the blank images that the events' banner URLs name.
+// GET /images/{name} serves the blank image that the events' banner URLs name.
 using System.Text.Json;
 
 /// <summary>
@@ -94,10 +94,8 @@ public static class GameServer
 		iGroup.MapPost("/admin/m_events/{id:long}/finish", (HttpContext c, long id) => Answer(c, p => Data("event", sStore.FinishEvent(id)), false));
 		iGroup.MapGet("/images/{name}", (HttpContext c, string name) =>
 		{
-			bool aIsBanner;
-			lock (sStore) { aIsBanner = sStore.IsBanner(name); }
-			Console.WriteLine("game: GET " + c.Request.Path + " -> " + (aIsBanner ? "image" : "not found"));
-			return aIsBanner ? Results.Bytes(GameStore.BlankImage, "image/png") : Results.NotFound();
+			Console.WriteLine("game: GET " + c.Request.Path + " -> image");
+			return Results.Bytes(GameStore.BlankImage, "image/png");
 		});
 	}
 

@@ -581,14 +581,6 @@ public class GameStore
 	}
 
 	/// <summary>
-	/// GET /images/{name}: an event's banner in one language; each is the blank image.
-	/// </summary>
-	public bool IsBanner(string iName)
-	{
-		return mEvents.Exists(e => sBanners.Any(b => sLanguages.Any(l => BannerName(e.ID, b + l) == iName)));
-	}
-
-	/// <summary>
 	/// GET /m_events: every event (the game asks for type "all").
 	/// </summary>
 	public List<object> Events()

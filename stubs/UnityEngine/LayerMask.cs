@@ -1,15 +1,12 @@
 // Stands in for Unity's engine type UnityEngine.LayerMask: a set of layers as bits.
-using System;
 
 namespace UnityEngine
 {
 	/// <summary>
-	/// Knows the engine's built-in layer names; a name the project settings would add answers -1.
+	/// Knows no layer names: every name answers -1, as one that the project settings do not define.
 	/// </summary>
 	public struct LayerMask
 	{
-		private static readonly string[] LAYER_NAMES = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI" };
-
 		private int mMask;
 
 		public static implicit operator int(LayerMask iMask)
@@ -24,7 +21,7 @@ namespace UnityEngine
 
 		public static int NameToLayer(string iName)
 		{
-			return string.IsNullOrEmpty(iName) ? -1 : Array.IndexOf(LAYER_NAMES, iName);
+			return -1;
 		}
 
 		public static int GetMask(params string[] iNames)

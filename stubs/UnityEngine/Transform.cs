@@ -163,11 +163,6 @@ namespace UnityEngine
 			mLocalScale = iOriginal.mLocalScale;
 		}
 
-		internal override void DestroyNow()
-		{
-			Debug.LogError("A Transform is not destroyed alone: destroy its GameObject (" + name + ").");
-		}
-
 		private Vector3 GetWorldScale()
 		{
 			Vector3 aScale = mParent != null ? mParent.GetWorldScale() : Vector3.one;

@@ -6,9 +6,9 @@ using Xunit;
 /// <summary>
 /// G19, the daily bonus: once a calendar day Menu_DailyBonus spins its roulette, and when Stop is
 /// pressed and the wheel has come to rest it pays the bonus under the pointer and saves; after a
-/// restart the same day no bonus is due. DailyBonuses.BootDailyBonusMenu stops at the menu's
-/// prefab, not written (ST_UIManager.BootMenu finds no menu), so the menu is created as the prefab
-/// holds it, one roulette slot a bonus, and booted as BootMenu boots it.
+/// restart the same day no bonus is due. The menu's prefab is not written (ST_UIManager.BootMenu
+/// finds no menu), so the menu is created as the prefab holds it, one roulette slot a bonus, and
+/// kept as ST_UIManager keeps it once made; DailyBonuses.BootDailyBonusMenu boots it.
 /// </summary>
 public class DailyBonusTests
 {
@@ -25,7 +25,7 @@ public class DailyBonusTests
 		aBonuses.SetLastDate(DateTime.Now.Date.AddDays(-1));
 		Assert.True(aBonuses.IsBonus());
 
-		Menu_DailyBonus aMenu = GameBoot.Menu<Menu_DailyBonus>(true, iMenu =>
+		Menu_DailyBonus aMenu = GameBoot.Prefab<Menu_DailyBonus>(true, iMenu =>
 		{
 			iMenu.Message = new GameObject("Message").AddComponent<SpriteText>();
 			iMenu.Stop = new GameObject("Stop").AddComponent<BRIMEVO_Button>();
@@ -33,7 +33,7 @@ public class DailyBonusTests
 			iMenu.Roulette.Panel = new GameObject("Panel").transform;
 			iMenu.Roulette.Items = aBonuses.GetBonuses().Select(iBonus => new GameObject("Slot").AddComponent<BRIMEVO_Switch>()).ToArray();
 		});
-		aMenu.Boot(null);
+		Assert.True(aBonuses.BootDailyBonusMenu());
 		FrameLoop.RunFrames(30);
 		aMenu.OnButtonPressed(aMenu.Stop);
 		FrameLoop.RunFrames(600);

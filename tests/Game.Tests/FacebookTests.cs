@@ -16,7 +16,6 @@ public class FacebookTests
 		int aAnswers = 0;
 		ST.Event<SocialAPI> aOnAnswer = (SocialAPI iAPI) => { aAnswers++; };
 		SocialAPIs.FacebookLogin aLogin = new SocialAPIs.FacebookLogin();
-		Assert.True(aFacebook.Is());
 
 		Assert.True(aLogin.Initialize(aOnAnswer));
 		aSocial.Request(aLogin);

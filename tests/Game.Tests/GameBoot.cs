@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Diagnostics;
 using System.IO;
 using System.Reflection;
@@ -73,6 +74,15 @@ public static class GameBoot
 			iFields(aMenu);
 		}
 		aObject.SetActive(true);
+		return aMenu;
+	}
+
+	//! @brief The menu T as ST_UIManager.GetMenu keeps it once made from its prefab.
+	public static T Prefab<T>(bool iDismissOnStart, Action<T> iFields) where T : BRIMEVO_Menu
+	{
+		T aMenu = Menu(iDismissOnStart, iFields);
+		FieldInfo aMenus = typeof(ST_UIManager).GetField("mMenuMap", BindingFlags.Instance | BindingFlags.NonPublic);
+		((IDictionary)aMenus.GetValue(ST_UIManager.GetInstance()))[aMenu.name] = aMenu;
 		return aMenu;
 	}
 

@@ -12,9 +12,9 @@ using Xunit;
 /// (coins, stones, each record keeping the best run) and into the stage's high score for the
 /// difficulty played, and saves them for the next start. The run's preparation makes its result
 /// (SurfingManager.cs:560) and stops at the wave's prefab (:584), which each frame's distance and
-/// score then need (:299-301); the jump and the charge follow the player's prefab: the test hands
-/// the manager the result, the player its spin and height, and adds the distance, coins and stones
-/// that the wave and the pick-ups add.
+/// score then need (:299-301); the jump and the charge follow the player's prefab: the test takes
+/// the result that the preparation makes, hands the player its spin and height, and adds the
+/// distance, coins and stones that the wave and the pick-ups add.
 /// </summary>
 public class GamePlayerTests
 {
@@ -71,13 +71,16 @@ public class GamePlayerTests
 	}
 
 	/// <summary>
-	/// A run, its result made from the difficulty's high score; a landed trick with no spin after
-	/// it, so that TrickController's score is the trick's own; then the run's end.
+	/// A run that SurfingManager prepares, its result made from the best score so far; a landed
+	/// trick with no spin after it, so that TrickController's score is the trick's own; then the
+	/// run's end.
 	/// </summary>
 	private static void Play(Menu_Main iMenu, PlayerController iPlayer, AirTrick iTrick, float iSpin, float iHeight, float iDistance, int iCoin, int iStones)
 	{
-		MainResult aResult = new MainResult(Stages.GetInstance().GetCurrentStageDifficulty().GetHighScore());
-		typeof(SurfingManager).GetField("mResult", PRIVATE).SetValue(SurfingManager.GetInstance(), aResult);
+		MainResult aFormer = SurfingManager.GetResult();
+		SurfingManager.GetInstance().Prepare();
+		Tests.SdkBackendFixture.RunUntil(() => SurfingManager.GetResult() != aFormer);
+		MainResult aResult = SurfingManager.GetResult();
 		if (iTrick != null)
 		{
 			typeof(PlayerController).GetField("mTurnAngle", PRIVATE).SetValue(iPlayer, iSpin);

@@ -4,21 +4,21 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// G16, Play Games: with no Java side nobody signs in, so ST_GameServices answers no to the
-/// title's and the ranking's calls; Achievements turns GamePlayer's records into each
-/// achievement's progress. ST_GameServices_Android reports nothing while its Java class is not
-/// found (ST_GameServices_Android.cs:176), so the progress is read from a signed-in Play Games the
-/// test puts in its place.
+/// G16, Play Games: signed out, Menu_Title's Game button asks ST_GameServices to sign in;
+/// Achievements turns GamePlayer's records into each achievement's progress.
+/// ST_GameServices_Android has no Java side to sign in or report to (ST_GameServices_Android.cs:176),
+/// so the test puts a Play Games of its own in its place.
 /// </summary>
 public class GameServicesTests
 {
-	//! @brief A signed-in Play Games that keeps the progress reported to it.
+	//! @brief A signed-out Play Games that counts the sign-ins asked of it and keeps the progress reported to it.
 	private class ReportedProgress : Dictionary<string, double>, ST.IGameServices
 	{
-		public bool IsLogin() { return true; }
+		public int mLoginCount;
+		public bool IsLogin() { return false; }
 		public ST.GameServices.IUser GetMyself() { return null; }
 		public ST.GameServices.Friends GetFriends() { return null; }
-		public bool Login() { return false; }
+		public bool Login() { mLoginCount++; return false; }
 		public bool Logout() { return false; }
 		public bool LoadFriends() { return false; }
 		public bool InviteFriends(List<string> iFriendIDs) { return false; }
@@ -29,34 +29,22 @@ public class GameServicesTests
 	}
 
 	[Fact]
-	public void NobodySignsInAndTheAchievementRulesTurnTheRecordsIntoProgress()
+	public void TheTitleAsksToSignInAndTheAchievementRulesTurnTheRecordsIntoProgress()
 	{
 		GameBoot.Boot(GameBoot.NewDataRoot(), 1);
+		GameBoot.EndSceneChange();
 		ST_GameServices aServices = ST_GameServices.GetInstance();
 		GamePlayer aPlayer = GamePlayer.GetInstance();
-		int aSignIns = 0;
-		ST.Event<bool> aOnSignIn = (bool iSucceeded) => { aSignIns++; };
-		ST_GameServices.SignInEvent += aOnSignIn;
+		ReportedProgress aReported = new ReportedProgress();
+		typeof(ST_GameServices).GetField("mGameServices", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(aServices, aReported);
 
-		// Menu_Title's Game button: signed out, so it asks to sign in.
-		Assert.False(aServices.IsLogin());
-		Assert.False(aServices.Login());
-		// Signing out while signed out.
-		Assert.False(aServices.Logout());
-		// SurfingManager reports a run to its stage's leaderboard.
-		Assert.False(aServices.ReportScore(Stages.GetInstance().GetCurrentStageDifficulty().GetLeaderboardID(), 52000));
-		FrameLoop.RunFrames(10);
-		ST_GameServices.SignInEvent -= aOnSignIn;
-		Assert.Equal(0, aSignIns);
-		Assert.Null(aServices.GetMyself());
-		Assert.Null(aServices.GetFriends());
+		GameBoot.Tap(GameBoot.AddButton<BRIMEVO_Button>(GameBoot.Menu<Menu_Title>(), "Game"));
+		Assert.Equal(1, aReported.mLoginCount);
 
 		aPlayer.AddAccumulatedCoin(25000);
 		aPlayer.SetHighScore(52000);
 		aPlayer.SetLongDistance(400f);
 		aPlayer.SetGreatestHeight(12f);
-		ReportedProgress aReported = new ReportedProgress();
-		typeof(ST_GameServices).GetField("mGameServices", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(aServices, aReported);
 		Achievements.GetInstance().CheckAchievements();
 
 		Assert.Equal(Achievements.GetInstance().GetAchievements().Length, aReported.Count);

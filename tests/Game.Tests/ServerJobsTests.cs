@@ -1,5 +1,4 @@
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -190,7 +189,7 @@ namespace Tests
 			Boot("alice");
 			RunUntil(() => FAS.Host == mServer.SdkHost);
 			Register("Alice");
-			Menu_Cyvanix aCyvanix = Prefab<Menu_Cyvanix>(true, iMenu =>
+			Menu_Cyvanix aCyvanix = GameBoot.Prefab<Menu_Cyvanix>(true, iMenu =>
 			{
 				iMenu.Message = iMenu.UserName = Text<SpriteText>();
 				iMenu.OK = iMenu.Cancel = Text<OutlineText>();
@@ -218,20 +217,11 @@ namespace Tests
 			GameBoot.Boot(Path.Combine(mRoot, iDevice), 1, (iServer ?? mServer).PointSettings);
 			GameBoot.EndSceneChange();
 			RunUntil(() => !SocialManager.GetInstance().IsRunning() && !ServerManager.GetInstance().IsRunning());
-			mConnecting = Prefab<Dialog_Connecting>(true, iDialog =>
+			mConnecting = GameBoot.Prefab<Dialog_Connecting>(true, iDialog =>
 			{
 				iDialog.Message = Text<SpriteText>();
 				iDialog.Buttons = new Transform[0];
 			});
-		}
-
-		//! @brief The menu T as ST_UIManager.GetMenu keeps it once made from its prefab.
-		static T Prefab<T>(bool iDismissOnStart, Action<T> iFields) where T : BRIMEVO_Menu
-		{
-			T aMenu = GameBoot.Menu(iDismissOnStart, iFields);
-			FieldInfo aMenus = typeof(ST_UIManager).GetField("mMenuMap", BindingFlags.Instance | BindingFlags.NonPublic);
-			((IDictionary)aMenus.GetValue(ST_UIManager.GetInstance()))[aMenu.name] = aMenu;
-			return aMenu;
 		}
 
 		//! @brief The private field iName of iMenu, which the menu sets from its prefab or a device.
@@ -254,7 +244,7 @@ namespace Tests
 		//! @brief Menu_Register with the texts its redraw sets.
 		static Menu_Register RegisterMenu(bool iDismissOnStart)
 		{
-			return Prefab<Menu_Register>(iDismissOnStart, iMenu =>
+			return GameBoot.Prefab<Menu_Register>(iDismissOnStart, iMenu =>
 			{
 				iMenu.Message_001 = iMenu.Message_002 = iMenu.UserName = Text<SpriteText>();
 				iMenu.OK = iMenu.Cancel = Text<OutlineText>();
@@ -293,8 +283,8 @@ namespace Tests
 		void Surf(int iScore)
 		{
 			FrameLoop.RunFrames(60);
-			Menu_Main aMain = Prefab<Menu_Main>(false, iMenu => iMenu.enabled = false);
-			Prefab<Menu_Result>(false, iMenu =>
+			Menu_Main aMain = GameBoot.Prefab<Menu_Main>(false, iMenu => iMenu.enabled = false);
+			GameBoot.Prefab<Menu_Result>(false, iMenu =>
 			{
 				iMenu.Items = new GameObject[0];
 				iMenu.enabled = false;
@@ -328,7 +318,7 @@ namespace Tests
 			Set(aStages, "mIsUnlockQuestion", true);
 			GameBoot.Answer(aStages, Button.YES);
 			aEvents.SetCurrentEvent(aEvent);
-			Menu_Event aMenu = Prefab<Menu_Event>(true, iMenu => iMenu.InformationWindow = new GameObject("InformationWindow"));
+			Menu_Event aMenu = GameBoot.Prefab<Menu_Event>(true, iMenu => iMenu.InformationWindow = new GameObject("InformationWindow"));
 			Assert.True(ST_UIManager.GetInstance().BootMenu("Menu_Event"));
 			Settle(() => !aMenu.IsTerminate() && !ServerManager.GetInstance().IsRunning());
 			Press(GameBoot.Menu<Menu_BoardSelect>(), "OK");

@@ -2,11 +2,11 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// G22, the privacy policy's web view: Dialog_WebView, given its page and booted, opens a web view
-/// over the game once it is up, and its OK closes the view with the dialog. Menu_Option's
-/// PrivacyPolicy stops at the dialog's prefab, not written (Menu_Option.cs:193-197: GetMenu finds
-/// no dialog), so the dialog is created as the prefab holds it, dismissed until booted, and given
-/// the English page as that handler gives it.
+/// G22, the privacy policy's web view: Menu_Option's PrivacyPolicy gives Dialog_WebView its page
+/// and boots it, and the dialog opens a web view over the game once it is up; its OK closes the
+/// view with the dialog. The dialog's prefab is not written (Menu_Option.cs:193: GetMenu finds no
+/// dialog), so the dialog is created as the prefab holds it, dismissed until booted, and kept as
+/// ST_UIManager keeps it once made.
 /// </summary>
 public class WebViewTests
 {
@@ -14,14 +14,9 @@ public class WebViewTests
 	public void TheWebViewOpensOverTheGameAndOKClosesIt()
 	{
 		GameBoot.Boot(GameBoot.NewDataRoot(), 1);
-		GameObject aObject = new GameObject("Dialog_WebView");
-		aObject.SetActive(false);
-		Dialog_WebView aDialog = aObject.AddComponent<Dialog_WebView>();
-		aDialog.DismissOnStart = true;
-		aObject.SetActive(true);
-
-		aDialog.SetURL("http://www.privacy-site.example/privacy-policies/english.html");
-		aDialog.Boot(null);
+		GameBoot.EndSceneChange();
+		Dialog_WebView aDialog = GameBoot.Prefab<Dialog_WebView>(true, null);
+		GameBoot.Tap(GameBoot.AddButton<BRIMEVO_Button>(GameBoot.Menu<Menu_Option>(), "PrivacyPolicy"));
 		FrameLoop.RunFrames(30);
 		Assert.NotNull(Object.FindObjectOfType(typeof(WebViewObject)));
 

@@ -6,7 +6,7 @@
 using UnityEngine;
 
 /// <summary>
-/// A sprite button on the UI: keeps what is set on it.
+/// A sprite button on the UI: keeps its size, UVs, colour and whether it takes input.
 /// </summary>
 public class UIButton : MonoBehaviour, IUIObject
 {

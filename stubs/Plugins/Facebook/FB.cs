@@ -24,7 +24,7 @@ public static class FB
 	/// <summary>
 	/// Completes at once.
 	/// </summary>
-	public static void Init( InitDelegate iOnInitComplete, HideUnityDelegate iOnHideUnity, string iAuthResponse = null )
+	public static void Init( InitDelegate iOnInitComplete, HideUnityDelegate iOnHideUnity, string iAuthResponse )
 	{
 		if( iOnInitComplete != null ) {
 			iOnInitComplete();

@@ -34,10 +34,7 @@ namespace Cyvanix.AppSteroid.Gui
 		/// </summary>
 		public void Tween(Vector2 from, Vector2 to, Action onComplete)
 		{
-			if (onComplete != null)
-			{
-				onComplete();
-			}
+			onComplete();
 		}
 	}
 }
