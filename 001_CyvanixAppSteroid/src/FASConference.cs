@@ -298,8 +298,8 @@ namespace Cyvanix.AppSteroid
         #endregion
 
         /// <summary>
-        /// Set only by a successful EngineCreate; EngineDestroy never clears it, so a later
-        /// EngineCreate returns true without creating the engine again.
+        /// Set by a successful EngineCreate and cleared by EngineDestroy, so a later
+        /// EngineCreate creates the engine again.
         /// </summary>
         private static bool engineCreated = false;
 
@@ -353,6 +353,7 @@ namespace Cyvanix.AppSteroid
             if (engineCreated)
             {
                 VCEngineDestroy();
+                engineCreated = false;
             }
         }
 
@@ -543,6 +544,7 @@ namespace Cyvanix.AppSteroid
 
             if (!EngineCreate())
             {
+                startConferenceCallback.Invoke(new Error(Error.ErrorCode.CreatingVoiceChatEngineFailed));
                 createConferenceCallback.Invoke(new Error(Error.ErrorCode.CreatingVoiceChatEngineFailed));
                 return;
             }
@@ -606,6 +608,8 @@ namespace Cyvanix.AppSteroid
         }
 
         private static bool hostCreateConferenceDone = false;
+        private static int hostCreateConferenceResultCode = 0;
+        private static string hostCreateConferenceResultMessage = string.Empty;
         /// <summary>
         /// Waits for the create-conference result, then invites every group member except the
         /// current user as a guest.
@@ -615,6 +619,12 @@ namespace Cyvanix.AppSteroid
             while (!hostCreateConferenceDone)
             {
                 yield return 1;
+            }
+
+            if (hostCreateConferenceResultCode != 0)
+            {
+                callback.Invoke(new Error(hostCreateConferenceResultCode, hostCreateConferenceResultMessage));
+                yield break;
             }
 
             FASGroup.GetGroupMemberList(groupId, (members, error) =>
@@ -656,17 +666,25 @@ namespace Cyvanix.AppSteroid
             {
                 if (callStateChanged)
                 {
-                    if (OnCallStateChanged != null)
+                    List<GroupConferenceParticipantState> pending = null;
+                    lock (stateChangedParticipants)
                     {
-                        foreach (GroupConferenceParticipantState state in stateChangedParticipants)
+                        if (OnCallStateChanged != null)
+                        {
+                            pending = new List<GroupConferenceParticipantState>(stateChangedParticipants);
+                            // The list is cleared only when a handler is attached, so entries
+                            // collected with no subscriber stay until one subscribes.
+                            stateChangedParticipants.Clear();
+                        }
+                        callStateChanged = false;
+                    }
+                    if (pending != null)
+                    {
+                        foreach (GroupConferenceParticipantState state in pending)
                         {
                             OnCallStateChanged(state.groupId, state.userId, state.callStete);
                         }
-                        // The list is cleared only when a handler is attached, so entries
-                        // collected with no subscriber stay until one subscribes.
-                        stateChangedParticipants.Clear();
                     }
-                    callStateChanged = false;
                 }
                 yield return 1;
             }
@@ -774,6 +792,8 @@ namespace Cyvanix.AppSteroid
 
             if (userDataId == UserDataId.CreateConference)
             {
+                hostCreateConferenceResultCode = resultCode;
+                hostCreateConferenceResultMessage = resultMessage;
                 hostCreateConferenceDone = true;
             }
             else if (userDataId == UserDataId.Leave)
@@ -818,9 +838,12 @@ namespace Cyvanix.AppSteroid
             state.callStete = (CallStates)callState;
             // Each call state is queued so several changes between frames are all delivered in
             // order.
-            stateChangedParticipants.Add(state);
+            lock (stateChangedParticipants)
+            {
+                stateChangedParticipants.Add(state);
 
-            callStateChanged = true;
+                callStateChanged = true;
+            }
         }
 
         private static bool errorExists = false;
@@ -882,11 +905,16 @@ namespace Cyvanix.AppSteroid
             }
 
             // Listeners are registered on every Init, after settings have been accepted.
-            VCEngineSetResultListener(new VCResultListener(ResultListner));
-            VCEngineSetCyvanixStartConferenceListener(new VCCyvanixStartConferenceListener(StartConferenceListener));
-            VCEngineSetConferenceStateListener(new VCConferenceStateListener(ConferenceStateListener));
-            VCEngineSetCallStateListener(new VCCallStateListener(CallStateListener));
-            VCEngineSetErrorListener(new VCErrorListener(ErrorListener));
+            resultListnerDelegate = new VCResultListener(ResultListner);
+            VCEngineSetResultListener(resultListnerDelegate);
+            startConferenceListenerDelegate = new VCCyvanixStartConferenceListener(StartConferenceListener);
+            VCEngineSetCyvanixStartConferenceListener(startConferenceListenerDelegate);
+            conferenceStateListenerDelegate = new VCConferenceStateListener(ConferenceStateListener);
+            VCEngineSetConferenceStateListener(conferenceStateListenerDelegate);
+            callStateListenerDelegate = new VCCallStateListener(CallStateListener);
+            VCEngineSetCallStateListener(callStateListenerDelegate);
+            errorListenerDelegate = new VCErrorListener(ErrorListener);
+            VCEngineSetErrorListener(errorListenerDelegate);
 
             return true;
         }
