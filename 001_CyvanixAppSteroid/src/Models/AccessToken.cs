@@ -41,7 +41,14 @@ namespace Cyvanix.AppSteroid.Models
         public static AccessToken ParseJson(string json, out Error error)
         {
             // デシリアライズ
-            var dict = (IDictionary)Json.Deserialize(json);
+            var dict = Json.Deserialize(json) as IDictionary;
+            if (dict == null) {
+                if (FAS.Instance.LogLevel <= FAS.LogLevels.Error) {
+                    UnityEngine.Debug.LogError(json);
+                }
+                error = new Error(Error.ErrorCode.InvalidJson, new System.FormatException("JSON object expected"));
+                return null;
+            }
 
             // エラー
             if (dict["error"] != null) {
