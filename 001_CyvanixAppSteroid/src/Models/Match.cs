@@ -158,11 +158,11 @@ namespace Cyvanix.AppSteroid.Models {
                 }
 
                 match.Groups = new List<Group>();
-				if (dict.Contains("groups")) {
+				if (error == null && dict.Contains("groups")) {
 					IList groupsList = (IList)dict["groups"];
 					foreach (IDictionary groupDict in groupsList) {
-						// Resetting here would also clear an error left by a failed player, so a
-						// later good group parse hides a player failure.
+						// Groups are skipped once a player has failed, so resetting here cannot
+						// hide a player failure.
 						error = null;
 						Group group = Group.ParseGroupDictionary(groupDict, out error);
 						if (error != null) {
