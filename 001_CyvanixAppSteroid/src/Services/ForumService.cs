@@ -720,9 +720,9 @@ namespace Cyvanix.AppSteroid.Services
       var request = new WWWRequest(url, headers, Method.POST, form.data);
       FAS.Instance.WWWRunner.DoRequest(request, (WWWRequest response) =>
         {
-          // Here success means 200 or 201, while deleting a thread accepts 200 or 204. A 204 reply
-          // to this call is reported as an error.
-          if (!(response.Status == 200 || response.Status == 201))
+          // Here success means 200, 201 or 204, matching thread deletion, which accepts 200 or 204.
+          // A 204 reply has no body and nothing is parsed.
+          if (!(response.Status == 200 || response.Status == 201 || response.Status == 204))
           {
             error = new Error(response.Status, response.Text);
             callback(error);
