@@ -188,7 +188,8 @@ namespace Tests
 
 		/// <summary>
 		/// S7: scores reported with the signature the backend checks (HMAC-SHA256 over the method,
-		/// URL and sorted form fields, keyed by the app secret and a one-time token), and rankings.
+		/// URL and sorted form fields, keyed by the app secret and a one-time token), and rankings, the
+		/// daily one from the last daily start.
 		/// </summary>
 		[Fact]
 		public void S7_LeaderboardsWithSignedScores()
@@ -212,6 +213,10 @@ namespace Tests
 			Assert.Equal(new[] { 3400, 1200 }, new List<Score>(aRanking).ConvertAll(iScore => iScore.Value));
 			Assert.Equal(2, WaitPage<IList<Score>>(iDone => FASLeaderboard.GetRanking("lb_high", FASLeaderboard.TotalizeSpan.Daily, iDone)).Ok().Count);
 			Assert.Equal(2, Wait<Rank>(iDone => FASLeaderboard.GetUserRanking("lb_high", aAlice.Id, iDone)).Ok().Ranking);
+
+			// A score from more than a day ago lies before the daily start, so the daily ranking leaves it out.
+			Wait<Score>(iDone => FAS.Instance.Client.LeaderboardService.ReportScore("lb_high", 5000, DateTime.UtcNow.AddHours(-24).AddMinutes(-1), iDone)).Ok();
+			Assert.Equal(3400, WaitPage<IList<Score>>(iDone => FASLeaderboard.GetRanking("lb_high", FASLeaderboard.TotalizeSpan.Daily, iDone)).Ok()[0].Value);
 		}
 
 		//! @brief S8: two requests of one segment make a match (another segment's waits, and is cancelled); its game context is played, then the match disposed; the player's latest request is the new one.

@@ -240,11 +240,11 @@ namespace Cyvanix.AppSteroid.Services
 
 		DateTime CalcDailyStartTime()
 		{
-            // Shift "now minus one day" into the leaderboard's local time and take that date at
+            // Shift now into the leaderboard's local time and take that date at
             // the configured daily start time. Example: with utcOffset 9, start 05:00 and now
-            // 2024-01-10 22:00 UTC, local now is 2024-01-11 07:00, so the candidate is 2024-01-10
+            // 2024-01-10 22:00 UTC, local now is 2024-01-11 07:00, so the candidate is 2024-01-11
             // 05:00 local.
-            var previousDay = DateTime.UtcNow.AddDays(-1).AddHours(FASLeaderboard.utcOffset);
+            var previousDay = DateTime.UtcNow.AddHours(FASLeaderboard.utcOffset);
 
 			var dailyStartTime = new DateTime(previousDay.Year, previousDay.Month, previousDay.Day
 				, FASLeaderboard.dailyStartTimeHour
@@ -259,7 +259,7 @@ namespace Cyvanix.AppSteroid.Services
 			}
 
 			// Convert the local start back to UTC by undoing the offset. In the example,
-			// 2024-01-10 05:00 local becomes 2024-01-09 20:00 UTC.
+			// 2024-01-11 05:00 local becomes 2024-01-10 20:00 UTC.
 			dailyStartTime = dailyStartTime.AddHours (-FASLeaderboard.utcOffset);
 
 			return dailyStartTime;
@@ -267,12 +267,12 @@ namespace Cyvanix.AppSteroid.Services
 
 		DateTime CalcWeeklyStartTime()
 		{
-			var base_date = DateTime.UtcNow;
+			var base_date = DateTime.UtcNow.AddHours(FASLeaderboard.utcOffset);
 
-            // Move today to the configured day of the same Sunday-based week, then shift into
-            // local time. The day-of-week difference ranges from -6 to +6, so the date may land
+            // Shift today into local time, then move it to the configured day of the same
+            // Sunday-based week. The day-of-week difference ranges from -6 to +6, so the date may land
             // later in this week.
-            var weekStartDay = base_date.AddDays(((int)FASLeaderboard.weeklyStartDayOfWeek) - ((int)DateTime.UtcNow.DayOfWeek)).AddHours(FASLeaderboard.utcOffset);
+            var weekStartDay = base_date.AddDays(((int)FASLeaderboard.weeklyStartDayOfWeek) - ((int)base_date.DayOfWeek));
             
 			var weeklyStartTime = new DateTime(weekStartDay.Year, weekStartDay.Month, weekStartDay.Day
 				, FASLeaderboard.weeklyStartTimeHour
