@@ -51,7 +51,7 @@ namespace Cyvanix.AppSteroid.Services
                     // The caller's list is sorted in place, using ordinal-aware string sort.
                     // Parameters must already be "name=value" strings, and they are joined with
                     // "&" and then escaped as one whole.
-                    parameters.Sort(); 
+                    parameters.Sort(string.CompareOrdinal); 
                     string joined_parameters = string.Empty;
                     for (int i = 0; i < parameters.Count; i++)
                     {
