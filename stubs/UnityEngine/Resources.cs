@@ -33,6 +33,18 @@ namespace UnityEngine
 			return aAsset;
 		}
 
+		//! @brief The asset is let go: a later Load of its path makes it anew.
+		public static void UnloadAsset(Object iAsset)
+		{
+			foreach (KeyValuePair<string, Object> aPair in new List<KeyValuePair<string, Object>>(sLoaded))
+			{
+				if (aPair.Value == iAsset)
+				{
+					sLoaded.Remove(aPair.Key);
+				}
+			}
+		}
+
 		//! @brief Nothing is held that is not used: the operation is done at once.
 		public static AsyncOperation UnloadUnusedAssets()
 		{

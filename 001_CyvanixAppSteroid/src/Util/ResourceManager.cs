@@ -186,6 +186,10 @@ public class ResourceManager : MonoBehaviour {
 			var td = maskedTextures [url];
 
 			td.referenceCount++;
+			if (textures.ContainsKey (url)) {
+				var plain = textures [url];
+				plain.referenceCount++;
+			}
 			td.lastAccessAt = DateTime.Now;
 			callback (td.texture);
 			yield break;
@@ -223,6 +227,8 @@ public class ResourceManager : MonoBehaviour {
 					maskedTextures.Add(url, tmpTextureDetail);
 
 					callback (texture);
+				} else {
+					callback (null);
 				}
 				return;
 			}
@@ -370,6 +376,7 @@ public class ResourceManager : MonoBehaviour {
 			if (td.referenceCount < 1) {
 				// このテクスチャを使用しているところがなくなったので削除する
 				UnityEngine.Object.Destroy (td.texture);
+				textureTotalMemSizeKB -= td.memSizeKB;
 				textures.Remove (url);
 			}
 		}
@@ -382,6 +389,7 @@ public class ResourceManager : MonoBehaviour {
 			if (td.referenceCount < 1) {
 				// このテクスチャを使用しているところがなくなったので削除する
 				UnityEngine.Object.Destroy (td.texture);
+				textureTotalMemSizeKB -= td.memSizeKB;
 				maskedTextures.Remove (url);
 			}
 		}
@@ -392,9 +400,20 @@ public class ResourceManager : MonoBehaviour {
 	/** このテクスチャキャッシュを開放する */
 	public void Release(){
 		foreach(var pair in textures) {
+			textureTotalMemSizeKB -= pair.Value.memSizeKB;
 			UnityEngine.Object.Destroy(pair.Value.texture);
 		}
 		textures.Clear();
+		foreach(var pair in maskedTextures) {
+			textureTotalMemSizeKB -= pair.Value.memSizeKB;
+			UnityEngine.Object.Destroy(pair.Value.texture);
+		}
+		maskedTextures.Clear();
+		foreach(var pair in resourceTextures) {
+			textureTotalMemSizeKB -= pair.Value.memSizeKB;
+			Resources.UnloadAsset(pair.Value.texture);
+		}
+		resourceTextures.Clear();
 	}
 
 }
