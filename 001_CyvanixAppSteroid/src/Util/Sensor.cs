@@ -43,7 +43,7 @@ public class Sensor : MonoBehaviour  {
 	private void _OnProximitySensorChanged(string value) {
 		if (OnProximitySensorChanged != null) {
 			try{
-				OnProximitySensorChanged (float.Parse (value));
+				OnProximitySensorChanged (float.Parse (value, System.Globalization.CultureInfo.InvariantCulture));
 			}catch {}
 		}
 	}
