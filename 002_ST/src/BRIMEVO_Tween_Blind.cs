@@ -11,7 +11,7 @@ public class BRIMEVO_Tween_Blind : BRIMEVO_Tween
 
     /// <summary>
     /// The parameter must be a boxed bool; any other type throws on the cast. Seconds returned are
-    /// the remaining fraction, e.g. mRate 0.25 on deactivate gives 0.75.
+    /// the remaining fade time, e.g. mRate 0.25 on deactivate gives 0.25 * Seconds.
     /// </summary>
     protected override bool Execute(out float oSeconds, string iActionID, object iParameter)
     {
@@ -29,12 +29,13 @@ public class BRIMEVO_Tween_Blind : BRIMEVO_Tween
 
                 if(IsTween)
                 {
-                    oSeconds = mRate;
+                    oSeconds = (1.0f - mRate) * Seconds;
                 }
                 else
                 {
                     // An instant show jumps straight to full opacity, so Update does not fade.
                     mRate = 1.0f;
+                    UpdateColor();
                 }
 
                 break;
@@ -47,7 +48,7 @@ public class BRIMEVO_Tween_Blind : BRIMEVO_Tween
 
                 if(IsTween)
                 {
-                    oSeconds = (1.0f - mRate);
+                    oSeconds = mRate * Seconds;
                 }
                 else
                 {
