@@ -61,6 +61,7 @@ public class CharacterSelectController : ST_Singleton<CharacterSelectController>
 		{
 			// CharacterLocators is indexed by list position, so it needs at least as many entries
 			// as GetSurfers returns.
+			ST.Unity.DestroyChildren(CharacterLocators[i]);
 			SelectSurfer aSelectSurfer = new SelectSurfer(i, aSurfers[i], CharacterLocators[i]);
 			aSelectSurfer.Update();
 
@@ -446,7 +447,7 @@ public class CharacterSelectController : ST_Singleton<CharacterSelectController>
 				}
 			}
 
-			// IDs start at 0, so gear with ID 0 is treated as already shown and not created.
+			// Gear IDs start at 1, so 0 stands for no gear shown yet; Update creates the surfer's gear.
 			Update();
 		}
 
