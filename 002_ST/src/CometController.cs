@@ -85,7 +85,7 @@ public class CometController : EnemyBase
 		}
 
 		// Also fired by each stardust via CollisionEventHandler, so the player is hit at most once
-		// per comet instance.
+		// per attack.
 		aPlayerController.OnHitShark();
 		mIsHit = true;
 	}
@@ -275,6 +275,7 @@ public class CometController : EnemyBase
 				// 各種カウンタを初期化
 				mSeconds = 0;
 				mCometDustCount = 0;
+				mIsHit = false;
 				aIsUpdated = true;
 			}
 		}
