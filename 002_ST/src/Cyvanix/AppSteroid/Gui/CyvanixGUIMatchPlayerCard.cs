@@ -83,6 +83,11 @@ namespace Cyvanix.AppSteroid.Gui
 
 		public void SetPlayer(Player player)
 		{
+			if (nextFrameProfile != null && player != this.Player)
+			{
+				Destroy(nextFrameProfile.gameObject);
+				nextFrameProfile = null;
+			}
 			this.Player = player;
 		}
 
@@ -92,7 +97,7 @@ namespace Cyvanix.AppSteroid.Gui
 			// The name fills the rest of the row, e.g. width 320, name x 80 and margin 20 give
 			// 220.
 			userNamePosition.width = width - userNamePosition.x - sideMargin;
-			if (Player != null)
+			if (Player != null && Player.User != null)
 			{
 				contentUserName = new GUIContent(CyvanixGUIUtility.Truncate(Player.User.Name, guiStyleUserName, userNamePosition.width, "..."));
 			}
@@ -155,8 +160,8 @@ namespace Cyvanix.AppSteroid.Gui
 
 			if (buttonCard.IsTap(Event.current, position) && Player != null && Player.User != null)
 			{
-				// The profile frame is built on the first tap and reused after that; parenting it
-				// to this card ties it to the card's lifetime.
+				// The profile frame is built on the first tap and reused until another player is
+				// set; parenting it to this card ties it to the card's lifetime.
 				if (nextFrameProfile == null)
 				{
 					// プロフィール画面のprefabを生成し、さらにUserをセットする
