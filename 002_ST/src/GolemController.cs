@@ -197,6 +197,8 @@ public class GolemController : EnemyBase
 			}else if ( mRequestState == GolemState.APPEAR ) {
 				// 姿を出す.
 				SetModelRender( true );
+				// Each attack may hit the player once.
+				mIsHit = false;
 				if ( aMainMenu != null ) {
 					aMainMenu.SetSharkAlertLevel( 1 );
 				}
@@ -223,6 +225,7 @@ public class GolemController : EnemyBase
 				ST_SoundManager.GetInstance().PlaySE( SE.GOLEM_APPEARANCE2 );
 				aIsCurrentUpdate = true;
 			}else if( mRequestState == GolemState.HEAD_IDLING ) {
+				mSeconds = 0.0f;
 				aIsCurrentUpdate = true;
 			}else if( mRequestState == GolemState.HEAD_SHOUT ) {
 				if ( aMainMenu != null ) {
