@@ -305,7 +305,7 @@ public class Menu_Base : BRIMEVO_Menu
 			yield return null;
 		}
 	
-		// On error the failure dialog is booted and the callback still runs right away; the flag
+		// On error the failure dialog is booted and the callback is not run; the flag
 		// lets OnDialogFinish end the process when that dialog closes.
 		if( lGetVersion.IsError() )
 		{
@@ -315,8 +315,10 @@ public class Menu_Base : BRIMEVO_Menu
 
 			mIsFailedMessage = true;
 		}
-
-		iCallback();
+		else
+		{
+			iCallback();
+		}
 	}
 	
 	protected IEnumerator TryServerConnect( ST.Event iCallback )
