@@ -724,8 +724,22 @@ public class Menu_Main : Menu_Base
 		
 		// Each side keeps its own finger ID between frames, so the search can prefer the finger
 		// that was already turning.
-		this.mTurnLeftFinger = SearchFinger(Menu_Main.TURN_LEFT_NAME, this.mTurnLeftFinger);
-		this.mTurnRightFinger = SearchFinger(Menu_Main.TURN_RIGHT_NAME, this.mTurnRightFinger);
+		int aLeftFinger = SearchFinger(Menu_Main.TURN_LEFT_NAME, this.mTurnLeftFinger);
+		int aRightFinger = SearchFinger(Menu_Main.TURN_RIGHT_NAME, this.mTurnRightFinger);
+		// A finger found by both sides stays with the side that was already holding it.
+		if (aLeftFinger != -1 && aLeftFinger == aRightFinger)
+		{
+			if (aLeftFinger == this.mTurnLeftFinger)
+			{
+				aRightFinger = -1;
+			}
+			else
+			{
+				aLeftFinger = -1;
+			}
+		}
+		this.mTurnLeftFinger = aLeftFinger;
+		this.mTurnRightFinger = aRightFinger;
 		
 		PlayerController aPlayer = SurfingManager.GetPlayer();
 		if (aPlayer != null && aPlayer.GetBoard() != null)
