@@ -64,7 +64,7 @@ public class Menu_Result : BRIMEVO_Menu
 	private	float					mSplitRate			= 1f;
 
 	/// <summary>
-	/// True from Awake until EffectProcess ends; while true, Update copies the counting values into
+	/// True from Awake and each BringIn until EffectProcess ends; while true, Update copies the counting values into
 	/// the labels every frame.
 	/// </summary>
 	private	bool					mIsAnimation		= false;
@@ -104,6 +104,7 @@ public class Menu_Result : BRIMEVO_Menu
 		ST.Unity.DestroyChildren( NewRecordLocator );
 		UpdateStatus();
 		HideAllAnimations();
+		mIsAnimation = true;
 		base.BringIn( iResumeObject );
 	}
 
