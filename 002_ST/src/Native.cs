@@ -76,24 +76,37 @@ public class Native : ST_Singleton<Native>
 
 	public void ScreenTracking(string iScreenName)
 	{
-		AndroidJNI.CallVoidMethod(mReference_Activity, mFunction_ScreenTracking, MakeParams(iScreenName));
+		jvalue[] aParams = MakeParams(iScreenName);
+		AndroidJNI.CallVoidMethod(mReference_Activity, mFunction_ScreenTracking, aParams);
+		AndroidJNI.DeleteLocalRef(aParams[0].l);
 	}
 	
 	public void EventTracking(string iCategory, string iAction)
 	{
-		AndroidJNI.CallVoidMethod(mReference_Activity, mFunction_EventTracking_CA, MakeParams(iCategory, iAction));
+		jvalue[] aParams = MakeParams(iCategory, iAction);
+		AndroidJNI.CallVoidMethod(mReference_Activity, mFunction_EventTracking_CA, aParams);
+		AndroidJNI.DeleteLocalRef(aParams[0].l);
+		AndroidJNI.DeleteLocalRef(aParams[1].l);
 	}
 	
 	public void EventTracking(string iCategory, string iAction, string iLabel)
 	{
-		AndroidJNI.CallVoidMethod(mReference_Activity, mFunction_EventTracking_CAL, MakeParams(iCategory, iAction, iLabel));
+		jvalue[] aParams = MakeParams(iCategory, iAction, iLabel);
+		AndroidJNI.CallVoidMethod(mReference_Activity, mFunction_EventTracking_CAL, aParams);
+		AndroidJNI.DeleteLocalRef(aParams[0].l);
+		AndroidJNI.DeleteLocalRef(aParams[1].l);
+		AndroidJNI.DeleteLocalRef(aParams[2].l);
 	}
 	
 	public void EventTracking(string iCategory, string iAction, string iLabel, long iValue)
 	{
 		// The label is passed as a Java String and iValue as a Java long, matching the "J"
 		// signature.
-		AndroidJNI.CallVoidMethod(mReference_Activity, mFunction_EventTracking_CALV, MakeParams(iCategory, iAction, iLabel, iValue));
+		jvalue[] aParams = MakeParams(iCategory, iAction, iLabel, iValue);
+		AndroidJNI.CallVoidMethod(mReference_Activity, mFunction_EventTracking_CALV, aParams);
+		AndroidJNI.DeleteLocalRef(aParams[0].l);
+		AndroidJNI.DeleteLocalRef(aParams[1].l);
+		AndroidJNI.DeleteLocalRef(aParams[2].l);
 	}
 
 	protected override void Initialize()

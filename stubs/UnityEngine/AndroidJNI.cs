@@ -38,9 +38,17 @@ namespace UnityEngine
 			return IntPtr.Zero;
 		}
 
+		public static void DeleteGlobalRef(IntPtr iObject)
+		{
+		}
+
 		public static IntPtr NewStringUTF(string iText)
 		{
 			return IntPtr.Zero;
+		}
+
+		public static void DeleteLocalRef(IntPtr iObject)
+		{
 		}
 
 		public static void CallVoidMethod(IntPtr iObject, IntPtr iMethodID, jvalue[] iArguments)
