@@ -185,6 +185,11 @@ public class PlayerBuilder : MonoBehaviour
         // The animator lives in the new model, so the motion controller is rebound before the
         // board's override controller is reapplied.
         mMotion.SetUp( mSurferModel.GetComponentInChildren< Animator >() );
+        if ( mBoard != null )
+        {
+            Board   lCurrentBoard   = ST_Singleton< Boards >.GetInstance().GetBoard( mBoardID );
+            mController             = ST.Resources.Get< AnimatorOverrideController >( lCurrentBoard.GetAnimatorControllerPath( lSurfer.Sex ) );
+        }
         mMotion.SetAnimatorController( mController );
         
         AttachTransform( mTransform, mSurferModel );
@@ -245,6 +250,10 @@ public class PlayerBuilder : MonoBehaviour
 
 		// Assumes the model contains the Wear, SpaceWearTop and SpaceWearUnder parts; the
 		// following lines dereference them without checks.
+		if ( mWearID != 0 )
+		{
+			mWearMaterial			= Wears.GetResource< Material >( mSurferID, mWearID );
+		}
 		mWear.material				= mWearMaterial;
 
 		mSpaceWearTop.SetActive( mNecklaceID == SPACE_NECKLACE_ID );
@@ -279,6 +288,7 @@ public class PlayerBuilder : MonoBehaviour
         // existing helmet is destroyed.
         if ( IsSpace() )
         {
+            ST.Unity.DestroyGameObject<Transform>( ref mHelmet );
             Transform   lGlassPrefab= ST.Resources.Get< Transform >( "Objects/SpaceHelmet" );
 			mHelmet                 = ST_Singleton< ST_SceneManager >.GetInstance().Instantiate< Transform >( lGlassPrefab );
             lGlassPrefab            = null;
