@@ -496,12 +496,17 @@ public class PlayerController : MonoBehaviour
     //------------------------------------------------------------
     private void OnDestroy()
     {
-        // The turn sound is an owned handle that must be destroyed explicitly, or it keeps playing
-        // after this object is gone.
+        // The turn and wave sounds are owned handles that must be destroyed explicitly, or they keep
+        // playing after this object is gone.
         if( mTurnSE != null )
         {
             mTurnSE.Destroy();
             mTurnSE = null;
+        }
+        if( mWaveSE != null )
+        {
+            mWaveSE.Destroy();
+            mWaveSE = null;
         }
     }
 
