@@ -7,6 +7,7 @@ public class DownloadTextureCache : Cache<string,DownloadTextureCache.DownloadTe
 	public class DownloadTexture {
 		public string	URL;
 		public Texture	Texture;
+		public bool		Failed;
 	}
 
 	MonoBehaviour	mMono;
@@ -67,13 +68,15 @@ public class DownloadTextureCache : Cache<string,DownloadTextureCache.DownloadTe
 				if( aWWW.error == null ) {
 					mDownloadingTexture.Texture = aWWW.texture;
 					DownloadedEvent.Invoke( mDownloadingTexture.URL );
+				} else {
+					mDownloadingTexture.Failed = true;
 				}
 			}
 			mDownloadingTexture	= null;
 
 			// 次の需要があるかチェックする
 			foreach( DownloadTexture aDownload in GetDictionary().Values ) {
-				if( aDownload.Texture == null ) {
+				if( aDownload.Texture == null && !aDownload.Failed ) {
 					mDownloadingTexture = aDownload;
 
 					break;
