@@ -18,7 +18,7 @@ public class FSMCoroutine<T_ID,T_TYPE> : FSMState<T_ID,T_TYPE> {
 		if( mCoroutine == null ) {
 			mCoroutine = new GameObject( "ST_FSMCoroutine" );
 		}
-		mCoroutine.AddComponent<MonoBehaviour>().StartCoroutine( Execute() );
+		mCoroutine.AddComponent<FSMCoroutineRunner>().StartCoroutine( Execute() );
 	}
 	public sealed override	void	Exit()
 	{
