@@ -30,7 +30,7 @@ namespace ST
 			string tPath = Path.ChangeExtension(iPath, null);
 			o_tType = UnityEngine.Resources.Load<T_TYPE>(tPath);
 
-			if (o_tType == null)
+			if (o_tType == null && iIsCreate)
 			{
 				o_tType = ScriptableObject.CreateInstance<T_TYPE>();
 			}
