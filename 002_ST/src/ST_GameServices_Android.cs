@@ -300,6 +300,10 @@ public class ST_GameServices_Android : MonoBehaviour, IGameServices
 
 		mIsInitialize	= false;
 
+		if(!IntPtr.Zero.Equals(mReference_Activity))
+		{
+			AndroidJNI.DeleteGlobalRef(mReference_Activity);
+		}
 		mReference_Activity					= IntPtr.Zero;
 
 		mFunction_IsSignedIn				= IntPtr.Zero;
