@@ -73,6 +73,16 @@ public class ST_SpriteMesh : MonoBehaviour
 	}
 	
 	//----------------------------------------------------------------
+	private void OnDestroy()
+	{
+		if (mMesh != null)
+		{
+			DestroyImmediate(mMesh);
+			mMesh	= null;
+		}
+	}
+	
+	//----------------------------------------------------------------
 	private void CreateMesh()
 	{
 		// Destroys the previous mesh so repeated rebuilds do not leak hidden meshes.
