@@ -44,7 +44,7 @@ public class ScrollClipping : MonoBehaviour
 		aRect.width = ViewArea.Size.x / aResolution.x;
 		aRect.height = ViewArea.Size.y / aResolution.y;
 		aRect.x = (1.0f - aRect.width) * 0.5f;
-		aRect.y = ((1.0f - aRect.height) * 0.5f) * ((Mathf.Abs(ViewArea.transform.position.y) / aResolution.y));
+		aRect.y = ((1.0f - aRect.height) * 0.5f) + ((Mathf.Abs(ViewArea.transform.position.y) / aResolution.y));
 		mChildCamera.rect = aRect;
 		mChildCamera.orthographicSize = aRect.height * aMainCamera.orthographicSize;
 		
