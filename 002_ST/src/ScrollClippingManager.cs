@@ -30,9 +30,13 @@ public class ScrollClippingManager
 			return;
 		}
 		
-		// The slot is the count before adding. After a Remove, a later Add can therefore reuse a
-		// slot that is still held.
-		mInstance.mClips.Add(iClip, mClips.Count);
+		// The slot is the lowest one not held by a registered clip.
+		int aSlot = 0;
+		while (mInstance.mClips.ContainsValue(aSlot))
+		{
+			++aSlot;
+		}
+		mInstance.mClips.Add(iClip, aSlot);
 	}
 	
 	public void Remove(ScrollClipping iClip)
