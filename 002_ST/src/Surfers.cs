@@ -255,9 +255,7 @@ public class Surfers : ST_Singleton<Surfers>,
 	public bool
 	IsUnlocked( int iID )
 	{
-		this.GetSurfer( iID ).IsUnlocked();
-
-		return true;
+		return this.GetSurfer( iID ).IsUnlocked();
 	}
 
 	/// <summary>
