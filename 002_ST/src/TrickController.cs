@@ -407,12 +407,18 @@ public class TrickController : MonoBehaviour
 		if(this.mCurrentState == TrickState.NONE)
 		{
             // ジャンプトリック計測位置
-			menu.SetJumpToTrickHeight(this.mPlayer.IsJumpUp());
+			if (menu != null)
+			{
+				menu.SetJumpToTrickHeight(this.mPlayer.IsJumpUp());
+			}
 
             if (this.mPlayer.IsJumpUp() && !this.mPlayer.IsJumpDown())
             {
                 // ジャンプ時トリックゲージ
-                menu.UpdateJumpToTrickHeight(this.mPlayer.GetJumpHeight(), this.mMinRequiredHeightOnTrick);
+                if (menu != null)
+                {
+                    menu.UpdateJumpToTrickHeight(this.mPlayer.GetJumpHeight(), this.mMinRequiredHeightOnTrick);
+                }
 
                 // ジャンプ中の処理
                 // プレイヤーが指定した高さ以上だったらトリック
@@ -489,7 +495,7 @@ public class TrickController : MonoBehaviour
 			else if (!this.mPlayer.IsJumpUp() && this.mPlayer.IsJumpDown())
 			{
 				// UIの起動中でない && トリックポイントが最低値以上
-				if (!this.mUITrick.IsBoot() && this.mTrickPoint >= this.mMinimumExpendTrickPoint)
+				if (this.mUITrick != null && !this.mUITrick.IsBoot() && this.mTrickPoint >= this.mMinimumExpendTrickPoint)
 				{
                     this.mChargedTrick = this.GetExecutableTrick(this.mTrickPoint);
                     this.ChangeState(TrickState.TRICK_IN);
@@ -501,7 +507,10 @@ public class TrickController : MonoBehaviour
 					this.UpdateState();
 				}
 				// ジャンプトリック警告
-				menu.SetJumpToTrickHeight(false);
+				if (menu != null)
+				{
+					menu.SetJumpToTrickHeight(false);
+				}
 			}
 		}
 		else if(this.mCurrentState == TrickState.TRICK_IN)
