@@ -60,7 +60,8 @@ public class UI_Gift : BRIMEVO_ButtonGroup
         {
             // Only New is cleared here; the other marks keep their previous state when the gift is
             // null.
-            New.SetActive(false);
+            if (New != null)
+                New.SetActive(false);
             ReceiveLimit.Text = string.Empty;
             ReceiveLabel.Text = string.Empty;
             ReceivedLabel.Text = string.Empty;
