@@ -64,8 +64,8 @@ public class UI_Loading : BRIMEVO_Loading
     {
         base.Terminate();
 
-        // Stops any pending ring spawn before the ring list is cleared, so no ring is added to a
-        // null list.
+        // Stops any pending ring spawn before the ring list is cleared, so no ring is added after
+        // the clear.
         StopCoroutine("CreateRingProcess");
 
         for (int loop = 0; loop < mLoadingRings.Count; loop++)
@@ -76,7 +76,7 @@ public class UI_Loading : BRIMEVO_Loading
                 Destroy(item.gameObject);
             }
         }
-        mLoadingRings = null;
+        mLoadingRings.Clear();
     }
 
     protected override void BringIn(GameObject iResumeObject)
