@@ -33,6 +33,7 @@ public class Wave : MonoBehaviour
     {
         mController = iController;
         mIndex = iIndex;
+        mIsPlaySE = false;
 
         // A reused wave drops its old coin pattern before GenerateCoins adds a new one.
         if (mCoinPattern != null)
