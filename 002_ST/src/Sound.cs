@@ -127,6 +127,10 @@ public class Sound : MonoBehaviour
 			mVolumeFrom = mVolumeTo;
 			mIsChangeVolume = false;
 			UpdateVolume();
+			if (mIsStop) {
+				mAudio.Stop();
+				mIsStop = false;
+			}
 		}
 	}
 	
