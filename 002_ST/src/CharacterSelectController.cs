@@ -569,8 +569,8 @@ public class CharacterSelectController : ST_Singleton<CharacterSelectController>
 			}
 
 			mWear.sharedMaterial = aWear.GetResource<Material>(mSurfer.ID);
-			// Wear 17 also turns on the lower space-wear part.
-			mSpaceWearUnder.SetActive(aWear.ID == 17);
+			// The space wear also turns on the lower space-wear part.
+			mSpaceWearUnder.SetActive(aWear.ID == PlayerBuilder.SPACE_WEAR_ID);
 		}
 
 		/// <summary>
@@ -593,8 +593,8 @@ public class CharacterSelectController : ST_Singleton<CharacterSelectController>
 			{
 				return;
 			}
-			// Necklace 41 is shown by the upper space-wear part, not by a spawned necklace.
-			if (aNecklace.ID == 41)
+			// The space necklace is shown by the upper space-wear part, not by a spawned necklace.
+			if (aNecklace.ID == PlayerBuilder.SPACE_NECKLACE_ID)
 			{
 				mSpaceWearTop.SetActive(true);
 			}

@@ -2,7 +2,7 @@ using UnityEngine;
 using ST;
 
 /// <summary>
-/// Necklace tile; like the board tile, plus an empty-slot mark for necklace 41.
+/// Necklace tile; like the board tile, plus an empty-slot mark for the space necklace.
 /// </summary>
 public class UI_Necklace : BRIMEVO_ButtonGroup, ISelectableItem
 {
@@ -42,9 +42,9 @@ public class UI_Necklace : BRIMEVO_ButtonGroup, ISelectableItem
         Background.SetActive(!necklace.IsEvent);
         Background_Event.SetActive(necklace.IsEvent);
 
-        // Necklace 41 has no model loaded and shows the Space object; mModel then keeps any
+        // The space necklace has no model loaded and shows the Space object; mModel then keeps any
         // earlier model reference.
-        if (necklace.ID != 41)
+        if (necklace.ID != PlayerBuilder.SPACE_NECKLACE_ID)
         {
             string resourcePath = string.Format("Necklaces/Necklace_{0:000}", necklace.ID);
             Transform obj = ST.Resources.Get<Transform>(resourcePath);

@@ -53,9 +53,9 @@ public class UI_Wear : BRIMEVO_ButtonGroup , ISelectableItem
 		Background.SetActive( !wear.IsEvent );
         Background_Event.SetActive( wear.IsEvent );
 
-        // For wear ID 17 no sample model is made and Space is shown instead. mSampleWear is left
+        // For the space wear no sample model is made and Space is shown instead. mSampleWear is left
         // as it was.
-        if ( wear.ID != 17 )
+        if ( wear.ID != PlayerBuilder.SPACE_WEAR_ID )
         {
             int surferID = player.GetCurrentSurfer().ID;
             // The ID is padded to three digits, so surfer 5 loads UI_WearSample_005.
