@@ -236,8 +236,8 @@ public class MovieManager : ST_Singleton<MovieManager>, ISaveLoad
 	{
 		// Both Skipped and Finished count as complete and are logged toward the limits; the second
 		// callback flag is true only for Skipped.
-		bool aSuccess	= (iResult == Advertisements::ShowResult.Skipped);
-		bool aComplete	= (aSuccess || iResult == Advertisements::ShowResult.Finished);
+		bool aSkipped	= (iResult == Advertisements::ShowResult.Skipped);
+		bool aComplete	= (aSkipped || iResult == Advertisements::ShowResult.Finished);
 		
 		// 正常に完了した場合.
 		if (aComplete)
@@ -257,7 +257,7 @@ public class MovieManager : ST_Singleton<MovieManager>, ISaveLoad
 		// コールバック指定があれば返す.
 		if (mCallback != null)
 		{
-			mCallback(aComplete, aSuccess);
+			mCallback(aComplete, aSkipped);
 			// Cleared after the call, so each play notifies its callback at most once.
 			mCallback = null;
 		}
