@@ -244,9 +244,9 @@ namespace Cyvanix.AppSteroid.Services
             // the configured daily start time. Example: with utcOffset 9, start 05:00 and now
             // 2024-01-10 22:00 UTC, local now is 2024-01-11 07:00, so the candidate is 2024-01-11
             // 05:00 local.
-            var previousDay = DateTime.UtcNow.AddHours(FASLeaderboard.utcOffset);
+            var localNow = DateTime.UtcNow.AddHours(FASLeaderboard.utcOffset);
 
-			var dailyStartTime = new DateTime(previousDay.Year, previousDay.Month, previousDay.Day
+			var dailyStartTime = new DateTime(localNow.Year, localNow.Month, localNow.Day
 				, FASLeaderboard.dailyStartTimeHour
 				, FASLeaderboard.dailyStartTimeMinute
 				, 0
