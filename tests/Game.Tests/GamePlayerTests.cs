@@ -46,6 +46,15 @@ public class GamePlayerTests
 		Play(aMenu, aPlayer, aCharged, 400F, 2.5F, 320.5F, 100, 2);
 		Play(aMenu, aPlayer, null, 0F, 0F, 50F, 10, 1);
 
+		// A result's tamper-checked values, dropped with it, are collected, and the values still
+		// held keep passing their check.
+		WeakReference aDroppedStones = DroppedStones();
+		GC.Collect();
+		GC.WaitForPendingFinalizers();
+		GC.Collect();
+		Assert.False(aDroppedStones.IsAlive);
+		Assert.Equal(50, SurfingManager.GetResult().GetTotalScore());
+
 		Application.Quit();
 		GameBoot.Boot(aRoot, 1);
 		GamePlayer aGamePlayer = GamePlayer.GetInstance();
@@ -59,6 +68,16 @@ public class GamePlayerTests
 		Stage aStage = Stages.GetInstance().GetCurrentStage();
 		Assert.Equal(2570, aStage.GetDifficulty(Stages.Level.Easy).GetHighScore());
 		Assert.Equal(0, aStage.GetDifficulty(Stages.Level.Hard).GetHighScore());
+	}
+
+	/// <summary>
+	/// The stones of a result that is made and let go here, held weakly.
+	/// </summary>
+	private static WeakReference DroppedStones()
+	{
+		MainResult aResult = new MainResult(0);
+		aResult.AddMaterialItem(MaterialItemType.STONE_RED, 1);
+		return new WeakReference(aResult.GetMaterialItems()[MaterialItemType.STONE_RED]);
 	}
 
 	/// <summary>

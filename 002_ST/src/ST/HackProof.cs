@@ -27,38 +27,60 @@ namespace ST
 				return	sInstance;
 			}
 
-			private LinkedList<HackProof>	mList;
+			// Weak, kept through finalization, so that a dropped value is collected and its
+			// finalizer unregisters it; the finalizer thread shares the list under its lock.
+			private LinkedList<WeakReference>	mList;
 			private int						mHash;
+			private HackProof				mSeed;
 
 			public void	Register(HackProof	iValue)
 			{
-				mList.AddLast(iValue);
-				UpdateHash();
+				lock(mList)
+				{
+					mList.AddLast(new WeakReference(iValue, true));
+					UpdateHash();
+				}
 			}
 			public void	Unregister(HackProof	iValue)
 			{
-				mList.Remove(iValue);
-				UpdateHash();
+				lock(mList)
+				{
+					for(LinkedListNode<WeakReference>	aNode	= mList.First; aNode != null; aNode = aNode.Next)
+					{
+						if(aNode.Value.Target == iValue)
+						{
+							mList.Remove(aNode);
+							break;
+						}
+					}
+					UpdateHash();
+				}
 			}
 
 			public void	UpdateHash()
 			{
-				mHash	= ComputeHash();
+				lock(mList)
+				{
+					mHash	= ComputeHash();
+				}
 			}
 
 			public bool	Validate()
 			{
-				return	(mHash == ComputeHash());
+				lock(mList)
+				{
+					return	(mHash == ComputeHash());
+				}
 			}
 
 			private void	Initialize()
 			{
 				// Created before the seed value below, whose constructor registers itself into
 				// this list.
-				mList	= new LinkedList<HackProof>();
+				mList	= new LinkedList<WeakReference>();
 				// Random value in [2^30-1, int.MaxValue), so the hash always includes a value not
-				// known in advance.
-				new HackProofInt(UnityEngine.Random.Range((1 << 30) - 1, int.MaxValue));
+				// known in advance; held, so that it stays in the list.
+				mSeed	= new HackProofInt(UnityEngine.Random.Range((1 << 30) - 1, int.MaxValue));
 				mHash	= 0;
 			}
 
@@ -66,8 +88,13 @@ namespace ST
 			{
 				int	aTmp	= 65599;
 
-				foreach(HackProof	aHackProof	in mList)
+				foreach(WeakReference	aReference	in mList)
 				{
+					HackProof	aHackProof	= aReference.Target as HackProof;
+					if(aHackProof == null)
+					{
+						continue;
+					}
 					byte[]	aBytes	= aHackProof.GetBytes();
 					foreach(byte	aByte	in aBytes)
 					{
