@@ -326,6 +326,7 @@ namespace Tests
 			Assert.Equal((int)Error.ErrorCode.InvalidParameters, Wait<List<KeyValue>>(iDone => FAS.KeyValueStoreSetObjectForKey("red", new string('k', KeyValue.KeyMaxLength + 1), iDone)).Error.Code);
 			Assert.Equal("board.color", Assert.Single(Wait<List<KeyValue>>(iDone => FAS.KeyValueStoreSetObjectForKey("red", "board.color", iDone)).Ok()).Key);
 			Wait<List<KeyValue>>(iDone => FAS.KeyValueStoreSetObjectForKey(new Dictionary<string, object> { { "wins", 3 } }, "stats", iDone)).Ok();
+			Assert.Equal((int)Error.ErrorCode.InvalidParameters, Wait<List<KeyValue>>(iDone => FAS.KeyValueStoreSetObjectForKey(new string('n', KeyValue.ValueMaxBytes), "note", iDone)).Error.Code);
 			Assert.NotNull(Wait<List<KeyValue>>(iDone => FAS.KeyValueStoreSetObjectForKey(new string('n', 300), "note", iDone)).Ok());
 			Assert.Equal("red", Wait<object>(iDone => FAS.KeyValueStoreGetObjectForKey("board.color", iDone)).Ok());
 			Assert.Equal(new List<string> { "board.color", "note", "stats" }, Wait<List<string>>(FAS.KeyValueStoreGetAllKeys).Ok());

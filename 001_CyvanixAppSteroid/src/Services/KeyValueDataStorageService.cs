@@ -299,7 +299,7 @@ namespace Cyvanix.AppSteroid.Services {
                     // the sync 0 row in place.
                     SetObjectForKeyLocalDB (key, value, 1, out error);
                 }
-                callback (_list, error);
+                callback (_list, _error != null ? _error : error);
                 return;
             }));
         }
