@@ -324,6 +324,8 @@ namespace Tests
 			mBackend.Boot();
 			User aAlice = SignUp("alice");
 			Assert.Equal((int)Error.ErrorCode.InvalidParameters, Wait<List<KeyValue>>(iDone => FAS.KeyValueStoreSetObjectForKey("red", new string('k', KeyValue.KeyMaxLength + 1), iDone)).Error.Code);
+			// Set twice, the key keeps one row, the last value.
+			Wait<List<KeyValue>>(iDone => FAS.KeyValueStoreSetObjectForKey("blue", "board.color", iDone)).Ok();
 			Assert.Equal("board.color", Assert.Single(Wait<List<KeyValue>>(iDone => FAS.KeyValueStoreSetObjectForKey("red", "board.color", iDone)).Ok()).Key);
 			Wait<List<KeyValue>>(iDone => FAS.KeyValueStoreSetObjectForKey(new Dictionary<string, object> { { "wins", 3 } }, "stats", iDone)).Ok();
 			Assert.Equal((int)Error.ErrorCode.InvalidParameters, Wait<List<KeyValue>>(iDone => FAS.KeyValueStoreSetObjectForKey(new string('n', KeyValue.ValueMaxBytes), "note", iDone)).Error.Code);

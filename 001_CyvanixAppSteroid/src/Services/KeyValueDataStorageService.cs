@@ -50,7 +50,7 @@ namespace Cyvanix.AppSteroid.Services {
                     SQLiteQuery q;
                     string dbPath = Path.Combine (Application.persistentDataPath, dbFilename);
                     db.Open (dbPath);
-                    q = new SQLiteQuery (db, "create table if not exists kvstore(key text, json text, sync integer);");
+                    q = new SQLiteQuery (db, "create table if not exists kvstore(key text primary key, json text, sync integer);");
                     q.Step ();
                     q.Release ();
                     foreach (KeyValue kv in keyValueList) {
@@ -392,7 +392,7 @@ namespace Cyvanix.AppSteroid.Services {
                 db.Open (dbPath);
                 // The table is created on demand, so the first write on a fresh install works
                 // without a separate setup step.
-                string sql = "create table if not exists kvstore(key text, json text, sync integer);";
+                string sql = "create table if not exists kvstore(key text primary key, json text, sync integer);";
                 q = new SQLiteQuery (db, sql);
                 q.Step ();
                 q.Release ();
