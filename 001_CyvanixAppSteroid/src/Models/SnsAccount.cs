@@ -54,8 +54,9 @@ namespace Cyvanix.AppSteroid.Models
         public static List<SnsAccount> ParseJsonSnsAccountList(string json, out Error error)
         {
                     
-            // Outside the try, so a reply that is not a JSON array throws to the caller.
-            IList list = (IList)Json.Deserialize(json);
+            // A reply that is not a JSON array, such as an error object, gives a null list, which
+            // the loop below turns into an InvalidJson error.
+            IList list = Json.Deserialize(json) as IList;
 
             List<SnsAccount> sns = new List<SnsAccount>();
             try
